@@ -1,0 +1,401 @@
+using System;
+using System.Data;
+using System.Data.Entity;
+using System.Data.OleDb;
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+using TapsDataAccess.Model;
+
+namespace Taps5.Areas.FrontTaps.Controllers
+{
+    public class ImportExcelController : Controller
+    {
+        // GET: FrontTaps/ImportExcel
+        public ActionResult ImportExcel()
+        {
+            return View();
+        }
+
+        [HttpPost]
+        public ActionResult Index(HttpPostedFileBase file)
+        {
+            TapsEntities model = new TapsEntities();
+            DataSet ds = new DataSet();
+            if (Request.Files["file"].ContentLength > 0)
+            {
+                string fileExtension =
+                                     System.IO.Path.GetExtension(Request.Files["file"].FileName);
+
+                if (fileExtension == ".xls" || fileExtension == ".xlsx")
+                {
+                    string fileLocation = Server.MapPath("~/FileUploads/") + System.IO.Path.GetFileName(Request.Files["file"].FileName);
+                    if (System.IO.File.Exists(fileLocation))
+                    {
+                        System.IO.File.Delete(fileLocation);
+                    }
+                    Request.Files["file"].SaveAs(fileLocation);
+                    string excelConnectionString = string.Empty;
+                    excelConnectionString = @"Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" +
+                                        fileLocation + ";Extended Properties=\"Excel 12.0;HDR=Yes;IMEX=2\"";
+                    //connection String for xls file format.
+                    if (fileExtension == ".xls")
+                    {
+                        excelConnectionString = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" +
+                                                 fileLocation + ";Extended Properties=\"Excel 8.0;HDR=Yes;IMEX=2\"";
+                    }
+                    //connection String for xlsx file format.
+                    else if (fileExtension == ".xlsx")
+                    {
+                        excelConnectionString = @"Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" +
+                                                 fileLocation + ";Extended Properties=\"Excel 12.0;HDR=Yes;IMEX=2\"";
+                    }
+                    //Create Connection to Excel work book and add oledb namespace
+                    OleDbConnection excelConnection = new OleDbConnection(excelConnectionString);
+                    excelConnection.Open();
+                    DataTable dt = new DataTable();
+
+                    dt = excelConnection.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, null);
+                    if (dt == null)
+                    {
+                        return null;
+                    }
+
+                    String[] excelSheets = new String[dt.Rows.Count];
+                    int t = 0;
+                    foreach (DataRow row in dt.Rows)
+                    {
+                        excelSheets[t] = row["TABLE_NAME"].ToString();
+                        t++;
+                    }
+                    OleDbConnection excelConnection1 = new OleDbConnection(excelConnectionString);
+
+
+                    string query = string.Format("Select * from [{0}]", excelSheets[0]);
+                    using (OleDbDataAdapter dataAdapter = new OleDbDataAdapter(query, excelConnection1))
+                    {
+                        dataAdapter.Fill(ds);
+                    }
+                    for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
+                    {
+                        string strComponentName = ds.Tables[0].Rows[i]["ComponentName"].ToString();
+
+                        var component = model.tblComponentCategoryMgmts.Where(x => x.Name.Equals(strComponentName)).FirstOrDefault();
+
+                        int idComponent = 0;
+                        string strProductName;
+
+
+
+
+                        if (component != null)
+                        {
+                            idComponent = component.id;
+                            strProductName = ds.Tables[0].Rows[i]["Name"].ToString();
+                            var oProduct = model.tblProductMgmts.Where(x => x.Name.Equals(strProductName)).FirstOrDefault();
+
+                            if (oProduct == null)
+                            {
+
+                                tblProductMgmt product = new tblProductMgmt();
+
+                                product.idComponent = idComponent;
+                                product.Name = strProductName;
+                                product.Description = ds.Tables[0].Rows[i]["Description"].ToString();
+                                product.RegularPrice = Convert.ToDecimal(ds.Tables[0].Rows[i]["RegularPrice"].ToString());
+                                product.SalePrice = Convert.ToDecimal(ds.Tables[0].Rows[i]["SalePrice"].ToString());
+                                if (ds.Tables[0].Rows[i]["SalePriceDateFrom"].ToString() != string.Empty)
+                                {
+                                    product.SalePriceDateFrom = Convert.ToDateTime(ds.Tables[0].Rows[i]["SalePriceDateFrom"].ToString());
+                                }
+                                if (ds.Tables[0].Rows[i]["SalePriceDateTo"].ToString() != string.Empty)
+                                {
+                                    product.SalePriceDateTo = Convert.ToDateTime(ds.Tables[0].Rows[i]["SalePriceDateTo"].ToString());
+                                }
+                                product.ManageStock = true;
+                                if (ds.Tables[0].Rows[i]["StockQty"].ToString() != string.Empty)
+                                {
+                                    product.StockQty = Convert.ToInt32(ds.Tables[0].Rows[i]["StockQty"].ToString());
+                                }
+                                if (ds.Tables[0].Rows[i]["Warranty"].ToString() != string.Empty)
+                                {
+                                    product.Warranty = Convert.ToInt32(ds.Tables[0].Rows[i]["Warranty"].ToString());
+                                }
+                                product.Condition = ds.Tables[0].Rows[i]["Condition"].ToString();
+                                product.SoldIndividually = true;
+                                product.IsDeleted = false;
+                                product.IsPosted = true;
+
+                                product.idVendor = 4;
+
+                                if (ds.Tables[0].Rows[i]["Weight"].ToString() != string.Empty)
+                                {
+                                    product.Weight = Convert.ToDecimal(ds.Tables[0].Rows[i]["Weight"].ToString());
+                                }
+                                if (ds.Tables[0].Rows[i]["VolumeL"].ToString() != string.Empty)
+                                {
+                                    product.VolumeL = Convert.ToDecimal(ds.Tables[0].Rows[i]["VolumeL"].ToString());
+                                }
+                                if (ds.Tables[0].Rows[i]["VolumeW"].ToString() != string.Empty)
+                                {
+                                    product.VolumeW = Convert.ToDecimal(ds.Tables[0].Rows[i]["VolumeW"].ToString());
+                                }
+                                if (ds.Tables[0].Rows[i]["VolumeH"].ToString() != string.Empty)
+                                {
+                                    product.VolumeH = Convert.ToDecimal(ds.Tables[0].Rows[i]["VolumeH"].ToString());
+                                }
+                                if (ds.Tables[0].Rows[i]["DeliveryPrice"].ToString() != string.Empty)
+                                {
+                                    product.DeliveryPrice = Convert.ToDecimal(ds.Tables[0].Rows[i]["DeliveryPrice"].ToString());
+                                }
+
+                                product.CreatedBy = User.Identity.Name;
+                                product.CreatedDate = DateTime.Now;
+
+
+                                model.tblProductMgmts.Add(product);
+                                model.SaveChanges();
+                            }
+                            else
+                            {
+                                oProduct.idComponent = idComponent;
+                                oProduct.Name = strProductName;
+                                oProduct.Description = ds.Tables[0].Rows[i]["Description"].ToString();
+                                oProduct.RegularPrice = Convert.ToDecimal(ds.Tables[0].Rows[i]["RegularPrice"].ToString());
+                                oProduct.SalePrice = Convert.ToDecimal(ds.Tables[0].Rows[i]["SalePrice"].ToString());
+                                if (ds.Tables[0].Rows[i]["SalePriceDateFrom"].ToString() != string.Empty)
+                                {
+                                    oProduct.SalePriceDateFrom = Convert.ToDateTime(ds.Tables[0].Rows[i]["SalePriceDateFrom"].ToString());
+                                }
+                                if (ds.Tables[0].Rows[i]["SalePriceDateTo"].ToString() != string.Empty)
+                                {
+                                    oProduct.SalePriceDateTo = Convert.ToDateTime(ds.Tables[0].Rows[i]["SalePriceDateTo"].ToString());
+                                }
+                                oProduct.ManageStock = true;
+                                if (ds.Tables[0].Rows[i]["StockQty"].ToString() != string.Empty)
+                                {
+                                    oProduct.StockQty = Convert.ToInt32(ds.Tables[0].Rows[i]["StockQty"].ToString());
+                                }
+                                if (ds.Tables[0].Rows[i]["Warranty"].ToString() != string.Empty)
+                                {
+                                    oProduct.Warranty = Convert.ToInt32(ds.Tables[0].Rows[i]["Warranty"].ToString());
+                                }
+                                oProduct.Condition = ds.Tables[0].Rows[i]["Condition"].ToString();
+                                oProduct.SoldIndividually = true;
+                                oProduct.IsDeleted = false;
+                                oProduct.IsPosted = true;
+
+                                oProduct.idVendor = 4;
+
+                                if (ds.Tables[0].Rows[i]["Weight"].ToString() != string.Empty)
+                                {
+                                    oProduct.Weight = Convert.ToDecimal(ds.Tables[0].Rows[i]["Weight"].ToString());
+                                }
+                                if (ds.Tables[0].Rows[i]["VolumeL"].ToString() != string.Empty)
+                                {
+                                    oProduct.VolumeL = Convert.ToDecimal(ds.Tables[0].Rows[i]["VolumeL"].ToString());
+                                }
+                                if (ds.Tables[0].Rows[i]["VolumeW"].ToString() != string.Empty)
+                                {
+                                    oProduct.VolumeW = Convert.ToDecimal(ds.Tables[0].Rows[i]["VolumeW"].ToString());
+                                }
+                                if (ds.Tables[0].Rows[i]["VolumeH"].ToString() != string.Empty)
+                                {
+                                    oProduct.VolumeH = Convert.ToDecimal(ds.Tables[0].Rows[i]["VolumeH"].ToString());
+                                }
+                                if (ds.Tables[0].Rows[i]["DeliveryPrice"].ToString() != string.Empty)
+                                {
+                                    oProduct.DeliveryPrice = Convert.ToDecimal(ds.Tables[0].Rows[i]["DeliveryPrice"].ToString());
+                                }
+
+
+                                oProduct.ModifiedBy = User.Identity.Name;
+                                oProduct.ModifiedDate = DateTime.Now;
+                                model.Entry(oProduct).State = EntityState.Modified;
+                                model.SaveChanges();
+                            }
+                        }
+                    }
+
+                    //2nd sheet update
+
+                    string query1 = string.Format("Select * from [{0}]", excelSheets[1]);
+                    ds = new DataSet();
+
+                    using (OleDbDataAdapter dataAdapter = new OleDbDataAdapter(query1, excelConnection1))
+                    {
+                        dataAdapter.Fill(ds);
+                    }
+                    excelConnection1.Close();
+
+                    for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
+                    {
+                        string strProductName = ds.Tables[0].Rows[i]["ProductName"].ToString();
+                        string MakeName = ds.Tables[0].Rows[i]["MakeName"].ToString();
+                        string ModelName = ds.Tables[0].Rows[i]["ModelName"].ToString();
+                        string Year = ds.Tables[0].Rows[i]["Year"].ToString();
+                        string Trim = ds.Tables[0].Rows[i]["Trim"].ToString();
+                        string Engine = ds.Tables[0].Rows[i]["Engine"].ToString();
+                        string Transmission = ds.Tables[0].Rows[i]["Transmission"].ToString();
+                        var product = model.tblProductMgmts.Where(x => x.Name.Equals(strProductName)).FirstOrDefault();
+                        if (product != null)
+                        {
+                            int idMake = 0;
+                            int idModel = 0;
+                            int idtrim = 0;
+                            int idyear = 0;
+                            int idEngine = 0;
+                            int idTransmission = 0;
+                            int idProduct = product.id;
+
+                            var make = model.tblMakeMgmts.Where(x => x.Make.Equals(MakeName)).FirstOrDefault();
+                            if (make == null)
+                            {
+                                tblMakeMgmt objMake = new tblMakeMgmt();
+                                objMake.Make = MakeName;
+                                objMake.CreatedBy = User.Identity.Name;
+                                objMake.CreatedDate = DateTime.Now;
+                                model.tblMakeMgmts.Add(objMake);
+                                model.SaveChanges();
+                                idMake = objMake.id;
+                            }
+                            else
+                            {
+                                idMake = make.id;
+                            }
+
+                            var models = model.tblModelMgmts.Where(x => x.Name.Equals(ModelName) && x.idMake == idMake).FirstOrDefault();
+                            if (models == null)
+                            {
+                                tblModelMgmt models1 = new tblModelMgmt();
+                                models1.idMake = idMake;
+                                models1.Name = ModelName;
+                                models1.CreatedBy = User.Identity.Name;
+                                models1.CreatedDate = DateTime.Now;
+                                model.tblModelMgmts.Add(models1);
+                                model.SaveChanges();
+                                idModel = models1.id;
+                            }
+                            else
+                            {
+                                idModel = models.id;
+                            }
+
+                            var modeltrim = model.tblTrimMgmts.Where(x => x.Trim.Equals(Trim)).FirstOrDefault();
+                            if (modeltrim == null)
+                            {
+                                tblTrimMgmt trim = new tblTrimMgmt();
+                                trim.Trim = Trim;
+                                trim.CreatedBy = User.Identity.Name;
+                                trim.CreatedDate = DateTime.Now;
+                                model.tblTrimMgmts.Add(trim);
+                                model.SaveChanges();
+                                idtrim = trim.id;
+                            }
+                            else
+                            {
+                                idtrim = modeltrim.id;
+                            }
+
+                            var enginem = model.tblEngines.Where(x => x.Name.Equals(Engine)).FirstOrDefault();
+                            if (enginem == null)
+                            {
+                                tblEngine tblEngine = new tblEngine();
+                                tblEngine.Name = Engine;
+                                tblEngine.CreatedBy = User.Identity.Name;
+                                tblEngine.CreatedDate = DateTime.Now;
+                                model.tblEngines.Add(tblEngine);
+                                model.SaveChanges();
+                                idEngine = tblEngine.id;
+                            }
+                            else
+                            {
+                                idEngine = enginem.id;
+                            }
+
+                            var trasmission = model.tblTransmissions.Where(x => x.Name.Equals(Transmission)).FirstOrDefault();
+                            if (trasmission == null)
+                            {
+                                tblTransmission tblTransmission1 = new tblTransmission();
+                                tblTransmission1.Name = Transmission;
+                                tblTransmission1.CreatedBy = User.Identity.Name;
+                                tblTransmission1.CreatedDate = DateTime.Now;
+                                model.tblTransmissions.Add(tblTransmission1);
+                                model.SaveChanges();
+                                idTransmission = tblTransmission1.id;
+                            }
+                            else
+                            {
+                                idTransmission = trasmission.id;
+                            }
+
+
+                            var yearModel = model.tblYearMgmts.Where(x => x.Year.Equals(Year)).FirstOrDefault();
+                            if (yearModel == null)
+                            {
+                                tblYearMgmt yearMgmt = new tblYearMgmt();
+                                yearMgmt.Year = Year;
+                                model.tblYearMgmts.Add(yearMgmt);
+                                model.SaveChanges();
+                                idyear = yearMgmt.id;
+                            }
+                            else
+                            {
+                                idyear = yearModel.id;
+                            }
+                            int idModelTrimTransmission = 0;
+                            var TrimTransmissionM = model.tblModelTrimEngineTransmissions.Where(x => x.idModel == idModel
+                                        && x.idTrim == idtrim
+                                        && x.idEngine == idEngine
+                                        && x.idTransmission == idTransmission).FirstOrDefault();
+                            if (TrimTransmissionM == null)
+                            {
+                                tblModelTrimEngineTransmission EngineTransmissionM = new tblModelTrimEngineTransmission();
+                                EngineTransmissionM.idEngine = idEngine;
+                                EngineTransmissionM.idModel = idModel;
+                                EngineTransmissionM.idTransmission = idTransmission;
+                                EngineTransmissionM.idTrim = idtrim;
+                                model.tblModelTrimEngineTransmissions.Add(EngineTransmissionM);
+                                model.SaveChanges();
+                                idModelTrimTransmission = EngineTransmissionM.id;
+                            }
+                            else
+                            {
+                                idModelTrimTransmission = TrimTransmissionM.id;
+                            }
+
+                            var ExistProductVehicle = model.tblProductVehicles.Where(x => x.idModelTrimTransmission == idModelTrimTransmission
+                            && x.idModelYear == idyear && x.idMakeModel == idModel && idMake == idMake && x.idProduct == idProduct).FirstOrDefault();
+                            if (ExistProductVehicle == null)
+                            {
+                                tblProductVehicle product1 = new tblProductVehicle();
+                                product1.idProduct = idProduct;
+                                product1.idMake = idMake;
+                                product1.idMakeModel = idModel;
+                                product1.idModelTrimTransmission = idModelTrimTransmission;
+                                product1.idModelYear = idyear;
+                                model.tblProductVehicles.Add(product1);
+                                model.SaveChanges();
+                            }
+                        }
+
+                    }
+
+
+
+                    TempData["success"] = 2;
+                    TempData["message"] = "File Import Successfully";
+                }
+                else
+                {
+                    TempData["error"] = 1;
+                    TempData["message"] = "Import file is not Excel File";
+                }
+
+            }
+
+            return RedirectToAction("ImportExcel", "ImportExcel");
+        }
+        //end import excel
+    }
+}

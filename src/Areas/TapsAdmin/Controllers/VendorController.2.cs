@@ -1,0 +1,161 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+using Taps5.Models;
+using System.Web.Security;
+using Taps5.Areas.TapsAdmin.Models;
+using TapsDataAccess.Repository;
+using TapsDataAccess.Model;
+using Microsoft.AspNet.Identity.Owin;
+using System.Globalization;
+using TapsDataAccess.Repository.PaymentsReports;
+
+namespace Taps5.Areas.TapsAdmin.Controllers
+{
+    public partial class VendorController : Controller
+    {
+        [HttpGet]
+        public ActionResult BestSellingProduct(string DateFormat, string StartDate, string EndDate)
+        {
+            List<BestSellingProductList> objBestSellingProductList = new List<BestSellingProductList>();
+            using (var dbTaps = new TapsDataAccess.Model.TapsEntities())
+            {
+
+                // FirstOrDefault then .UserId throws if no aspnet_Users row matches the signed-in
+                // name.
+                var userId = dbTaps.aspnet_Users.Where(x => x.UserName == User.Identity.Name).FirstOrDefault().UserId;
+                var VenodrId = dbTaps.tblVendors.Where(x => x.idUser == userId).FirstOrDefault();
+                // A user with no vendor record gets an empty JSON array.
+                if (VenodrId != null)
+                {
+                   
+                    int VendorId = VenodrId.id;
+                    DateTime dateNow = DateTime.Today;
+                  
+                    // Default ranking over all orders, used when DateFormat matches none of the
+                    // cases below. AsEnumerable pulls every order item into memory before
+                    // filtering, so the vendor filter and grouping run in the application, not in
+                    // the database.
+                    var objBestSellingList = dbTaps.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId).GroupBy(x => x.ProductId)
+               .Select(z => new
+               {
+                   idProduct = z.Key,
+                   total = z.Sum(y => y.Quantity),
+               }).OrderByDescending(x => x.total).Take(3).ToList();
+
+                    if (DateFormat == "Year") {
+                        DateTime FirstYearDay = new DateTime(DateTime.Now.Year, 1, 1);
+                        // LastYearDay is midnight on 31 December, so orders later that day are
+                        // excluded.
+                        DateTime LastYearDay = new DateTime(DateTime.Now.Year, 12, 31);
+
+                        // Dates are compared to CreatedOnUtc while the bounds come from local
+                        // time, so the edges shift by the server's UTC offset.
+                        objBestSellingList = dbTaps.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId
+                        && x.tblOrder.CreatedOnUtc >= FirstYearDay && x.tblOrder.CreatedOnUtc <= LastYearDay).GroupBy(x => x.ProductId)
+                        .Select(z => new
+                        {
+                            idProduct = z.Key,
+                            total = z.Sum(y => y.Quantity),
+                        }).OrderByDescending(x => x.total).Take(3).ToList();
+                    }
+                    if(DateFormat == "CurrentMonth")
+                    {
+                        // Steps back to day 1 of the month: on the 17th, AddDays(1 - 17) goes back
+                        // 16 days.
+                        DateTime thisMonthStart = dateNow.AddDays(1 - dateNow.Day);
+                        // One second before the next month starts, so the whole last day is
+                        // included.
+                        DateTime thisMonthEnd = thisMonthStart.AddMonths(1).AddSeconds(-1);
+
+                        objBestSellingList = dbTaps.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId
+                         && x.tblOrder.CreatedOnUtc >= thisMonthStart && x.tblOrder.CreatedOnUtc <= thisMonthEnd).GroupBy(x => x.ProductId)
+                         .Select(z => new
+                         {
+                             idProduct = z.Key,
+                             total = z.Sum(y => y.Quantity),
+                         }).OrderByDescending(x => x.total).Take(3).ToList();
+                    }
+                    if (DateFormat == "Last30Month")
+                    {
+                        DateTime CurrentDate = DateTime.Now;
+                        DateTime Last30Date = CurrentDate.AddDays(-30);
+
+                        objBestSellingList = dbTaps.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId
+                         && x.tblOrder.CreatedOnUtc >= Last30Date && x.tblOrder.CreatedOnUtc <= CurrentDate).GroupBy(x => x.ProductId)
+                         .Select(z => new
+                         {
+                             idProduct = z.Key,
+                             total = z.Sum(y => y.Quantity),
+                         }).OrderByDescending(x => x.total).Take(3).ToList();
+                    }
+                    
+                    if (DateFormat == "Week")
+                    {
+                        // Despite the names, thisWeekEnd is seven days before now and
+                        // thisWeekStart is now; the filter runs from the earlier to the later
+                        // value.
+                        DateTime thisWeekStart = DateTime.Now;
+                        DateTime thisWeekEnd = thisWeekStart.AddDays(-7);
+
+                        objBestSellingList = dbTaps.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId
+                        && x.tblOrder.CreatedOnUtc >= thisWeekEnd && x.tblOrder.CreatedOnUtc <= thisWeekStart).GroupBy(x => x.ProductId)
+                       .Select(z => new
+                       {
+                           idProduct = z.Key,
+                           total = z.Sum(y => y.Quantity),
+                       }).OrderByDescending(x => x.total).Take(3).ToList();
+                    }
+                    // Runs after the DateFormat checks, so when both dates are given the custom
+                    // range replaces any named period. Both strings must be exactly MM/dd/yyyy or
+                    // ParseExact throws.
+                    if (StartDate != null && EndDate != null)
+                    {
+                        var provider = new CultureInfo("en-US");
+                        DateTime startDate = DateTime.ParseExact(StartDate, "MM/dd/yyyy", provider);
+                        // endDate parses to midnight, so orders later on the end day fall outside
+                        // the range; for 03/01/2024 to 03/31/2024 the last day counts only orders
+                        // at 00:00:00.
+                        DateTime endDate = DateTime.ParseExact(EndDate, "MM/dd/yyyy", provider);
+
+                        objBestSellingList = dbTaps.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId
+                        && x.tblOrder.CreatedOnUtc >= startDate && x.tblOrder.CreatedOnUtc <= endDate).GroupBy(x => x.ProductId)
+                       .Select(z => new
+                       {
+                           idProduct = z.Key,
+                           total = z.Sum(y => y.Quantity),
+                       }).OrderByDescending(x => x.total).Take(3).ToList();
+                    }
+                    List<int?> listProducts = new List<int?>();
+                    for (int i = 0; i < objBestSellingList.Count; i++)
+                    {
+                        listProducts.Add(objBestSellingList[i].idProduct);
+                    }
+                    // Loads every order item whose ProductId is in the top list, not one row per
+                    // product, so a product appears once for each time it was ordered; the result
+                    // is not in rank order.
+                    objBestSellingProductList = dbTaps.tblOrderItems.Where(x => listProducts.Contains(x.ProductId)).Select(x => new BestSellingProductList
+                    {
+                        id = x.id,
+                        idProduct = x.ProductId,
+                        Status = x.tblProductMgmt.StockStatus == 1 ? "In Stock" : "Not In Stock",
+                        ProductName = x.tblProductMgmt.Name,
+                        Description = x.tblProductMgmt.Description,
+                        ImageUrl = x.tblProductMgmt.ImageUrl,
+                        Warranty = x.tblProductMgmt.Warranty,
+                        Price = x.tblProductMgmt.SalePrice
+                    }).ToList();
+                    // AllowGet is needed because MVC blocks JSON responses to GET requests by
+                    // default.
+                    return Json(objBestSellingProductList, JsonRequestBehavior.AllowGet);
+                }
+                else
+                {
+                    return Json(objBestSellingProductList, JsonRequestBehavior.AllowGet);
+                }
+             }
+        }
+    }
+}

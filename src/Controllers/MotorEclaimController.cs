@@ -1,0 +1,22 @@
+namespace Taps5.Controllers
+{
+    using System.Web.Mvc;
+    using TapsDataAccess.Model;
+    using Taps5.Models.Lookup;
+    using Taps5.Models;
+    using TapsDataAccess.CommonClass;
+    using EasyEmailForMandrill;
+    using System.Web.Security;
+
+    /// <summary>
+    /// Serves only the motor e-claim page; no data endpoints are defined here.
+    /// </summary>
+    public class MotorEclaimController : Controller
+    {
+    
+        public ActionResult MotorEclaim()
+        {
+            return View();
+        }
+    }
+}

@@ -1,0 +1,190 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+
+using Taps5.Areas.AdminTaps.Models;
+using Taps5.Areas.FrontTaps.Models.Lookup;
+
+using Taps5.Models.Lookup;
+
+using TapsDataAccess.Model;
+
+
+namespace Taps5.Controllers
+{
+    public class OrderController : Controller
+    {
+        #region Orders
+        public ActionResult Order()
+        {
+            return View();
+        }
+        public JsonResult GetAllOrederList()
+        {
+            List<OrderList> olist = new List<OrderList>();
+            using (var db = new TapsEntities())
+            {
+                olist = db.tblOrders.Include("tblOrderStatu").Select(x => new OrderList
+                {
+                    id = x.id,
+                    OrderStatusId = x.OrderStatusId,
+                    PaidDateUtc = x.PaidDateUtc,
+                    OrderTotal = x.OrderTotal,
+                    BillingAddress = x.BillingAddress,
+                    CustomerName = x.BillingContactNo,
+                    ShippingAddressName = x.ShippingAddress,
+                    Status = x.tblOrderStatu.OrderStatus
+
+                }).ToList();
+            }
+
+            return Json(olist, JsonRequestBehavior.AllowGet);
+
+        }
+
+        public JsonResult PlaceOrder(string PaymentMethod)
+        {
+            #region Closed Bonus Percentage Code
+            int Commission = 20;
+            int Percentage = 100;
+
+            Dictionary<string, object> dictionary = new Dictionary<string, object>();
+            List<OrderSummaryList> ordersummarylist = new List<OrderSummaryList>();
+            PaymentSummaryList paymentsumarylist = new PaymentSummaryList();
+
+            tblDeliveryAddress DAdd = new tblDeliveryAddress();
+            tblWorkshopMgmt WAdd = new tblWorkshopMgmt();
+
+            TapsEntities db = new TapsEntities();
+            try
+            {
+                Guid UserId = db.aspnet_Users.Where(x => x.UserName == User.Identity.Name).FirstOrDefault().UserId;
+
+
+
+                tblOrder model = new tblOrder();
+
+                if(Session["DeliveryAddress"] !=null)
+                {
+                    int idDeliveryAddress = Convert.ToInt32(Session["DeliveryAddress"]);
+                    DAdd = db.tblDeliveryAddresses.Where(x => x.id == idDeliveryAddress ).FirstOrDefault();
+
+                    model.ShippingAddress = DAdd.Address;
+                    model.ShippingCity = DAdd.tblStateCityMgmt.Name;
+                    model.ShippingState = DAdd.tblCountryStateMgmt.Name;
+                    model.ShippingCountry = DAdd.tblCountryStateMgmt.tblCountryMgmt.Country;
+
+                    model.ShippingCustomerName = DAdd.Name;
+                    model.ShippingContactNo = DAdd.ContactNo;
+
+                    Session["DeliveryAddress"] = null;
+
+
+                }
+
+                if (Session["AuthorizeWorkshop"] != null)
+                {
+                    int idWorkshop = Convert.ToInt16(Session["AuthorizeWorkshop"]);
+                    WAdd = db.tblWorkshopMgmts.Where(x => x.id == idWorkshop ).FirstOrDefault();
+
+                    model.ShippingAddress = WAdd.Address;
+                    model.ShippingCity = WAdd.tblStateCityMgmt.Name;
+                    model.ShippingState = WAdd.tblCountryStateMgmt.Name;
+                    model.ShippingCountry = WAdd.tblCountryStateMgmt.tblCountryMgmt.Country;
+
+                    model.ShippingCustomerName = WAdd.Name;
+                    model.ShippingContactNo = WAdd.ContactNumber;
+                    model.AuthorizeWorkId = idWorkshop;
+                    
+                }
+
+
+                model.CustomerId = UserId;
+                model.OrderStatusId = 1;
+                model.CreatedOnUtc = DateTime.Now;
+                #region Address
+                
+                model.BillingAddress = "";
+                #endregion
+
+                model.PaymentMethodSystemName = PaymentMethod;
+                model.StoreId = new Guid("5c9b350e-dfd0-420a-8c48-acc02e274537");
+
+                db.tblOrders.Add(model);
+                db.SaveChanges();
+                int OrderId = model.id;
+
+                string PurchaseOrderNumber = "BillNo" + OrderId;
+
+
+
+                #region Add OrderItems
+                List<tblShoppingCart> CartList = db.tblShoppingCarts.Where(x => x.idUser == UserId).ToList();
+                decimal? total = 0;
+
+                foreach (tblShoppingCart Cart in CartList)
+                {
+                    tblOrderItem OrderItem = new tblOrderItem();
+                    OrderItem.OrderId = OrderId;
+                    OrderItem.ProductId = Cart.idProduct;
+                    OrderItem.idOrderStatus = 1;
+                    OrderItem.Quantity = Cart.Qauntity;
+                    OrderItem.UnitPriceInclTax = Cart.tblProductMgmt.SalePrice;
+                    OrderItem.PriceInclTax = (decimal)Cart.Qauntity * Cart.tblProductMgmt.SalePrice;
+                    OrderItem.ItemWeight = Cart.tblProductMgmt.Weight.ToString(); ;
+
+                    db.tblOrderItems.Add(OrderItem);
+                    db.SaveChanges();
+
+                    #region Remove Cart Items
+                    db.Entry(Cart).State = System.Data.Entity.EntityState.Deleted;
+                    db.SaveChanges();
+                    #endregion
+                }
+
+
+
+                total = db.tblOrderItems.Where(x => x.OrderId == OrderId).Sum(y => y.PriceInclTax);
+
+                #endregion
+
+                #region Update Purchase Order Number With Order ID
+                tblOrder UpdatePurchaseIOrder = db.tblOrders.Where(x => x.id == OrderId).FirstOrDefault();
+                if (Session["AuthorizeWorkshop"] != null)
+                {
+                    var roles = System.Web.Security.Roles.GetRolesForUser(User.Identity.Name);
+
+                    if (roles != null && roles.Length == 0)
+                    {
+                        UpdatePurchaseIOrder.AuthorizeWorkshopCommission = (total * Commission) / Percentage;
+                    }
+
+                    Session["AuthorizeWorkshop"] = null;
+                }
+                
+
+                UpdatePurchaseIOrder.PurchaseOrderNumber = PurchaseOrderNumber;
+                UpdatePurchaseIOrder.OrderTotal = total;
+                db.Entry(UpdatePurchaseIOrder).State = System.Data.Entity.EntityState.Modified;
+                db.SaveChanges();
+
+                dictionary["OrderId"] = OrderId;
+                dictionary["BillNo"] = PurchaseOrderNumber;
+                dictionary["Amount"] = model.OrderTotal;
+                dictionary["success"] = 1;
+                #endregion
+            }
+            catch (Exception ex)
+            {
+                dictionary["error"] = 2;
+                dictionary["message"] = ex.Message.ToString();
+            }
+            return Json(dictionary, JsonRequestBehavior.AllowGet);
+
+            #endregion
+        }
+        #endregion
+    }
+}

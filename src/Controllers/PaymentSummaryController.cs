@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+using TapsDataAccess.Model;
+using Taps5.Areas.FrontTaps.Models.Lookup;
+using Taps5.Models.IPNModel;
+using Taps5.Models.PaymentModel;
+
+namespace Taps5.Controllers
+{
+    public class PaymentSummaryController : Controller
+    {
+        public ActionResult Index(PaymentSummaryList objPaymentSummary)
+        {
+            CustomerOrderSummary AddObj = new CustomerOrderSummary();
+            using (TapsEntities dbEntities = new TapsEntities())
+            {
+                tblOrder objOrderDetail = dbEntities.tblOrders.Where(x => x.id == objPaymentSummary.OrderId).FirstOrDefault();
+                List<tblOrderItem> objOrderItemDetail = dbEntities.tblOrderItems.Where(x => x.OrderId == objPaymentSummary.OrderId).ToList();
+
+                AddObj.CustomerId = objOrderDetail.CustomerId;
+                AddObj.CreatedOnUtc = objOrderDetail.CreatedOnUtc;
+                AddObj.OrderSubtotalExclTax = objOrderDetail.OrderSubtotalExclTax;
+                AddObj.OrderSubtotalInclTax = objOrderDetail.OrderSubtotalInclTax;
+                AddObj.OrderTotal = objOrderDetail.OrderTotal;
+
+                AddObj.RefNo = objPaymentSummary.RefNo;
+                AddObj.Amount = objPaymentSummary.Amount;
+                AddObj.Currency = objPaymentSummary.Currency;
+                AddObj.Remark = objPaymentSummary.Remark;
+                AddObj.TransId = objPaymentSummary.TransId;
+                AddObj.AuthCode = objPaymentSummary.AuthCode;
+                AddObj.Status = objPaymentSummary.Status;
+                AddObj.ErrDesc = objPaymentSummary.ErrDesc;
+                AddObj.Signature = objPaymentSummary.Signature;
+                AddObj.PaymentMethod = objPaymentSummary.PaymentMethod;
+
+                if(objPaymentSummary.PaymentMethod == "revPay")
+                {
+                    AddObj.Amount = objPaymentSummary.TxnAmt;
+                    AddObj.TransId = objPaymentSummary.TxnId;
+                    AddObj.ErrDesc = objPaymentSummary.ErrDesc;
+                }
+                else if(objPaymentSummary.PaymentMethod == "iPay88")
+                {
+                    AddObj.Amount = objPaymentSummary.TxnAmt;
+                    AddObj.TransId = objPaymentSummary.TransId;
+                    AddObj.ErrDesc = objPaymentSummary.ErrDesc;
+                }
+                else
+                {
+                    AddObj.Amount = objPaymentSummary.TxnAmt;
+                    AddObj.TransId = objPaymentSummary.RefNo;
+                    AddObj.ErrDesc = objPaymentSummary.ErrDesc;
+                    AddObj.Status = objPaymentSummary.TxnStatus;
+                }
+
+                AddObj.ItemList = new List<OrderItemListSummary>();
+                foreach (var item in objOrderItemDetail)
+                {
+                    OrderItemListSummary obj = new OrderItemListSummary();
+
+                    obj.id = item.id;
+                    obj.Name = item.tblProductMgmt.Name;
+                    obj.RegularPrice = item.tblProductMgmt.RegularPrice;
+                    obj.SalePrice = item.tblProductMgmt.SalePrice;
+                    obj.MovingAvgPrice = item.tblProductMgmt.MovingAvgPrice;
+                    obj.idVendor = item.tblProductMgmt.idVendor;
+                    obj.Description = item.tblProductMgmt.Description;
+                    obj.Quantity = item.Quantity;
+                    AddObj.ItemList.Add(obj);
+                }
+            }
+            return View(AddObj);
+        }
+    }
+}

@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web;
+using System.Web.Mvc;
+using System.Data.Entity;
+using TapsDataAccess.Model;
+using Taps5.Areas.FrontTaps.Models.Lookup;
+using Taps5.Models;
+using Taps5.Models.Lookup;
+
+namespace Taps5.Controllers
+{
+    [Authorize]
+    public class WishListController : Controller
+    {
+        public ActionResult WishList()
+        {
+            return View();
+        }
+        public JsonResult FetchAllWishList()
+        {
+            List<WishList> objVendorModel = new List<WishList>();
+            using (var db = new TapsEntities())
+            {
+                objVendorModel = db.tblWishLists.AsEnumerable().Select(x =>
+                       new WishList()
+                       {
+                           id = x.id,
+                           Condition=x.Condition,
+                           CreatedDate=x.CreatedDate,
+                           ComponentName = x.tblComponentCategoryMgmt.Name,
+                           MakeName = x.tblModelMgmt.tblMakeMgmt.Make,
+                           MakeModel = x.tblModelMgmt.Name,
+                           idProduct=(db.tblWishListOffers.Where(y => y.idWishlist == x.id).FirstOrDefault())!=null?db.tblWishListOffers.Where(y => y.idWishlist == x.id).FirstOrDefault().idProduct:0,
+                           Product =FilterProduct(x.Condition,x.idMakeModel,x.idComponent),
+                           Price = (db.tblWishListOffers.Where(y => y.idWishlist == x.id).FirstOrDefault()) != null ? db.tblWishListOffers.Where(y => y.idWishlist == x.id).FirstOrDefault().Price : Decimal.Zero,
+                           Warranty= (db.tblWishListOffers.Where(y => y.idWishlist == x.id).FirstOrDefault()) != null ? db.tblWishListOffers.Where(y => y.idWishlist == x.id).FirstOrDefault().Warranty : 0,
+                           DeliveryPrice = (db.tblWishListOffers.Where(y => y.idWishlist == x.id).FirstOrDefault()) != null ? db.tblWishListOffers.Where(y => y.idWishlist == x.id).FirstOrDefault().DeliveryPrice : Decimal.Zero,
+                           idWishlistOffer= (db.tblWishListOffers.Where(y => y.idWishlist == x.id).FirstOrDefault()) != null ? db.tblWishListOffers.Where(y => y.idWishlist == x.id).FirstOrDefault().id : 0,
+                       }
+                ).ToList();
+                return Json(objVendorModel, JsonRequestBehavior.AllowGet);
+            }
+        }
+        public JsonResult AddtoWishList(tblWishList objWishList)
+        {
+            Dictionary<string, Object> objData = new Dictionary<string, Object>();
+            try
+            {
+                using (var db = new TapsEntities())
+                {
+                    Guid UserId = db.aspnet_Users.Where(x => x.UserName == User.Identity.Name).FirstOrDefault().UserId;
+                    objWishList.idUser = UserId;
+                    db.tblWishLists.Add(objWishList);
+                    db.SaveChanges();
+                    objData["success"] = 1;
+                    objData["message"] = "Product Added to WishList Successfully";
+                }
+            }
+            catch (Exception Ex)
+            {
+                objData["error"] = 2;
+                objData["message"] = Ex.Message.ToString();
+            }
+            return Json(objData, JsonRequestBehavior.AllowGet);
+        }
+        [HttpGet]
+        public JsonResult FetchWishListById()
+        {
+            List<WishList> objVendorModel = new List<WishList>();
+            using (var db = new TapsEntities())
+            {
+                Guid UserId = db.aspnet_Users.Where(x => x.UserName == User.Identity.Name).FirstOrDefault().UserId;
+                objVendorModel = db.tblWishLists.Where(x => x.idUser == UserId).Select(x =>
+                      new WishList()
+                      {
+                          id = x.id,
+                          Condition = x.Condition,
+                          CreatedDate = x.CreatedDate,
+                          ComponentName = x.tblComponentCategoryMgmt.Name,
+                          MakeName = x.tblModelMgmt.tblMakeMgmt.Make,
+                          MakeModel = x.tblModelMgmt.Name,
+                      }
+                ).ToList();
+                return Json(objVendorModel, JsonRequestBehavior.AllowGet);
+            }
+        }
+        public JsonResult DeleteWishListItem(int id)
+        {
+            Dictionary<string, Object> objData = new Dictionary<string, Object>();
+            try
+            {
+                using (var db = new TapsEntities())
+                {
+                    Guid UserId = db.aspnet_Users.Where(x => x.UserName == User.Identity.Name).FirstOrDefault().UserId;
+                    var WhishList = db.tblWishLists.Where(x => x.id == id && x.idUser == UserId).FirstOrDefault();
+                    if (WhishList != null)
+                    {
+                        db.Entry(WhishList).State = System.Data.Entity.EntityState.Deleted;
+                        db.SaveChanges();
+                    }
+
+                    objData["success"] = 1;
+                }
+            }
+            catch (Exception Ex)
+            {
+                objData["error"] = 2;
+                objData["message"] = Ex.Message.ToString();
+            }
+            return Json(objData, JsonRequestBehavior.AllowGet);
+        }
+        public JsonResult SendOffer(tblWishListOffer objWishListOffer)
+        {
+            Dictionary<string, Object> objData = new Dictionary<string, Object>();
+            try
+            {
+                using (var db = new TapsEntities())
+                {
+                    Guid UserId = db.aspnet_Users.Where(x => x.UserName == User.Identity.Name).FirstOrDefault().UserId;
+                    objWishListOffer.idVendor = db.tblVendors.Where(x => x.idUser == UserId).FirstOrDefault().id;
+                    db.tblWishListOffers.Add(objWishListOffer);
+                    db.SaveChanges();
+                    objData["success"] = 1;
+                    objData["message"] = "Product Added to WishList Successfully";
+                }
+            }
+            catch (Exception Ex)
+            {
+                objData["error"] = 2;
+                objData["message"] = Ex.Message.ToString();
+            }
+            return Json(objData, JsonRequestBehavior.AllowGet);
+        }
+        public List<ProductMgmtList> FilterProduct(string Condition,int idModel,int idComponent)
+        {
+            List<ProductMgmtList> objModel = new List<ProductMgmtList>();
+            List<ProductMgmtList> objModel1 = new List<ProductMgmtList>();
+            using (var db = new TapsEntities())
+            {
+              
+                    objModel = db.tblProductMgmts.AsQueryable().Where(x => x.Condition == Condition && x.idComponent == idComponent).Select(x => new ProductMgmtList()
+                    {
+                        id = x.id,
+                        Name = x.Name,
+                    }).ToList();
+
+                    if (objModel.Count > 0)
+                    {
+                        objModel1 = db.tblProductVehicles.AsEnumerable().Where(x => x.idMakeModel == idModel).Join(objModel, x => x.idProduct, y => y.id, (x, y) => new ProductMgmtList()
+                        {
+
+                            id = y.id,
+                            Name = y.Name
+                        }).Distinct().ToList();
+                    }
+                
+            }
+            return objModel1;
+        }
+
+    }
+}
