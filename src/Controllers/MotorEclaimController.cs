@@ -1,11 +1,8 @@
 namespace Taps5.Controllers
 {
     using System.Web.Mvc;
-    using TapsDataAccess.Model;
     using Taps5.Models.Lookup;
     using Taps5.Models;
-    using TapsDataAccess.CommonClass;
-    using EasyEmailForMandrill;
     using System.Web.Security;
 
     /// <summary>

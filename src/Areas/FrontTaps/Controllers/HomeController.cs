@@ -3,10 +3,6 @@ using System.Data.SqlClient;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Script.Serialization;
-using TapsDataAccess.Model;
-using DevExpress.Data;
-using DevExpress.Data.Linq;
-using DevExpress.Data.Linq.Helpers;
 
 namespace Taps5.Areas.FrontTaps.Controllers
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
-using TapsDataAccess.Model;
 
 namespace Taps5.Areas.FrontTaps.Models.Lookup
 {

@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="Taps5.MvcApplication" Language="C#" %>

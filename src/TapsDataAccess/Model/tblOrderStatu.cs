@@ -1,0 +1,13 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace TapsDataAccess.Model
+{
+    public class tblOrderStatu
+    {
+        [Key]
+        public int id { get; set; }
+        public string OrderStatus { get; set; }
+    }
+}

@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
+
+namespace Taps5.Tests
+{
+    /// <summary>A browser-like client of the started site: keeps its cookies, does not follow redirects.</summary>
+    public class Site
+    {
+        public static readonly string BaseUrl = (Environment.GetEnvironmentVariable("TAPS_URL") ?? "http://127.0.0.1:8080").TrimEnd('/');
+        readonly HttpClient client;
+
+        public Site()
+        {
+            client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = false }) { Timeout = TimeSpan.FromMinutes(5) };
+        }
+
+        public HttpResponseMessage Get(string path)
+        {
+            return client.GetAsync(BaseUrl + path).Result;
+        }
+
+        public string GetText(string path)
+        {
+            return Get(path).Content.ReadAsStringAsync().Result;
+        }
+
+        public HttpResponseMessage Post(string path, params string[] fields)
+        {
+            var form = new List<KeyValuePair<string, string>>();
+            for (int i = 0; i + 1 < fields.Length; i += 2)
+                form.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
+            return client.PostAsync(BaseUrl + path, new FormUrlEncodedContent(form)).Result;
+        }
+
+        public HttpResponseMessage Upload(string path, string field, string fileName, byte[] data, params string[] fields)
+        {
+            var form = new MultipartFormDataContent();
+            for (int i = 0; i + 1 < fields.Length; i += 2)
+                form.Add(new StringContent(fields[i + 1]), fields[i]);
+            form.Add(new ByteArrayContent(data), field, fileName);
+            return client.PostAsync(BaseUrl + path, form).Result;
+        }
+
+        /// <summary>Posts the form fields and reads the JSON answer.</summary>
+        public JToken Json(string path, params string[] fields)
+        {
+            var text = Post(path, fields).Content.ReadAsStringAsync().Result;
+            return JToken.Parse(text);
+        }
+    }
+}
