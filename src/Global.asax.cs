@@ -1,5 +1,7 @@
+using System.Data.Entity;
 using System.Web.Mvc;
 using System.Web.Routing;
+using TapsDataAccess.Model;
 
 namespace Taps5
 {
@@ -7,6 +9,7 @@ namespace Taps5
     {
         protected void Application_Start()
         {
+            Database.SetInitializer<TapsEntities>(null);
             AreaRegistration.RegisterAllAreas();
             RouteTable.Routes.IgnoreRoute("{resource}.axd/{*pathInfo}");
             RouteTable.Routes.MapRoute(

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Microsoft.AspNet.Identity;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using Microsoft.AspNet.Identity.Owin;
-using Microsoft.Owin.Security;
 using Taps5.Models;
 using System.Data.Entity;
 using System.Configuration;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web.Mvc;
 using TapsDataAccess.Model;
-using TapsDataAccess.DAL;
 using Taps5.Models;
 using System.Net.Mail;
 using Taps5.Areas.FrontTaps.Models.Lookup;

@@ -6,7 +6,7 @@ using System.Web.Mvc;
 using TapsDataAccess.Model;
 using System.Web.Security;
 using Taps5.Models;
-using System.Data.SqlClient;
+using System.Data.SQLite;
 using System.Web.Configuration;
 using System.Data;
 using System.Web.Script.Serialization;
@@ -31,12 +31,12 @@ namespace Taps5.Controllers
 
         public JsonResult getAllRoles()
         {
-            SqlConnection con = new SqlConnection(WebConfigurationManager.ConnectionStrings["TapsString"].ConnectionString);
+            SQLiteConnection con = new SQLiteConnection(WebConfigurationManager.ConnectionStrings["TapsString"].ConnectionString);
 
             String query = String.Empty;
             Dictionary<string, object> iDic = new Dictionary<string, object>();
 
-            SqlCommand cmd = con.CreateCommand();
+            SQLiteCommand cmd = con.CreateCommand();
             query = query + "SELECT RoleName,Description,RoleId FROM aspnet_Roles";
 
             if (query != String.Empty)

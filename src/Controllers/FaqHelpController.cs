@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Web.Mvc;
-using TapsDataAccess.Infrastructure;
 using Taps5.Models.Lookup;
 using System;
 using Taps5.Helpers;
-using TapsDataAccess.Controllers;
 using System.Linq;
 using TapsDataAccess.Model;
 

@@ -11,8 +11,6 @@ namespace Taps5.Controllers
     using Taps5.Models;
     using TapsDataAccess.Model;
     using System.Web.Security;
-    using Taps5.CustomClasses.SessionState;
-    using TapsDataAccess.CommonClass;
    
    
     using EasyEmailForMandrill;

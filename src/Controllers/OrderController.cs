@@ -4,7 +4,6 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 
-using Taps5.Areas.AdminTaps.Models;
 using Taps5.Areas.FrontTaps.Models.Lookup;
 
 using Taps5.Models.Lookup;

@@ -9,15 +9,12 @@ using System.Data.SqlClient;
 using System.Web.Mvc;
 
 using TapsDataAccess.Model;
-using Taps5.Areas.AdminTaps.Models;
 
 using Taps5.Areas.FrontTaps.Models.Lookup;
 
-using Taps5.Common;
 using System.Web.Configuration;
 
 using DevExpress.XtraReports.UI;
-using Taps5.Report;
 using EasyEmailForMandrill;
 
 using Taps5.Models.Lookup;

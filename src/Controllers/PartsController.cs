@@ -4,9 +4,7 @@ using System.Web;
 using System.Web.Mvc;
 
 
-using Taps5.Areas.AdminTaps.Models;
 using Taps5.Areas.FrontTaps.Models.Lookup;
-using Taps5.Common;
 using System.Net.Mail;
 using TapsDataAccess.Model;
 

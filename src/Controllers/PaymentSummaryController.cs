@@ -5,8 +5,6 @@ using System.Web;
 using System.Web.Mvc;
 using TapsDataAccess.Model;
 using Taps5.Areas.FrontTaps.Models.Lookup;
-using Taps5.Models.IPNModel;
-using Taps5.Models.PaymentModel;
 
 namespace Taps5.Controllers
 {

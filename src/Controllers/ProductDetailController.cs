@@ -5,9 +5,7 @@ using System.Web;
 using System.Web.Mvc;
 using TapsDataAccess.Model;
 using Taps5.Models;
-using Taps5.Models.IPNModel;
 using Taps5.Models.Lookup;
-using Taps5.Models.PaymentModel;
 using System.Data.Entity;
 
 namespace Taps5.Controllers

@@ -2,7 +2,7 @@ using System;
 using System.Web;
 using TapsDataAccess.Model;
 using System.Data;
-using System.Data.SqlClient;
+using System.Data.SQLite;
 using System.Web.Configuration;
 
 namespace Taps5.Models
@@ -16,13 +16,13 @@ namespace Taps5.Models
 
             try
             {
-                SqlConnection conn = new SqlConnection(WebConfigurationManager.ConnectionStrings["TapsString"].ConnectionString);
-                SqlCommand cmd = new SqlCommand();
+                SQLiteConnection conn = new SQLiteConnection(WebConfigurationManager.ConnectionStrings["TapsString"].ConnectionString);
+                SQLiteCommand cmd = new SQLiteCommand();
                 cmd.Connection = conn;
                 cmd.CommandTimeout = 9099999;
                 cmd.CommandText = str;
 
-                SqlDataAdapter adapter = new SqlDataAdapter();
+                SQLiteDataAdapter adapter = new SQLiteDataAdapter();
                 adapter.SelectCommand = cmd;
                 adapter.Fill(dt);
                 return dt;

@@ -45,6 +45,23 @@ namespace Taps5.Tests
             return client.PostAsync(BaseUrl + path, form).Result;
         }
 
+        /// <summary>
+        /// Registers a new user through the storefront, gives it the role (created when missing) through the back
+        /// office, signs it in and returns its user name.
+        /// </summary>
+        public string SignInAs(string role, string vendorCode = null)
+        {
+            string user = "u" + Guid.NewGuid().ToString("N").Substring(0, 12) + "@taps.test";
+            Post("/Account/RegisterUser", "Email", user, "Password", "Secret#123", "Email1", user, "Email2", "");
+            if (role != null)
+            {
+                Post("/FrontTaps/Admin/CreateRoleList", "RoleName", role, "Description", role);
+                Post("/FrontTaps/Admin/AddUserInRole", "userName", user, "roleName", role, "VendorCode", vendorCode ?? user);
+            }
+            Post("/Account/Login", "Email", user, "Password", "Secret#123", "returnUrl", "/Parts/Parts");
+            return user;
+        }
+
         /// <summary>Posts the form fields and reads the JSON answer.</summary>
         public JToken Json(string path, params string[] fields)
         {

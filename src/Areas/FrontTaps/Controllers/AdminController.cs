@@ -2,7 +2,7 @@ namespace Taps5.Areas.FrontTaps.Controllers {
     using System;
     using System.Collections.Generic;
     using System.Data;
-    using System.Data.SqlClient;
+    using System.Data.SQLite;
     using System.Linq;
     using System.Web;
     using System.Web.Configuration;
@@ -26,12 +26,12 @@ namespace Taps5.Areas.FrontTaps.Controllers {
         }
 
         public JsonResult getAllRoles() {
-            SqlConnection sqlconn = new SqlConnection(WebConfigurationManager.ConnectionStrings["TapsString"].ConnectionString);
+            SQLiteConnection sqlconn = new SQLiteConnection(WebConfigurationManager.ConnectionStrings["TapsString"].ConnectionString);
             string strsql = string.Empty;
             Dictionary<string, object> tmpRoles = new Dictionary<string, object>();
             // scope
             {
-                SqlCommand sqlcmd = sqlconn.CreateCommand();
+                SQLiteCommand sqlcmd = sqlconn.CreateCommand();
 
                 strsql = "SELECT RoleName,Description,RoleId FROM aspnet_Roles";
 
@@ -66,8 +66,8 @@ namespace Taps5.Areas.FrontTaps.Controllers {
 
             Dictionary<string, object> tmpRoles = new Dictionary<string, object>();
             try {
-                SqlConnection sqlconn = new SqlConnection(System.Web.Configuration.WebConfigurationManager.ConnectionStrings["TapsString"].ConnectionString);
-                SqlCommand sqlcmd = sqlconn.CreateCommand();
+                SQLiteConnection sqlconn = new SQLiteConnection(System.Web.Configuration.WebConfigurationManager.ConnectionStrings["TapsString"].ConnectionString);
+                SQLiteCommand sqlcmd = sqlconn.CreateCommand();
                 if (o.RoleId == Guid.Empty) {
                     if (!Roles.RoleExists(o.RoleName)) {
                         Roles.CreateRole(o.RoleName);

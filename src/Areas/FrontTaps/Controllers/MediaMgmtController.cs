@@ -6,10 +6,8 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using TapsDataAccess.Model;
-using Taps5.Models.Auth;
 using Taps5.Models.Lookup;
 using System.Data.Entity;
-using Taps5.Models.Utils;
 using System.IO;
 
 #endregion

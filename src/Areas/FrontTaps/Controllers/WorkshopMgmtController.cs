@@ -8,7 +8,7 @@ using System.Web;
 using System.Web.Mvc;
 using TapsDataAccess.Model;
 using Newtonsoft.Json;
-using Taps5.Areas.FrontTaps.Models.Lookup.Address;
+using static Taps5.Areas.FrontTaps.Models.Lookup.Address;
 using Taps5.Areas.FrontTaps.Models.Lookup;
 
 namespace Taps5.Areas.FrontTaps.Controllers

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Web.Mvc;
 using System.Web.Security;
 using EasyEmailForMandrill;
+using Constants = EasyEmailForMandrill.Constants;
 using TapsDataAccess.Model;
 using Taps5.Areas.TapsAdmin.Models;
 

@@ -6,11 +6,8 @@ using System.Web.Mvc;
 using Taps5.Models;
 using System.Web.Security;
 using Taps5.Areas.TapsAdmin.Models;
-using TapsDataAccess.Repository;
 using TapsDataAccess.Model;
-using Microsoft.AspNet.Identity.Owin;
 using System.Globalization;
-using TapsDataAccess.Repository.PaymentsReports;
 
 namespace Taps5.Areas.TapsAdmin.Controllers
 {

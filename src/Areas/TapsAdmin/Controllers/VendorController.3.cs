@@ -1,14 +1,9 @@
-using DevExpress.Data.Filtering;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
-using TapsDataAccess.Repository;
 using TapsDataAccess.Model;
-using DevExpress.Printing.Core;
-using DevExpress.XtraPrinting;
-using DevExpress.Utils.Menu;
 using System.Drawing.Printing;
 using System.Web.UI;
 using System.Data;
@@ -17,13 +12,12 @@ using DevExpress.Web.Mvc;
 using System.Data.Entity;
 using Newtonsoft.Json;
 using System.Data.SqlClient;
-using Taps5.Attributes;
 using OfficeOpenXml;
 
 namespace Taps5.Areas.TapsAdmin.Controllers
 {
     [Authorize(Roles="Vendor")]    
-    public class VendorController : Controller
+    public partial class VendorController : Controller
     {
         #region Sales Graph Data
         [HttpGet]

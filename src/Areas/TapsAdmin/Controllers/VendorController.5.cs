@@ -10,7 +10,6 @@ using TapsDataAccess.Model;
 using Taps5.Models.Lookup;
 using Taps5.Models;
 using Taps5.Helpers;
-using Taps5.ViewModels;
 
 namespace Taps5.Areas.TapsAdmin.Controllers
 {

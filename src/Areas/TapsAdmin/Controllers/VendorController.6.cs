@@ -10,7 +10,6 @@ using System.Web.Mvc;
 using System.Web.Routing;
 using System.Web.Security;
 using TapsDataAccess.Model;
-using Taps5.CommonMethods.Common;
 using Taps5.Models;
 using System.Web.Mvc.Ajax;
 using Taps5.Areas.TapsAdmin.Models;

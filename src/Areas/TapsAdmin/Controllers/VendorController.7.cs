@@ -5,20 +5,17 @@ using System.Linq; using System.Linq.Expressions;
 using System.Web;
 using System.Web.Mvc;
 using Taps5.Models; using Taps5.Areas.TapsAdmin.Models;
-using Taps5.Areas.TapsAdmin.Models.Classes; using Taps5.Core;
+using Taps5.Areas.TapsAdmin.Models.Classes;
 using TapsDataAccess.Model;
-using Helpers;
-using Vereyon.Web;
-using System.Security.Claims; using Microsoft.AspNet.Identity;
-using Microsoft.Owin.Security; using OfficeOpenXml;
+using System.Security.Claims;
+using OfficeOpenXml;
 using Taps5.Models.Lookup;
 using Newtonsoft.Json;
-using Core; using System.Configuration;
+using System.Configuration;
 using System.Dynamic;
 using System.Web.Script.Serialization;
 using System.Net;
 using System.Data;
-using Taps5.Models.Output;
 #endregion
 
 namespace Taps5.Areas.TapsAdmin.Controllers

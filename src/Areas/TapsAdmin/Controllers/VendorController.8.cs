@@ -10,23 +10,17 @@ using System.Data.SqlClient;
 using System.Data;
 using Taps5.Models;
 using Taps5.Models.Lookup;
-using EasyEmail.Mandrill;
 using Taps5.Helpers;
 
 using System.Web.Security;
-using Taps5.Areas.TapsAdmin.Handlers;
 using DevExpress.Web.Mvc;
 using Newtonsoft.Json;
-using Taps5.Common;
 using System.Net.Mail;
-using EmailHandler;
 using OfficeOpenXml;
 using DevExpress.XtraReports.UI;
-using DevExpress.XtraPrinting;
 using System.Data.Entity.Validation;
 using Taps5.Areas.TapsAdmin.Models;
 
-using DevExpress.Web.Mvc.Rendering;
 
 
 namespace Taps5.Areas.TapsAdmin.Controllers
@@ -287,7 +281,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
 
                                                 if (colIndex > 14)
                                                 {
-                                                    ColumnNameList objcolumn = new Models.Lookup.ColumnNameList();
+                                                    ColumnNameList objcolumn = new ColumnNameList();
                                                     objcolumn.ColumnName = globalempsheet.Cells[rowIndex, colIndex].Value.ToString();
                                                     lstcolumn.Add(objcolumn);
                                                 }

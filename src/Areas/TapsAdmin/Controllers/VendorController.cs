@@ -16,7 +16,7 @@ using Taps5.Areas.TapsAdmin.Models;
 namespace Taps5.Areas.TapsAdmin.Controllers
 {
     [Authorize(Roles = "Vendor")]
-    public class VendorController : Controller
+    public partial class VendorController : Controller
     {
 
         /// <summary>

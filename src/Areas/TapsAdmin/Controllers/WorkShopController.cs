@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Web.Mvc;
-using DevExpress.Data.Filtering;
 using DevExpress.Web.Mvc;
 using Taps5.Areas.TapsAdmin.Models.Lookup;
 using TapsDataAccess.Model;

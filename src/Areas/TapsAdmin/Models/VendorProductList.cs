@@ -49,5 +49,6 @@ namespace Taps5.Areas.TapsAdmin.Models
         public Nullable<DateTime> ModifiedDate { get; set; }
         public int no { get; set; }
         public int YearName { get; set; }
+        public string Year { get; set; }
     }
 }

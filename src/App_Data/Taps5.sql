@@ -1,0 +1,619 @@
+-- The Taps database: every table of the data layer and the controllers' SQL, and the reference rows that jobs read.
+-- start.sh creates App_Data/Taps5.db from this script when the file is missing.
+
+CREATE TABLE aspnet_Applications (
+    ApplicationId uniqueidentifier NOT NULL PRIMARY KEY,
+    ApplicationName nvarchar(256) NOT NULL COLLATE NOCASE,
+    LoweredApplicationName nvarchar(256) NOT NULL UNIQUE
+);
+
+CREATE TABLE aspnet_Users (
+    UserId uniqueidentifier NOT NULL PRIMARY KEY,
+    ApplicationId uniqueidentifier NOT NULL,
+    UserName nvarchar(256) NOT NULL COLLATE NOCASE,
+    LoweredUserName nvarchar(256) NOT NULL,
+    IsAnonymous bit NOT NULL DEFAULT 0,
+    LastActivityDate datetime NOT NULL,
+    UNIQUE (ApplicationId, LoweredUserName),
+    FOREIGN KEY (ApplicationId) REFERENCES aspnet_Applications(ApplicationId)
+);
+
+CREATE TABLE aspnet_Membership (
+    UserId uniqueidentifier NOT NULL PRIMARY KEY,
+    ApplicationId uniqueidentifier NOT NULL,
+    Password nvarchar(128) NOT NULL,
+    PasswordFormat INTEGER NOT NULL DEFAULT 1,
+    PasswordSalt nvarchar(128) NOT NULL,
+    Email nvarchar(256) COLLATE NOCASE,
+    LoweredEmail nvarchar(256),
+    PasswordQuestion nvarchar(256),
+    IsApproved bit NOT NULL,
+    IsLockedOut bit NOT NULL DEFAULT 0,
+    CreateDate datetime NOT NULL,
+    LastLoginDate datetime NOT NULL,
+    LastPasswordChangedDate datetime NOT NULL,
+    Comment TEXT,
+    FOREIGN KEY (UserId) REFERENCES aspnet_Users(UserId),
+    FOREIGN KEY (ApplicationId) REFERENCES aspnet_Applications(ApplicationId)
+);
+
+CREATE TABLE aspnet_Roles (
+    RoleId uniqueidentifier NOT NULL PRIMARY KEY,
+    ApplicationId uniqueidentifier NOT NULL,
+    RoleName nvarchar(256) NOT NULL COLLATE NOCASE,
+    LoweredRoleName nvarchar(256) NOT NULL,
+    Description nvarchar(256),
+    UNIQUE (ApplicationId, LoweredRoleName),
+    FOREIGN KEY (ApplicationId) REFERENCES aspnet_Applications(ApplicationId)
+);
+
+CREATE TABLE aspnet_UsersInRoles (
+    UserId uniqueidentifier NOT NULL,
+    RoleId uniqueidentifier NOT NULL,
+    PRIMARY KEY (UserId, RoleId),
+    FOREIGN KEY (UserId) REFERENCES aspnet_Users(UserId),
+    FOREIGN KEY (RoleId) REFERENCES aspnet_Roles(RoleId)
+);
+
+CREATE TABLE tblCategoryMgmt (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    Name nvarchar(100)
+);
+CREATE TABLE tblComponentCategoryMgmt (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    idParent INTEGER,
+    idCategory INTEGER NOT NULL,
+    Name nvarchar(200),
+    Seq INTEGER,
+    FOREIGN KEY (idCategory) REFERENCES tblCategoryMgmt(id)
+);
+CREATE TABLE tblUpdation (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    TableName nvarchar(100),
+    UpdatedDateTime datetime
+);
+CREATE TABLE tblYearMgmt (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    Year nvarchar(10)
+);
+CREATE TABLE tblMakeMgmt (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    Make nvarchar(100),
+    CreatedBy nvarchar(256),
+    CreatedDate datetime,
+    idYearFrom INTEGER,
+    idYearTo INTEGER,
+    FOREIGN KEY (idYearFrom) REFERENCES tblYearMgmt(id),
+    FOREIGN KEY (idYearTo) REFERENCES tblYearMgmt(id)
+);
+CREATE TABLE tblModelMgmt (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    idMake INTEGER NOT NULL,
+    Name nvarchar(100),
+    Seq INTEGER,
+    CreatedBy nvarchar(256),
+    CreatedDate datetime,
+    FOREIGN KEY (idMake) REFERENCES tblMakeMgmt(id)
+);
+CREATE TABLE tblTrimMgmt (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    Trim nvarchar(100),
+    CreatedBy nvarchar(256),
+    CreatedDate datetime,
+    ModifiedBy nvarchar(256),
+    ModifiedDate datetime
+);
+CREATE TABLE tblEngine (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    Name nvarchar(100),
+    CreatedBy nvarchar(256),
+    CreatedDate datetime,
+    ModifiedBy nvarchar(256),
+    ModifiedDate datetime
+);
+CREATE TABLE tblTransmission (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    Name nvarchar(100),
+    CreatedBy nvarchar(256),
+    CreatedDate datetime
+);
+CREATE TABLE tblModelTrimMgmt (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    idModel INTEGER NOT NULL,
+    idTrim INTEGER NOT NULL,
+    FOREIGN KEY (idModel) REFERENCES tblModelMgmt(id),
+    FOREIGN KEY (idTrim) REFERENCES tblTrimMgmt(id)
+);
+CREATE TABLE tblModelTrimEngineTransmission (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    idModel INTEGER NOT NULL,
+    idTrim INTEGER NOT NULL,
+    idEngine INTEGER NOT NULL,
+    idTransmission INTEGER NOT NULL,
+    FOREIGN KEY (idModel) REFERENCES tblModelMgmt(id),
+    FOREIGN KEY (idTrim) REFERENCES tblTrimMgmt(id),
+    FOREIGN KEY (idEngine) REFERENCES tblEngine(id),
+    FOREIGN KEY (idTransmission) REFERENCES tblTransmission(id)
+);
+CREATE TABLE tblModelTrimEngineTransmissionYear (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    idModel INTEGER NOT NULL,
+    idTrim INTEGER NOT NULL,
+    idEngine INTEGER NOT NULL,
+    idTransmission INTEGER NOT NULL,
+    idYear INTEGER NOT NULL,
+    idModelTrimTransmission INTEGER,
+    FOREIGN KEY (idModel) REFERENCES tblModelMgmt(id),
+    FOREIGN KEY (idTrim) REFERENCES tblTrimMgmt(id),
+    FOREIGN KEY (idEngine) REFERENCES tblEngine(id),
+    FOREIGN KEY (idTransmission) REFERENCES tblTransmission(id),
+    FOREIGN KEY (idYear) REFERENCES tblYearMgmt(id),
+    FOREIGN KEY (idModelTrimTransmission) REFERENCES tblModelTrimEngineTransmission(id)
+);
+CREATE TABLE tblMediaMgmt (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    FileName nvarchar(260),
+    Name nvarchar(260),
+    Author nvarchar(256),
+    Description TEXT,
+    Caption nvarchar(500),
+    AltText INTEGER
+);
+CREATE TABLE tblProductMgmt (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    idComponent INTEGER NOT NULL,
+    idVendor INTEGER,
+    Name nvarchar(500),
+    Description TEXT,
+    ImageUrl nvarchar(500),
+    SKU nvarchar(100),
+    SKUImageUrl nvarchar(500),
+    RegularPrice decimal(18,2) NOT NULL,
+    SalePrice decimal(18,2) NOT NULL,
+    MaxPrice decimal(18,2),
+    MinPrice decimal(18,2),
+    AvgPrice decimal(18,2),
+    MovingAvgPrice decimal(18,2),
+    DeliveryPrice decimal(18,2),
+    SalePriceDateFrom datetime,
+    SalePriceDateTo datetime,
+    ManageStock bit,
+    StockQty INTEGER,
+    StockStatus INTEGER,
+    Warranty INTEGER,
+    Condition nvarchar(50),
+    AllowBackOrder bit,
+    SoldIndividually bit,
+    Weight decimal(18,2),
+    VolumeL decimal(18,2),
+    VolumeW decimal(18,2),
+    VolumeH decimal(18,2),
+    IsPosted bit,
+    IsDeleted bit DEFAULT 0,
+    CreatedBy nvarchar(256),
+    CreatedDate datetime,
+    ModifiedBy nvarchar(256),
+    ModifiedDate datetime,
+    FOREIGN KEY (idComponent) REFERENCES tblComponentCategoryMgmt(id),
+    FOREIGN KEY (idVendor) REFERENCES tblVendor(id)
+);
+CREATE TABLE tblProductVehicle (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    idProduct INTEGER,
+    idMake INTEGER,
+    idMakeModel INTEGER,
+    idModelTrimTransmission INTEGER,
+    idModelYear INTEGER,
+    FOREIGN KEY (idProduct) REFERENCES tblProductMgmt(id),
+    FOREIGN KEY (idMake) REFERENCES tblMakeMgmt(id),
+    FOREIGN KEY (idMakeModel) REFERENCES tblModelMgmt(id),
+    FOREIGN KEY (idModelTrimTransmission) REFERENCES tblModelTrimEngineTransmission(id),
+    FOREIGN KEY (idModelYear) REFERENCES tblYearMgmt(id)
+);
+CREATE TABLE tblProductImage (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    idProduct INTEGER NOT NULL,
+    idMedia INTEGER NOT NULL,
+    FOREIGN KEY (idProduct) REFERENCES tblProductMgmt(id),
+    FOREIGN KEY (idMedia) REFERENCES tblMediaMgmt(id)
+);
+CREATE TABLE tblProductMetaMgmt (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    idProduct INTEGER NOT NULL,
+    MetaKey nvarchar(200),
+    MetaValue TEXT,
+    FOREIGN KEY (idProduct) REFERENCES tblProductMgmt(id)
+);
+CREATE TABLE tblUserReview (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    idProduct INTEGER NOT NULL,
+    idUser uniqueidentifier NOT NULL,
+    Review TEXT,
+    Rate nvarchar(10),
+    CreatedDate datetime,
+    FOREIGN KEY (idProduct) REFERENCES tblProductMgmt(id),
+    FOREIGN KEY (idUser) REFERENCES aspnet_Users(UserId)
+);
+CREATE TABLE tblRecommendedVehicle (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    idVendor INTEGER NOT NULL,
+    Make nvarchar(100),
+    Model nvarchar(100),
+    Trim nvarchar(100),
+    FromYear nvarchar(10),
+    ToYear nvarchar(10),
+    Remark TEXT,
+    Flag bit NOT NULL DEFAULT 0,
+    FOREIGN KEY (idVendor) REFERENCES tblVendor(id)
+);
+CREATE TABLE tblRecommendedComponent (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    idVendor INTEGER NOT NULL,
+    ComponentName nvarchar(200),
+    Remark TEXT,
+    Flag bit NOT NULL DEFAULT 0,
+    FOREIGN KEY (idVendor) REFERENCES tblVendor(id)
+);
+INSERT INTO tblCategoryMgmt (id, Name) VALUES
+    (1, 'Body Group'),
+    (2, 'Electrical Group'),
+    (3, 'Engine, Fuel Group'),
+    (4, 'Power Train, Chassis Group');
+INSERT INTO tblComponentCategoryMgmt (idCategory, Name, Seq) VALUES
+    (1, 'Bumper', 1),
+    (1, 'Door Mirror', 2),
+    (1, 'Bonnet', 3),
+    (2, 'Alternator', 1),
+    (2, 'Starter Motor', 2),
+    (2, 'Head Lamp', 3),
+    (3, 'Fuel Pump', 1),
+    (3, 'Radiator', 2),
+    (3, 'Engine Mounting', 3),
+    (4, 'Gearbox', 1),
+    (4, 'Drive Shaft', 2),
+    (4, 'Shock Absorber', 3);
+INSERT INTO tblUpdation (TableName, UpdatedDateTime) VALUES ('tblComponentCategoryMgmt', '2024-01-01 00:00:00');
+
+CREATE TABLE tblCountryMgmt (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    Country nvarchar(100)
+);
+CREATE TABLE tblCountryStateMgmt (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    idCountry INTEGER NOT NULL,
+    Name nvarchar(100),
+    ShortName nvarchar(50),
+    Seq INTEGER,
+    FOREIGN KEY (idCountry) REFERENCES tblCountryMgmt(id)
+);
+CREATE TABLE tblStateCityMgmt (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    idState INTEGER NOT NULL,
+    Name nvarchar(100),
+    ShortName nvarchar(50),
+    Seq INTEGER,
+    FOREIGN KEY (idState) REFERENCES tblCountryStateMgmt(id)
+);
+CREATE TABLE tblWorkshopMgmt (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    Name nvarchar(200),
+    PersonInCharge nvarchar(200),
+    Address nvarchar(500),
+    CompanyNumber nvarchar(100),
+    ContactNumber nvarchar(50),
+    Email nvarchar(200),
+    ImageUrl nvarchar(500),
+    idCountry INTEGER,
+    idState INTEGER,
+    idCity INTEGER,
+    Verified bit,
+    FOREIGN KEY (idCountry) REFERENCES tblCountryMgmt(id),
+    FOREIGN KEY (idState) REFERENCES tblCountryStateMgmt(id),
+    FOREIGN KEY (idCity) REFERENCES tblStateCityMgmt(id)
+);
+CREATE TABLE tblGoogleMapAddress (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    idAuthorizeWorkshop INTEGER NOT NULL,
+    Latitude float,
+    Longitude float,
+    Address nvarchar(500),
+    Title nvarchar(200),
+    FOREIGN KEY (idAuthorizeWorkshop) REFERENCES tblWorkshopMgmt(id)
+);
+CREATE TABLE tblDeliveryAddress (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    idUser uniqueidentifier NOT NULL,
+    Name nvarchar(200),
+    ContactNo nvarchar(50),
+    idState INTEGER NOT NULL,
+    idCity INTEGER NOT NULL,
+    Address nvarchar(500),
+    FOREIGN KEY (idUser) REFERENCES aspnet_Users(UserId),
+    FOREIGN KEY (idState) REFERENCES tblCountryStateMgmt(id),
+    FOREIGN KEY (idCity) REFERENCES tblStateCityMgmt(id)
+);
+CREATE TABLE tblPageMgmt (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    Title nvarchar(200),
+    Parent INTEGER,
+    Description TEXT,
+    PageType nvarchar(50),
+    pageImageUrl nvarchar(500),
+    Slug nvarchar(200)
+);
+CREATE TABLE tblPageMetaMgmt (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    idPage INTEGER NOT NULL,
+    MetaKey nvarchar(200),
+    MetaValue TEXT,
+    FOREIGN KEY (idPage) REFERENCES tblPageMgmt(id)
+);
+CREATE TABLE tblMenuMgmt (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    MenuLabel nvarchar(200)
+);
+CREATE TABLE tblMenuStructure (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    idMenu INTEGER NOT NULL,
+    idPage INTEGER NOT NULL,
+    idParent INTEGER,
+    Depth INTEGER NOT NULL,
+    LeftNumber INTEGER,
+    RightNumber INTEGER,
+    NavigationLabel nvarchar(200),
+    TitleAttribute nvarchar(200),
+    FOREIGN KEY (idMenu) REFERENCES tblMenuMgmt(id),
+    FOREIGN KEY (idPage) REFERENCES tblPageMgmt(id)
+);
+CREATE TABLE tblMenuMetaMgmt (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    idMenu INTEGER NOT NULL,
+    MetaKey nvarchar(200),
+    MetaValue TEXT,
+    FOREIGN KEY (idMenu) REFERENCES tblMenuMgmt(id)
+);
+CREATE TABLE tblBanner (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    Name nvarchar(200)
+);
+
+CREATE TABLE tblBannerMgmt (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    BannerId INTEGER NOT NULL,
+    ImageUrl nvarchar(500),
+    alt nvarchar(200),
+    UrlLink nvarchar(500),
+    Description TEXT,
+    FOREIGN KEY (BannerId) REFERENCES tblBanner(id)
+);
+CREATE TABLE tblBannerMetaMgmt (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    idBanner INTEGER NOT NULL,
+    MetaKey nvarchar(200),
+    MetaValue TEXT,
+    FOREIGN KEY (idBanner) REFERENCES tblBannerMgmt(id)
+);
+CREATE TABLE tblFaqHelp (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    Type nvarchar(200),
+    Description TEXT,
+    Seq INTEGER
+);
+CREATE TABLE tblBlacklistedVehicle (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    EngineNo nvarchar(100),
+    RegistrationNo nvarchar(50),
+    ChassisNo nvarchar(100),
+    DateofLoss datetime,
+    Remarks nvarchar(500)
+);
+CREATE TABLE tblAuthorizedCompany (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    FullName nvarchar(200)
+);
+INSERT INTO tblCountryMgmt (id, Country) VALUES (10, 'Malaysia');
+INSERT INTO tblCountryStateMgmt (id, idCountry, Name) VALUES (1, 10, 'Selangor'), (2, 10, 'Kuala Lumpur'), (3, 10, 'Penang'), (4, 10, 'Johor');
+INSERT INTO tblStateCityMgmt (id, idState, Name) VALUES (1, 1, 'Shah Alam'), (2, 1, 'Petaling Jaya'), (3, 2, 'Kuala Lumpur'), (4, 3, 'George Town'), (5, 4, 'Johor Bahru');
+
+CREATE TABLE tblOrderStatu (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderStatus nvarchar(100)
+);
+CREATE TABLE tblBillingAddress (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    idState INTEGER,
+    idCountry INTEGER,
+    FOREIGN KEY (idState) REFERENCES tblCountryStateMgmt(id),
+    FOREIGN KEY (idCountry) REFERENCES tblCountryMgmt(id)
+);
+CREATE TABLE tblUserInformation (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    idUser uniqueidentifier,
+    FOREIGN KEY (idUser) REFERENCES aspnet_Users(UserId)
+);
+CREATE TABLE tblVendor (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    idUser uniqueidentifier NOT NULL,
+    Password nvarchar(128),
+    VendorCode nvarchar(50),
+    CompanyName nvarchar(200),
+    RegistrationNo nvarchar(100),
+    BillingAddress1 nvarchar(200),
+    BillingAddress2 nvarchar(200),
+    BillingAddress3 nvarchar(200),
+    BillingAddress4 nvarchar(200),
+    PostCode nvarchar(20),
+    Phone1 nvarchar(50),
+    Phone2 nvarchar(50),
+    Fax1 nvarchar(50),
+    Fax2 nvarchar(50),
+    Area nvarchar(100),
+    Email nvarchar(256),
+    VendorWebsite nvarchar(256),
+    Attension nvarchar(200),
+    BusinessNature nvarchar(200),
+    Agent nvarchar(200),
+    Currency nvarchar(20),
+    BranchWarehouseLocation nvarchar(200),
+    BranchCode nvarchar(50),
+    BranchName nvarchar(200),
+    BranchAddress1 nvarchar(200),
+    BranchAddress2 nvarchar(200),
+    BranchAddress3 nvarchar(200),
+    BranchAddress4 nvarchar(200),
+    BranchPostCode nvarchar(20),
+    BranchAttension nvarchar(200),
+    BranchPhone1 nvarchar(50),
+    BranchPhone2 nvarchar(50),
+    BranchFax1 nvarchar(50),
+    BranchFax2 nvarchar(50),
+    BranchAgent nvarchar(200),
+    BranchArea nvarchar(100),
+    BranchEmail nvarchar(256),
+    FOREIGN KEY (idUser) REFERENCES aspnet_Users(UserId)
+);
+CREATE TABLE tblVendorApplication (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    FullName nvarchar(200),
+    PreferredName nvarchar(200),
+    HandPhoneNo nvarchar(50),
+    CompanyName nvarchar(200),
+    CompanyNumber nvarchar(100),
+    Address nvarchar(500),
+    OfficeNumber1 nvarchar(50),
+    OfficeNumber2 nvarchar(50),
+    OfficeH_PNo nvarchar(50),
+    FaxNo nvarchar(50),
+    Email nvarchar(256)
+);
+CREATE TABLE tblVendor_SellerApplication (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    FullName nvarchar(200),
+    PreferredName nvarchar(200),
+    HandPhoneNo nvarchar(50),
+    CompanyName nvarchar(200),
+    CompanyNumber nvarchar(100),
+    Address nvarchar(500),
+    OfficeNumber1 nvarchar(50),
+    OfficeNumber2 nvarchar(50),
+    OfficeH_PNo nvarchar(50),
+    FaxNo nvarchar(50),
+    Email nvarchar(256)
+);
+CREATE TABLE tblRegisteredUser (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    idUser uniqueidentifier NOT NULL,
+    Email1 nvarchar(256),
+    Email2 nvarchar(256),
+    FOREIGN KEY (idUser) REFERENCES aspnet_Users(UserId)
+);
+CREATE TABLE tblOrder (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    StoreId uniqueidentifier NOT NULL,
+    CustomerId uniqueidentifier NOT NULL,
+    OrderStatusId INTEGER,
+    PaymentStatusId INTEGER,
+    PaymentMethodSystemName nvarchar(100),
+    BillingCustomerName nvarchar(200),
+    BillingAddress nvarchar(500),
+    BillingCity nvarchar(100),
+    BillingState nvarchar(100),
+    BillingCountry nvarchar(100),
+    BillingContactNo nvarchar(50),
+    ShippingCustomerName nvarchar(200),
+    ShippingAddress nvarchar(500),
+    ShippingCity nvarchar(100),
+    ShippingState nvarchar(100),
+    ShippingCountry nvarchar(100),
+    ShippingContactNo nvarchar(50),
+    OrderSubtotalInclTax decimal(18,2),
+    OrderSubtotalExclTax decimal(18,2),
+    OrderShippingInclTax decimal(18,2),
+    OrderShippingExclTax decimal(18,2),
+    PaymentMethodAdditionalFeeInclTax decimal(18,2),
+    OrderTax decimal(18,2),
+    OrderTotal decimal(18,2),
+    AuthorizationTransactionCode nvarchar(200),
+    PurchaseOrderNumber nvarchar(100),
+    PaidDateUtc datetime,
+    CreatedOnUtc datetime NOT NULL,
+    AuthorizeWorkId INTEGER,
+    AuthorizeWorkshopCommission decimal(18,2),
+    ShippidState INTEGER,
+    ShippidCountry INTEGER,
+    BillingAddressId INTEGER,
+    FOREIGN KEY (CustomerId) REFERENCES aspnet_Users(UserId),
+    FOREIGN KEY (OrderStatusId) REFERENCES tblOrderStatu(id),
+    FOREIGN KEY (AuthorizeWorkId) REFERENCES tblWorkshopMgmt(id),
+    FOREIGN KEY (ShippidState) REFERENCES tblCountryStateMgmt(id),
+    FOREIGN KEY (ShippidCountry) REFERENCES tblCountryMgmt(id),
+    FOREIGN KEY (BillingAddressId) REFERENCES tblBillingAddress(id)
+);
+CREATE TABLE tblOrderItem (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    OrderId INTEGER NOT NULL,
+    ProductId INTEGER NOT NULL,
+    Quantity INTEGER,
+    UnitPriceInclTax decimal(18,2),
+    PriceInclTax decimal(18,2),
+    ItemWeight nvarchar(50),
+    idOrderStatus INTEGER,
+    SerialNumber nvarchar(100),
+    FOREIGN KEY (OrderId) REFERENCES tblOrder(id),
+    FOREIGN KEY (ProductId) REFERENCES tblProductMgmt(id),
+    FOREIGN KEY (idOrderStatus) REFERENCES tblOrderStatu(id)
+);
+CREATE TABLE tblPaymentSummary (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    MerchantId nvarchar(100),
+    TxnModel nvarchar(100),
+    RefNo nvarchar(100),
+    TxnAmt nvarchar(50),
+    TxnCur nvarchar(10),
+    TxnDesc nvarchar(500),
+    TxnId nvarchar(100),
+    TxnStatus nvarchar(50),
+    ErrDesc nvarchar(500),
+    Version nvarchar(50),
+    Signature nvarchar(500),
+    SettlementAmt nvarchar(50),
+    SettlementCur nvarchar(10),
+    OrderId INTEGER NOT NULL,
+    CreatedDate datetime,
+    PaymentMethod nvarchar(100),
+    Remark nvarchar(500),
+    AuthCode nvarchar(100)
+);
+CREATE TABLE tblShoppingCart (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    idProduct INTEGER NOT NULL,
+    idUser uniqueidentifier NOT NULL,
+    Qauntity INTEGER NOT NULL,
+    UnitPrice decimal(18,2) NOT NULL,
+    FOREIGN KEY (idProduct) REFERENCES tblProductMgmt(id),
+    FOREIGN KEY (idUser) REFERENCES aspnet_Users(UserId)
+);
+CREATE TABLE tblWishList (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    idUser uniqueidentifier NOT NULL,
+    idComponent INTEGER NOT NULL,
+    idMakeModel INTEGER NOT NULL,
+    Condition nvarchar(50),
+    CreatedDate datetime,
+    FOREIGN KEY (idUser) REFERENCES aspnet_Users(UserId),
+    FOREIGN KEY (idComponent) REFERENCES tblComponentCategoryMgmt(id),
+    FOREIGN KEY (idMakeModel) REFERENCES tblModelMgmt(id)
+);
+CREATE TABLE tblWishListOffer (
+    id INTEGER PRIMARY KEY AUTOINCREMENT,
+    idWishlist INTEGER NOT NULL,
+    idVendor INTEGER NOT NULL,
+    idProduct INTEGER NOT NULL,
+    Price decimal(18,2) NOT NULL,
+    DeliveryPrice decimal(18,2) NOT NULL,
+    Warranty INTEGER,
+    FOREIGN KEY (idWishlist) REFERENCES tblWishList(id),
+    FOREIGN KEY (idVendor) REFERENCES tblVendor(id),
+    FOREIGN KEY (idProduct) REFERENCES tblProductMgmt(id)
+);
+INSERT INTO tblOrderStatu (id, OrderStatus) VALUES (1, 'New'), (4, 'Cancelled'), (5, 'Delivered'), (20, 'Closed');
