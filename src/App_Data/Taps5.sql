@@ -76,6 +76,8 @@ CREATE TABLE tblYearMgmt (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
     Year nvarchar(10)
 );
+-- Years 1990 to 2025; the vehicle importers link to year id 31 (2020).
+WITH RECURSIVE y(n) AS (SELECT 1 UNION ALL SELECT n + 1 FROM y WHERE n < 36) INSERT INTO tblYearMgmt (id, Year) SELECT n, 1989 + n FROM y;
 CREATE TABLE tblMakeMgmt (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
     Make nvarchar(100),

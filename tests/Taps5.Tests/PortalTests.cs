@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Net;
 using Newtonsoft.Json.Linq;
+using OfficeOpenXml;
 using Xunit;
 
 namespace Taps5.Tests
@@ -91,6 +92,109 @@ namespace Taps5.Tests
             // The answer is refused to GET, and the portal to users without the Workshop role.
             Assert.Equal(HttpStatusCode.InternalServerError, workshop.Get("/TapsAdmin/WorkShop/GetAllOrderByUser").StatusCode);
             Assert.Equal(HttpStatusCode.Found, other.Get("/TapsAdmin/WorkShop/Index").StatusCode);
+        }
+
+        // An .xlsx with a sheet for each "name\nrow\nrow" text, its cells split on '|'.
+        static byte[] Book(params string[] sheets)
+        {
+            using (var book = new ExcelPackage())
+            {
+                foreach (var sheet in sheets)
+                {
+                    var lines = sheet.Split('\n');
+                    var ws = book.Workbook.Worksheets.Add(lines[0]);
+                    for (int r = 1; r < lines.Length; r++)
+                    {
+                        var cells = lines[r].Split('|');
+                        for (int c = 0; c < cells.Length; c++)
+                            if (cells[c] != "")
+                                ws.Cells[r, c + 1].Value = cells[c];
+                    }
+                }
+                return book.GetAsByteArray();
+            }
+        }
+
+        static JToken Get(Site site, string path)
+        {
+            return JToken.Parse(site.GetText(path));
+        }
+
+        [Fact]
+        public void LookUpListsCountriesStatesAndCities()
+        {
+            var site = new Site();
+            Assert.Contains("<h2>Lookup</h2>", site.GetText("/TapsAdmin/LookUp/Index"));
+            Assert.Equal("Malaysia", (string)Get(site, "/TapsAdmin/LookUp/GetAllCountry").Single(x => (int)x["id"] == 10)["Country"]);
+            var state = Get(site, "/TapsAdmin/LookUp/GetAllCountryState").Single(x => (int)x["id"] == 1);
+            Assert.Equal("Selangor", (string)state["Name"]);
+            Assert.Equal("Malaysia", (string)state["CountryName"]);
+            Assert.Equal(new[] { "Shah Alam", "Petaling Jaya" }, Get(site, "/TapsAdmin/LookUp/GetCityByStateId/1").Select(x => (string)x["Name"]));
+            Assert.Empty(Get(site, "/TapsAdmin/LookUp/GetCityByStateId/999"));
+            var cities = Get(site, "/TapsAdmin/LookUp/GetAllStateCity");
+            Assert.Equal(Enumerable.Range(1, cities.Count()), cities.Select(x => (int)x["row"]));
+            Assert.Equal("Johor", (string)cities.Single(x => (int)x["id"] == 5)["StateName"]);
+        }
+
+        [Fact]
+        public void LookUpFindsImportedVehiclesByMakeModelAndYear()
+        {
+            var admin = new Site();
+            admin.SignInAs("Admin");
+            string id = Unique(""), make = "Mk" + id, model = "Md" + id, trim = "Tr" + id;
+            // The back office's imports: the vehicle first, then the product import that links it to year id 31 (2020).
+            admin.Upload("/FrontTaps/ImportExcel/Index", "file", id + ".xlsx", Book(
+                "Products\nComponentName|Name|Description|RegularPrice|SalePrice|SalePriceDateFrom|SalePriceDateTo|StockQty|Warranty|Condition|Weight|VolumeL|VolumeW|VolumeH|DeliveryPrice\nBumper|P" + id + "|x|10|12",
+                "Vehicles\nProductName|MakeName|ModelName|Year|Trim|Engine|Transmission\nP" + id + "|" + make + "|" + model + "|2020|" + trim + "|En" + id + "|Tm" + id));
+            admin.Upload("/FrontTaps/Product/ImportExcel", "file", id + "p.xlsx", Book(
+                "Parts\nMake|Model|Trim|Engine|Transmission|Product Name|Component|Price|Selling Price\n" + make + "|" + model + "|" + trim + "|En" + id + "|Tm" + id + "|Q" + id + "|Bumper|10|12"),
+                "Sheet", "Parts", "RowNumber", "1");
+
+            var site = new Site();
+            int idMake = (int)Get(site, "/TapsAdmin/LookUp/GetAllMake").Single(x => (string)x["Make"] == make)["id"];
+            var found = Get(site, "/TapsAdmin/LookUp/GetAllModel").Single(x => (string)x["Name"] == model);
+            Assert.Equal(make, (string)found["Make"]);
+            int idModel = (int)found["id"];
+            Assert.Equal(idModel, (int)Get(site, "/TapsAdmin/LookUp/GetModelDataByMakeId/" + idMake).Single()["id"]);
+            int idTrim = (int)Get(site, "/TapsAdmin/LookUp/GetAllTrim").Single(x => (string)x["Trim"] == trim)["id"];
+            Assert.Equal("2020", (string)Get(site, "/TapsAdmin/LookUp/GetAllYear").Single(x => (int)x["id"] == 31)["Year"]);
+
+            var vehicle = Get(site, "/TapsAdmin/LookUp/GetVehicles/" + idModel).Single();
+            Assert.Equal(new[] { trim, "En" + id, "Tm" + id, make }, new[] { "TrimName", "EngineName", "TransmissionName", "Make" }.Select(k => (string)vehicle[k]));
+            var year = Get(site, "/TapsAdmin/LookUp/FetchTransmissionYearLst/" + vehicle["id"]).Single();
+            Assert.Equal(31, (int)year["idYear"]);
+            Assert.Contains(Get(site, "/TapsAdmin/LookUp/GetAllTrimByYearId/31"), x => (int)x["idTrim"] == idTrim);
+            var filtered = Get(site, "/TapsAdmin/LookUp/FilterVehicleList?idModel=" + idModel + "&FromYear=2020&ToYear=2020").Single();
+            Assert.Equal(new[] { "2020", trim, make }, new[] { "Year", "TrimName", "Make" }.Select(k => (string)filtered[k]));
+            Assert.Empty(Get(site, "/TapsAdmin/LookUp/FilterVehicleList?idModel=" + idModel + "&FromYear=2021&ToYear=2019"));
+            // No importer writes model-trim links.
+            Assert.Empty(Get(site, "/TapsAdmin/LookUp/GetAllTrimByModelId/" + idModel));
+            // An unknown combination has no year list: the null it finds throws.
+            Assert.Equal(HttpStatusCode.InternalServerError, site.Get("/TapsAdmin/LookUp/FetchTransmissionYearLst/-1").StatusCode);
+        }
+
+        [Fact]
+        public void LookUpTellsVendorsAndCountsTheirInventory()
+        {
+            var vendor = new Site();
+            string user = vendor.SignInAs("Vendor");
+            var customer = new Site();
+            customer.SignInAs(null);
+            Assert.True((bool)vendor.Json("/TapsAdmin/LookUp/CheckUser"));
+            Assert.False((bool)customer.Json("/TapsAdmin/LookUp/CheckUser"));
+            Assert.False((bool)new Site().Json("/TapsAdmin/LookUp/CheckUser"));
+
+            var admin = new Site();
+            admin.SignInAs("Admin");
+            string idVendor = admin.Json("/FrontTaps/Vendor/GetAllVendor").Single(v => (string)v["UserName"] == user)["id"].ToString();
+            string inventory = "/TapsAdmin/LookUp/GetTotalInventory?idVendor=" + idVendor;
+            // Counted from what is there: the importers give their products vendor id 4.
+            int count = int.Parse(vendor.GetText(inventory));
+            CreateProduct(Unique("Bonnet "), idVendor);
+            int idProduct = CreateProduct(Unique("Bonnet "), idVendor);
+            Assert.Equal(count + 2, int.Parse(vendor.GetText(inventory)));
+            admin.Json("/FrontTaps/Product/DeleteProduct", "id", idProduct.ToString());
+            Assert.Equal(count + 1, int.Parse(vendor.GetText(inventory)));
         }
     }
 }

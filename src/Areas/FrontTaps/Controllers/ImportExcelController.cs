@@ -1,11 +1,11 @@
 using System;
 using System.Data;
 using System.Data.Entity;
-using System.Data.OleDb;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using TapsDataAccess.Model;
+using OfficeOpenXml;
 
 namespace Taps5.Areas.FrontTaps.Controllers
 {
@@ -35,47 +35,10 @@ namespace Taps5.Areas.FrontTaps.Controllers
                         System.IO.File.Delete(fileLocation);
                     }
                     Request.Files["file"].SaveAs(fileLocation);
-                    string excelConnectionString = string.Empty;
-                    excelConnectionString = @"Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" +
-                                        fileLocation + ";Extended Properties=\"Excel 12.0;HDR=Yes;IMEX=2\"";
-                    //connection String for xls file format.
-                    if (fileExtension == ".xls")
-                    {
-                        excelConnectionString = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" +
-                                                 fileLocation + ";Extended Properties=\"Excel 8.0;HDR=Yes;IMEX=2\"";
-                    }
-                    //connection String for xlsx file format.
-                    else if (fileExtension == ".xlsx")
-                    {
-                        excelConnectionString = @"Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" +
-                                                 fileLocation + ";Extended Properties=\"Excel 12.0;HDR=Yes;IMEX=2\"";
-                    }
-                    //Create Connection to Excel work book and add oledb namespace
-                    OleDbConnection excelConnection = new OleDbConnection(excelConnectionString);
-                    excelConnection.Open();
-                    DataTable dt = new DataTable();
-
-                    dt = excelConnection.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, null);
-                    if (dt == null)
-                    {
-                        return null;
-                    }
-
-                    String[] excelSheets = new String[dt.Rows.Count];
-                    int t = 0;
-                    foreach (DataRow row in dt.Rows)
-                    {
-                        excelSheets[t] = row["TABLE_NAME"].ToString();
-                        t++;
-                    }
-                    OleDbConnection excelConnection1 = new OleDbConnection(excelConnectionString);
-
-
-                    string query = string.Format("Select * from [{0}]", excelSheets[0]);
-                    using (OleDbDataAdapter dataAdapter = new OleDbDataAdapter(query, excelConnection1))
-                    {
-                        dataAdapter.Fill(ds);
-                    }
+                    //Read the work book with EPPlus: the Jet/ACE OLE DB providers exist only on Windows
+                    ExcelPackage excelConnection1 = new ExcelPackage(new System.IO.FileInfo(fileLocation));
+                    var excelSheets = excelConnection1.Workbook.Worksheets.ToArray();
+                    ds.Tables.Add(ReadSheet(excelSheets[0]));
                     for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
                     {
                         string strComponentName = ds.Tables[0].Rows[i]["ComponentName"].ToString();
@@ -219,14 +182,10 @@ namespace Taps5.Areas.FrontTaps.Controllers
 
                     //2nd sheet update
 
-                    string query1 = string.Format("Select * from [{0}]", excelSheets[1]);
                     ds = new DataSet();
 
-                    using (OleDbDataAdapter dataAdapter = new OleDbDataAdapter(query1, excelConnection1))
-                    {
-                        dataAdapter.Fill(ds);
-                    }
-                    excelConnection1.Close();
+                    ds.Tables.Add(ReadSheet(excelSheets[1]));
+                    excelConnection1.Dispose();
 
                     for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
                     {
@@ -397,5 +356,25 @@ namespace Taps5.Areas.FrontTaps.Controllers
             return RedirectToAction("ImportExcel", "ImportExcel");
         }
         //end import excel
+
+        // The sheet as the OLE DB adapter filled it: the header row names the columns.
+        private static DataTable ReadSheet(ExcelWorksheet sheet)
+        {
+            DataTable dt = new DataTable();
+            for (int c = 1; c <= sheet.Dimension.End.Column; c++)
+            {
+                dt.Columns.Add(Convert.ToString(sheet.Cells[1, c].Value));
+            }
+            for (int r = 2; r <= sheet.Dimension.End.Row; r++)
+            {
+                DataRow row = dt.NewRow();
+                for (int c = 1; c <= dt.Columns.Count; c++)
+                {
+                    row[c - 1] = Convert.ToString(sheet.Cells[r, c].Value);
+                }
+                dt.Rows.Add(row);
+            }
+            return dt;
+        }
     }
 }
