@@ -58,6 +58,12 @@ namespace Taps5.Tests
             Assert.Equal("/FrontTaps/ImportExcel/ImportExcel", answer.Headers.Location.OriginalString);
         }
 
+        /// <summary>A numeric year name of its own for each test run (the look-ups convert year names to numbers).</summary>
+        static string Year(string id)
+        {
+            return (3000 + (id.GetHashCode() & 0xFFFF) % 5000).ToString();
+        }
+
         static int Value(JToken list, string label)
         {
             return (int)list.Single(x => (string)x["label"] == label)["value"];
@@ -91,12 +97,12 @@ namespace Taps5.Tests
             int model = Value(site.Json("/FrontTaps/LookupMethods/GetAllModels", "SelectedMake", make.ToString()), "Md" + id);
             var trims = site.Json("/FrontTaps/LookupMethods/GetAllTrims", "SelectedModel", model.ToString());
             Assert.Equal("Tr" + id + " En" + id + " Tm" + id, (string)trims.Single()["label"]);
-            Value(site.Json("/FrontTaps/LookupMethods/GetAllYear"), "Y" + id);
+            Value(site.Json("/FrontTaps/LookupMethods/GetAllYear"), Year(id));
 
             var vehicles = site.Json(P + "GetAllProductVehicle", "SearchText", "Mk" + id);
             Assert.Equal(1, (int)vehicles["total"]);
             var v = vehicles["list"][0];
-            Assert.Equal(new[] { "P" + id, "Md" + id, "Tr" + id, "Y" + id, "En" + id, "Tm" + id },
+            Assert.Equal(new[] { "P" + id, "Md" + id, "Tr" + id, Year(id), "En" + id, "Tm" + id },
                 new[] { "ProductName", "ModelName", "TrimName", "Year", "EngineName", "TransmissionName" }.Select(k => (string)v[k]));
 
             // a second import updates the product and adds no second vehicle
@@ -210,7 +216,7 @@ namespace Taps5.Tests
             int make = Value(site.Json("/FrontTaps/LookupMethods/GetAllMakes"), "Mk" + id);
             int model = Value(site.Json("/FrontTaps/LookupMethods/GetAllModels", "SelectedMake", make.ToString()), "Md" + id);
             var trim = site.Json("/FrontTaps/LookupMethods/GetAllTrims", "SelectedModel", model.ToString()).Single()["value"];
-            int year = Value(site.Json("/FrontTaps/LookupMethods/GetAllYear"), "Y" + id);
+            int year = Value(site.Json("/FrontTaps/LookupMethods/GetAllYear"), Year(id));
             return new[] { "idMake", make.ToString(), "idMakeModel", model.ToString(), "idModelTrimTransmission", (string)trim, "idModelYear", year.ToString() };
         }
 
