@@ -4,4 +4,5 @@ cd "$(dirname "$0")/.run" 2>/dev/null || exit 0
 for f in nginx.pid fastcgi.pid geoserver.pid; do
     [ -f $f ] && kill $(cat $f) 2>/dev/null; rm -f $f
 done
+sleep 2
 exit 0
