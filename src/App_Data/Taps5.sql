@@ -414,6 +414,8 @@ CREATE TABLE tblAuthorizedCompany (
 INSERT INTO tblCountryMgmt (id, Country) VALUES (10, 'Malaysia');
 INSERT INTO tblCountryStateMgmt (id, idCountry, Name) VALUES (1, 10, 'Selangor'), (2, 10, 'Kuala Lumpur'), (3, 10, 'Penang'), (4, 10, 'Johor');
 INSERT INTO tblStateCityMgmt (id, idState, Name) VALUES (1, 1, 'Shah Alam'), (2, 1, 'Petaling Jaya'), (3, 2, 'Kuala Lumpur'), (4, 3, 'George Town'), (5, 4, 'Johor Bahru');
+INSERT INTO tblMakeMgmt (id, Make) VALUES (1, 'Proton');
+INSERT INTO tblModelMgmt (id, idMake, Name, Seq) VALUES (1, 1, 'Saga', 1);
 
 CREATE TABLE tblOrderStatu (
     id INTEGER PRIMARY KEY AUTOINCREMENT,

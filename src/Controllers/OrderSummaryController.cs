@@ -70,8 +70,8 @@ namespace Taps5.Controllers
                     {
 
                         objTblOrder.PurchaseOrderNumber = objPaymentModel.RefNo;
-                        objTblOrder.AuthorizationTransactionCode = objPaymentModel.TxnId;
-                        objTblOrder.PaymentStatusId = Convert.ToInt32(objPaymentModel.TxnStatus);
+                        objTblOrder.AuthorizationTransactionCode = objPaymentModel.TransId;
+                        objTblOrder.PaymentStatusId = Convert.ToInt32(objPaymentModel.Status);
                         db.Entry(objTblOrder).State = System.Data.Entity.EntityState.Modified;
                         db.SaveChanges();
                         OrderId = objTblOrder.id;

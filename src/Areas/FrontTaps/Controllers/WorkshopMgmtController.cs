@@ -94,7 +94,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
                         AddressLocations Add = new AddressLocations();
                         List<GoogleAddress> lstadd = new List<GoogleAddress>();
                         GoogleAddress ga = new GoogleAddress();
-                        Add = JsonConvert.DeserializeObject<AddressLocations>(w.DownloadString("https://maps.googleapis.com/maps/api/geocode/json?address=" + Uri.EscapeDataString(objWorkshop.Address ?? string.Empty)));
+                        Add = JsonConvert.DeserializeObject<AddressLocations>(w.DownloadString(System.Configuration.ConfigurationManager.AppSettings["GeocodeBaseUrl"] + "maps/api/geocode/json?address=" + Uri.EscapeDataString(objWorkshop.Address ?? string.Empty)));
                         if (Add.results.Count > 0)
                         {
                             tblGoogleMapAddress objmap = new tblGoogleMapAddress();
