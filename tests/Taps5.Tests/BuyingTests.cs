@@ -49,9 +49,10 @@ namespace Taps5.Tests
             return Regex.Matches(html, "<td>(.*?)</td>")[heads.IndexOf(column)].Groups[1].Value;
         }
 
-        static string Paid(Site site, params string[] fields)
+        /// <summary>Posts a gateway's callback and follows its redirect to the payment summary.</summary>
+        static string Paid(Site site, string path, params string[] fields)
         {
-            var answer = site.Post(fields[0], fields.Skip(1).ToArray());
+            var answer = site.Post(path, fields);
             Assert.Equal(HttpStatusCode.Found, answer.StatusCode);
             Assert.StartsWith("/PaymentSummary/Index", answer.Headers.Location.OriginalString);
             return site.GetText(answer.Headers.Location.OriginalString);
