@@ -53,7 +53,7 @@ namespace Taps5.Tests
             var data = Book("Products\nComponentName|Name|Description|RegularPrice|SalePrice|SalePriceDateFrom|SalePriceDateTo|StockQty|Warranty|Condition|Weight|VolumeL|VolumeW|VolumeH|DeliveryPrice\n"
                 + "Bumper|P" + id + "|Front bumper|" + price + "|120|||5|12|New|1.5|10|20|30|8",
                 "Vehicles\nProductName|MakeName|ModelName|Year|Trim|Engine|Transmission\n"
-                + "P" + id + "|Mk" + id + "|Md" + id + "|Y" + id + "|Tr" + id + "|En" + id + "|Tm" + id);
+                + "P" + id + "|Mk" + id + "|Md" + id + "|" + Year(id) + "|Tr" + id + "|En" + id + "|Tm" + id);
             var answer = site.Upload("/FrontTaps/ImportExcel/Index", "file", id + ".xlsx", data);
             Assert.Equal("/FrontTaps/ImportExcel/ImportExcel", answer.Headers.Location.OriginalString);
         }
