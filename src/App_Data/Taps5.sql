@@ -376,6 +376,7 @@ CREATE TABLE tblBanner (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
     Name nvarchar(200)
 );
+INSERT INTO tblBanner (id, Name) VALUES (1, 'Home Slider'), (2, 'Home Side Banner');
 
 CREATE TABLE tblBannerMgmt (
     id INTEGER PRIMARY KEY AUTOINCREMENT,

@@ -94,7 +94,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
                         AddressLocations Add = new AddressLocations();
                         List<GoogleAddress> lstadd = new List<GoogleAddress>();
                         GoogleAddress ga = new GoogleAddress();
-                        Add = JsonConvert.DeserializeObject<AddressLocations>(w.DownloadString("https://maps.googleapis.com/maps/api/geocode/json?address=" + Uri.EscapeDataString(objWorkshop.Address ?? string.Empty)));
+                        Add = JsonConvert.DeserializeObject<AddressLocations>(w.DownloadString(System.Configuration.ConfigurationManager.AppSettings["GeocodeBaseUrl"] + "maps/api/geocode/json?address=" + Uri.EscapeDataString(objWorkshop.Address ?? string.Empty)));
                         if (Add.results.Count > 0)
                         {
                             tblGoogleMapAddress objmap = new tblGoogleMapAddress();
@@ -138,7 +138,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
                         string State = db.tblCountryStateMgmts.Where(x => x.id == objWorkshop.idState).FirstOrDefault().Name;
                         string Country = db.tblCountryMgmts.Where(x => x.id == objWorkshop.idCountry).FirstOrDefault().Country;
                         objWorkshop.Address = objWorkshop.Address + "," + City + "," + State+","+Country;
-                        Add = JsonConvert.DeserializeObject<AddressLocations>(w.DownloadString("https://maps.googleapis.com/maps/api/geocode/json?address=" + Uri.EscapeDataString(objWorkshop.Address)));
+                        Add = JsonConvert.DeserializeObject<AddressLocations>(w.DownloadString(System.Configuration.ConfigurationManager.AppSettings["GeocodeBaseUrl"] + "maps/api/geocode/json?address=" + Uri.EscapeDataString(objWorkshop.Address)));
                         if (Add.results.Count > 0)
                         {
                             tblGoogleMapAddress objmap = db.tblGoogleMapAddresses.Where(x => x.idAuthorizeWorkshop == objWorkshop.id).FirstOrDefault();
