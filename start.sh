@@ -12,7 +12,7 @@ mkdir -p "$RUN"
 [ -f src/bin/Taps5.dll ] || dotnet build src/Taps5.csproj -nologo -v q
 [ -f stubs/GeoServer/bin/GeoServer.exe ] || dotnet build stubs/GeoServer/GeoServer.csproj -nologo -v q
 [ -f src/App_Data/Taps5.db ] || sqlite3 src/App_Data/Taps5.db < src/App_Data/Taps5.sql
-mkdir -p src/App_Data/Mail
+mkdir -p src/App_Data/Mail src/FileUploads src/MediaUploads
 export MONO_IOMAP=all
 # The stand-in for the geocoding and reCAPTCHA services, on the port Web.config's appSettings name.
 nohup mono stubs/GeoServer/bin/GeoServer.exe ${TAPS_STUB_PORT:-9100} > "$RUN/geoserver.log" 2>&1 &

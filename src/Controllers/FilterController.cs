@@ -209,7 +209,7 @@ string[] ids, int? idMake, int? idModel, int? idYear, int? idTrim, string Search
             {
                 TotalProduct = TotalProduct.Where(x => pId.Contains(x.idComponent));
             }
-            if (SearchText != string.Empty && SearchText != "")
+            if (SearchText != null && SearchText != "")
             {
                 // Both sides are trimmed and lower-cased so the match is a case-insensitive
                 // substring search.
@@ -258,7 +258,7 @@ string[] ids, int? idMake, int? idModel, int? idYear, int? idTrim, string Search
                 SKUImageUrl = x.SKUImageUrl,
                 RegularPrice = x.RegularPrice,
                 SalePrice = x.SalePrice,
-                WorkshopPrice = (x.SalePrice - (x.SalePrice * 20 / 100)),
+                WorkshopPrice = (x.SalePrice - (x.SalePrice * 0.20m)),
                 ManageStock = x.ManageStock,
                 StockQty = x.StockQty,
                 StockStatus = x.StockStatus,
@@ -282,7 +282,7 @@ string[] ids, int? idMake, int? idModel, int? idYear, int? idTrim, string Search
 
                 if (idTrim != null && idYear != null)
                 {
-                    var vehicleYmt = db.tblProductVehicles.Where(x => x.idMake == idMake && x.idMakeModel == idModel && x.idModelYear == idYear);
+                    var vehicleYmt = db.tblProductVehicles.Where(x => x.idMake == idMake && x.idMakeModel == idModel && x.idModelYear == idYear && x.idModelTrimTransmission == idTrim);
 
                     // The join yields one row per matching fitment record, so a product fitted to
                     // several matching vehicles is counted once per record.
@@ -324,7 +324,7 @@ string[] ids, int? idMake, int? idModel, int? idYear, int? idTrim, string Search
                                VolumeH = y.VolumeH,
                                idVendor = y.idVendor,
                                Vendor = y.tblVendor == null ? string.Empty : y.tblVendor.CompanyName
-                           }).OrderBy(x => x.id).Skip(pager.LowerBound).Take(recordCountPerPage).ToList();
+                           }).OrderBy(x => x.id).Skip(new Paging(total, pageIndex, recordCountPerPage).LowerBound).Take(recordCountPerPage).ToList();
                 }
                 else if (idTrim != null)
                 {
@@ -368,7 +368,7 @@ string[] ids, int? idMake, int? idModel, int? idYear, int? idTrim, string Search
                                VolumeH = y.VolumeH,
                                idVendor = y.idVendor,
                                Vendor = y.tblVendor == null ? string.Empty : y.tblVendor.CompanyName
-                           }).OrderBy(x => x.id).Skip(pager.LowerBound).Take(recordCountPerPage).ToList();
+                           }).OrderBy(x => x.id).Skip(new Paging(total, pageIndex, recordCountPerPage).LowerBound).Take(recordCountPerPage).ToList();
                 }
                 else if (idYear != null)
                 {
@@ -412,11 +412,11 @@ string[] ids, int? idMake, int? idModel, int? idYear, int? idTrim, string Search
                                VolumeH = y.VolumeH,
                                idVendor = y.idVendor,
                                Vendor = y.tblVendor == null ? string.Empty : y.tblVendor.CompanyName
-                           }).OrderBy(x => x.id).Skip(pager.LowerBound).Take(recordCountPerPage).ToList();
+                           }).OrderBy(x => x.id).Skip(new Paging(total, pageIndex, recordCountPerPage).LowerBound).Take(recordCountPerPage).ToList();
                 }
                 else
                 {
-                    var vehicleYmt = db.tblProductVehicles.Where(x => x.idMake == idMake && x.idMakeModel == idModel && x.idModelYear == idYear && x.idModelTrimTransmission == idTrim);
+                    var vehicleYmt = db.tblProductVehicles.Where(x => x.idMake == idMake && x.idMakeModel == idModel);
 
                     total =
                         vehicleYmt.Join(
@@ -454,7 +454,7 @@ string[] ids, int? idMake, int? idModel, int? idYear, int? idTrim, string Search
                                VolumeH = y.VolumeH,
                                idVendor = y.idVendor,
                                Vendor = y.tblVendor == null ? string.Empty : y.tblVendor.CompanyName
-                           }).OrderBy(x => x.id).Skip(pager.LowerBound).Take(recordCountPerPage).ToList();
+                           }).OrderBy(x => x.id).Skip(new Paging(total, pageIndex, recordCountPerPage).LowerBound).Take(recordCountPerPage).ToList();
                 }
                 // The pager is rebuilt from the fitment count so page bounds match the joined
                 // result set.

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Data.Entity;
 using System.Data.OleDb;
+using OfficeOpenXml;
 using System.Linq;
 using System.Web;
 using System.Web.Mvc;
@@ -50,32 +51,9 @@ namespace Taps5.Areas.FrontTaps.Controllers
                         excelConnectionString = @"Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" +
                                                  fileLocation + ";Extended Properties=\"Excel 12.0;HDR=Yes;IMEX=2\"";
                     }
-                    //Create Connection to Excel work book and add oledb namespace
-                    OleDbConnection excelConnection = new OleDbConnection(excelConnectionString);
-                    excelConnection.Open();
-                    DataTable dt = new DataTable();
-
-                    dt = excelConnection.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, null);
-                    if (dt == null)
-                    {
-                        return null;
-                    }
-
-                    String[] excelSheets = new String[dt.Rows.Count];
-                    int t = 0;
-                    foreach (DataRow row in dt.Rows)
-                    {
-                        excelSheets[t] = row["TABLE_NAME"].ToString();
-                        t++;
-                    }
-                    OleDbConnection excelConnection1 = new OleDbConnection(excelConnectionString);
-
-
-                    string query = string.Format("Select * from [{0}]", excelSheets[0]);
-                    using (OleDbDataAdapter dataAdapter = new OleDbDataAdapter(query, excelConnection1))
-                    {
-                        dataAdapter.Fill(ds);
-                    }
+                    //The OLE DB Excel drivers are Windows-only: EPPlus reads the workbook; each sheet's first row names its columns
+                    ExcelPackage excelConnection1 = new ExcelPackage(new System.IO.FileInfo(fileLocation));
+                    ds.Tables.Add(ReadSheet(excelConnection1.Workbook.Worksheets[1]));
                     for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
                     {
                         string strComponentName = ds.Tables[0].Rows[i]["ComponentName"].ToString();
@@ -219,14 +197,9 @@ namespace Taps5.Areas.FrontTaps.Controllers
 
                     //2nd sheet update
 
-                    string query1 = string.Format("Select * from [{0}]", excelSheets[1]);
                     ds = new DataSet();
-
-                    using (OleDbDataAdapter dataAdapter = new OleDbDataAdapter(query1, excelConnection1))
-                    {
-                        dataAdapter.Fill(ds);
-                    }
-                    excelConnection1.Close();
+                    ds.Tables.Add(ReadSheet(excelConnection1.Workbook.Worksheets[2]));
+                    excelConnection1.Dispose();
 
                     for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
                     {
@@ -397,5 +370,20 @@ namespace Taps5.Areas.FrontTaps.Controllers
             return RedirectToAction("ImportExcel", "ImportExcel");
         }
         //end import excel
+
+        static DataTable ReadSheet(ExcelWorksheet sheet)
+        {
+            DataTable table = new DataTable();
+            for (int c = 1; c <= sheet.Dimension.End.Column; c++)
+                table.Columns.Add(sheet.Cells[1, c].Text);
+            for (int r = 2; r <= sheet.Dimension.End.Row; r++)
+            {
+                DataRow row = table.NewRow();
+                for (int c = 1; c <= table.Columns.Count; c++)
+                    row[c - 1] = sheet.Cells[r, c].Text;
+                table.Rows.Add(row);
+            }
+            return table;
+        }
     }
 }
