@@ -132,5 +132,130 @@ namespace Taps5.Tests
             Assert.Equal(2, (int)paged["pager"]["PageNum"]);
             Assert.Equal("Charlie", ((string)paged["list"].Single()["Name"]).Substring(9));
         }
+
+        [Fact]
+        public void ProductDetailShowsProductVehiclesReviewsAndImages()
+        {
+            var admin = new Site();
+            admin.SignInAs("Admin");
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 8), name = tag + " Mirror";
+            Import(admin, new[] { Product("Door Mirror", name, "250", "GQUP") }, new[]
+            {
+                new[] { name, "Make" + tag, "Mod" + tag, "2018", "TrX" + tag, "Eng" + tag, "Gear" + tag },
+                new[] { name, "Make" + tag, "Mod" + tag, "2019", "TrY" + tag, "Eng" + tag, "Gear" + tag }
+            });
+            var site = new Site();
+            string id = (string)Find(site.Json("/Parts/GetAllProduct"), "Name", name)["id"];
+            Assert.Contains("<h2>Product Detail</h2>", site.GetText("/ProductDetail/Index/" + id));
+            var product = site.Json("/ProductDetail/FetchProductById/" + id);
+            Assert.Equal(name + "/250/GQUP", product["Name"] + "/" + product["SalePrice"] + "/" + product["Condition"]);
+            var vehicles = site.Json("/ProductDetail/GetVahicleListByProductId", "idProduct", id).OrderBy(x => (string)x["Year"]).ToList();
+            Assert.Equal(2, vehicles.Count);
+            Assert.Equal(name + "/Make" + tag + "/Mod" + tag + "/TrX" + tag + "/2018/Eng" + tag + "/Gear" + tag,
+                string.Join("/", new[] { "ProductName", "MakeName", "ModelName", "TrimName", "Year", "EngineName", "TransmissionName" }.Select(k => (string)vehicles[0][k])));
+            Assert.Equal("TrY" + tag, (string)vehicles[1]["TrimName"]);
+
+            // Reviews: only a signed-in user can write one; newest first; the average of the rates.
+            Assert.Equal(-1, (int)site.Json("/ProductDetail/SaveProductReview", "idProduct", id, "Review", "anon", "Rate", "1")["success"]);
+            Assert.Equal("0", site.GetText("/ProductDetail/GetAverageRating?idProduct=" + id));
+            site.SignInAs(null);
+            Assert.Equal(1, (int)site.Json("/ProductDetail/SaveProductReview", "idProduct", id, "Review", "good", "Rate", "4")["success"]);
+            Assert.Equal(1, (int)site.Json("/ProductDetail/SaveProductReview", "idProduct", id, "Review", "great", "Rate", "5")["success"]);
+            Assert.Equal("great,good", string.Join(",", site.Json("/ProductDetail/GetProductReview", "idProduct", id).Select(x => (string)x["Review"])));
+            Assert.Equal("4.5", site.GetText("/ProductDetail/GetAverageRating?idProduct=" + id));
+
+            // Images: a media file added to the product through the back office.
+            string file = "img" + tag + ".png";
+            Assert.Equal(1, (int)JToken.Parse(admin.Upload("/FrontTaps/MediaMgmt/UploadFile", "file", file, new byte[] { 1, 2, 3 }).Content.ReadAsStringAsync().Result)["Count"]);
+            string idMedia = (string)admin.Json("/FrontTaps/MediaMgmt/GetAllMedia", "SearchText", "img" + tag)["list"].Single()["id"];
+            Assert.Equal(1, (int)admin.Json("/FrontTaps/Product/AddImage", "idProduct", id, "idMedia", idMedia)["success"]);
+            Assert.Equal(file, (string)site.Json("/ProductDetail/GetProductImages", "idProduct", id).Single()["MediaImage"]);
+        }
+
+        [Fact]
+        public void LookupsOfReferenceRowsAndRegistrationNumbers()
+        {
+            var site = new Site();
+            Assert.Equal("Malaysia", (string)Find(site.Json("/Lookup/GetAllCountry"), "id", "10")["Country"]);
+            Assert.Equal("Malaysia", (string)Find(site.Json("/Lookup/GetAllCountryState"), "Name", "Selangor")["CountryName"]);
+            Assert.Equal("Selangor", (string)Find(site.Json("/Lookup/GetAllStateCity"), "Name", "Shah Alam")["StateName"]);
+            var cities = site.Json("/Lookup/GetCityByStateId/1").Select(x => (string)x["Name"]).ToList();
+            Assert.Contains("Petaling Jaya", cities);
+            Assert.DoesNotContain("George Town", cities);
+            Assert.Empty(site.Json("/Lookup/GetCityByStateId/999999"));
+
+            var known = site.Json("/Lookup/SelectVehicle", "RegistrationNumber", "BJR9022");
+            Assert.Equal("55/214/1354/31", known["idMake"] + "/" + known["idModel"] + "/" + known["idVehicleDetail"] + "/" + known["idYear"]);
+            Assert.Equal("{\"Error\":1}", site.Json("/Lookup/SelectVehicle", "RegistrationNumber", "XYZ0000").ToString(Newtonsoft.Json.Formatting.None));
+        }
+
+        [Fact]
+        public void ComponentGroupsAnswerOnlyWhenTheClientIsBehind()
+        {
+            var site = new Site();
+            Assert.Contains("<h2>Filter Category</h2>", site.GetText("/ComponentCategory/FilterCategory"));
+            var all = site.Json("/ComponentCategory/FilterCategoryByBodyGroup");
+            Assert.Equal(4, all.Select(x => (string)x["CategoryName"]).Distinct().Count());
+            string[][] groups = { new[] { "ElectricalGroup", "Electrical Group", "Alternator" }, new[] { "Engine", "Engine, Fuel Group", "Radiator" }, new[] { "PowerTrain", "Power Train, Chassis Group", "Gearbox" } };
+            foreach (var g in groups)
+            {
+                var list = site.Json("/ComponentCategory/FilterCategoryBy" + g[0]);
+                Assert.All(list, x => Assert.Equal(g[1], (string)x["CategoryName"]));
+                Find(list, "Name", g[2]);
+            }
+            // The client's last sync time equal to the table's change time: nothing to send; an older one: everything.
+            string current = ((DateTime)all[0]["UpdatedDate"]).ToLocalTime().ToString("MM dd yyyy HH:mm:ss");
+            foreach (var action in new[] { "BodyGroup", "ElectricalGroup", "Engine", "PowerTrain" })
+            {
+                Assert.Empty(site.Json("/ComponentCategory/FilterCategoryBy" + action, "UpdatedDate", current));
+                Assert.NotEmpty(site.Json("/ComponentCategory/FilterCategoryBy" + action, "UpdatedDate", "01 01 2000 00:00:00"));
+            }
+            Assert.Equal(HttpStatusCode.InternalServerError, site.Post("/ComponentCategory/FilterCategoryByEngine", "UpdatedDate", "2024-01-01").StatusCode);
+        }
+
+        [Fact]
+        public void FaqHelpListsBySeq()
+        {
+            var site = new Site();
+            string tag = Guid.NewGuid().ToString("N");
+            Assert.Contains("<h2>FAQ Help</h2>", site.GetText("/FaqHelp/FaqHelp"));
+            foreach (var faq in new[] { "30", "10", "20" })
+                Assert.Equal(1, (int)site.Json("/FrontTaps/Faq/CreateFaq", "Type", tag, "Description", "Q" + faq, "Seq", faq)["success"]);
+            Assert.Equal("Q10,Q20,Q30", string.Join(",", site.Json("/FaqHelp/GetAllFaqBySeq").Where(x => (string)x["Type"] == tag).Select(x => (string)x["Description"])));
+        }
+
+        [Fact]
+        public void BlacklistedVehiclesFilterByEngineRegistrationOrChassis()
+        {
+            var site = new Site();
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 10);
+            Assert.Contains("<h2>Blacklisted Vehicles</h2>", site.GetText("/FrontBlackListVehicle/FrontBlackListVehicle"));
+            foreach (var n in new[] { "1", "2" })
+                Assert.Equal(1, (int)site.Json("/FrontTaps/BlacklistedVehicle/CreateBlackListedVehicle", "EngineNo", "E" + tag + n, "RegistrationNo", "R" + tag + n,
+                    "ChassisNo", "C" + tag + n, "DateofLoss", "2024-03-01", "Remarks", "stolen")["success"]);
+            Assert.Equal("stolen", (string)Find(site.Json("/FrontBlackListVehicle/GetAllBlackListedVehicle"), "RegistrationNo", "R" + tag + "2")["Remarks"]);
+            Func<string[], string> found = f => string.Join(",", site.Json("/FrontBlackListVehicle/FilterBlackListedVehicle", f).Select(x => (string)x["RegistrationNo"]));
+            Assert.Equal("R" + tag + "1,R" + tag + "2", found(new[] { "EngineNo", "E" + tag }));
+            Assert.Equal("R" + tag + "2", found(new[] { "RegistrationNo", "R" + tag + "2" }));
+            Assert.Equal("R" + tag + "1", found(new[] { "ChassisNo", "C" + tag + "1" }));
+            // Several given: chassis decides over registration, registration over engine.
+            Assert.Equal("R" + tag + "2", found(new[] { "EngineNo", "E" + tag + "1", "ChassisNo", "C" + tag + "2" }));
+            Assert.Equal("R" + tag + "1", found(new[] { "EngineNo", "E" + tag + "2", "RegistrationNo", "R" + tag + "1" }));
+            Assert.Equal("", found(new string[0]));
+        }
+
+        [Fact]
+        public void VendorApplicationsAreSaved()
+        {
+            var site = new Site();
+            string name = "Co " + Guid.NewGuid().ToString("N");
+            Assert.Contains("<h2>Company Vendor Application</h2>", site.GetText("/CompanyVendorApplication/CompanyVendorApplication/seller"));
+            Assert.Equal(1, (int)site.Json("/CompanyVendorApplication/CreateAuthorisedCompany", "FullName", name)["success"]);
+            var again = site.Json("/CompanyVendorApplication/CreateAuthorisedCompany", "FullName", name);
+            Assert.Equal("-1/Company is already Exist", again["error"] + "/" + again["message"]);
+            string[] form = { "FullName", name, "CompanyName", name, "Email", "v@taps.test", "HandPhoneNo", "0123" };
+            Assert.Equal(1, (int)site.Json("/CompanyVendorApplication/CreateNewVendor", form)["success"]);
+            Assert.Equal(1, (int)site.Json("/CompanyVendorApplication/CreateSellerVendor", form)["success"]);
+        }
     }
 }
