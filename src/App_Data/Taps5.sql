@@ -150,6 +150,16 @@ CREATE TABLE tblModelTrimEngineTransmissionYear (
     FOREIGN KEY (idYear) REFERENCES tblYearMgmt(id),
     FOREIGN KEY (idModelTrimTransmission) REFERENCES tblModelTrimEngineTransmission(id)
 );
+-- One vehicle of the catalogue: years 1990 to 2025 (id 31 is 2020, the year the vendor's import names),
+-- a make built 2015 to 2020 and its model, trim, engine and transmission.
+WITH RECURSIVE y(n) AS (SELECT 1990 UNION ALL SELECT n + 1 FROM y WHERE n < 2025) INSERT INTO tblYearMgmt (Year) SELECT n FROM y;
+INSERT INTO tblMakeMgmt (id, Make, idYearFrom, idYearTo) VALUES (1, 'Proton', 26, 31);
+INSERT INTO tblModelMgmt (id, idMake, Name) VALUES (1, 1, 'Saga');
+INSERT INTO tblTrimMgmt (id, Trim) VALUES (1, 'Standard');
+INSERT INTO tblEngine (id, Name) VALUES (1, '1.3L');
+INSERT INTO tblTransmission (id, Name) VALUES (1, 'Manual');
+INSERT INTO tblModelTrimEngineTransmission (id, idModel, idTrim, idEngine, idTransmission) VALUES (1, 1, 1, 1, 1);
+INSERT INTO tblModelTrimEngineTransmissionYear (id, idModel, idTrim, idEngine, idTransmission, idYear, idModelTrimTransmission) VALUES (1, 1, 1, 1, 1, 31, 1);
 CREATE TABLE tblMediaMgmt (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
     FileName nvarchar(260),

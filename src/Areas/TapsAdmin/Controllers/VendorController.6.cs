@@ -336,7 +336,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                 string templatePath = Server.MapPath("~/EmailTeamplate/MovingPrice.html");
                 string templatePath1 = Server.MapPath("~/EmailTeamplate/MovingPrice.txt");
 
-                SMTPEmail email = new SMTPEmail(objVendorMembership.Email, ConfigurationManager.AppSettings["DefaultEmailFrom"].ToString(), "Forgot Password", templatePath1, templatePath, TemplatePathType.FilePath);
+                SMTPEmail email = new SMTPEmail(objVendorMembership.Email, ConfigurationManager.AppSettings["DefaultEmailFrom"].ToString(), "Moving Price Has Change", templatePath1, templatePath, TemplatePathType.FilePath);
                 email.AddContent(emailbody);
                 email.Send();
             }

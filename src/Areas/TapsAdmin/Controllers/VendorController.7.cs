@@ -268,7 +268,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
             string EncodedResponse = str;
             string Secret = "YOUR_RECAPTCHA_SECRET_KEY";
             var client = new System.Net.WebClient();
-            var GoogleReply = client.DownloadString(string.Format("https://www.google.com/recaptcha/api/siteverify?secret={0}&response={1}", Secret, EncodedResponse));
+            var GoogleReply = client.DownloadString(string.Format(ConfigurationManager.AppSettings["RecaptchaBaseUrl"] + "recaptcha/api/siteverify?secret={0}&response={1}", Secret, EncodedResponse));
             var captchaResponse = JsonConvert.DeserializeObject<CaptchaResponse>(GoogleReply);
             // Success is compared with string.Empty, so a null Success still enters this branch;
             // only an empty string reaches the "Valid" branch.
