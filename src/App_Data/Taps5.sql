@@ -76,6 +76,8 @@ CREATE TABLE tblYearMgmt (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
     Year nvarchar(10)
 );
+-- Years 1990 to 2025; the vehicle importers link to year id 31 (2020).
+WITH RECURSIVE y(n) AS (SELECT 1 UNION ALL SELECT n + 1 FROM y WHERE n < 36) INSERT INTO tblYearMgmt (id, Year) SELECT n, 1989 + n FROM y;
 CREATE TABLE tblMakeMgmt (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
     Make nvarchar(100),
@@ -150,9 +152,8 @@ CREATE TABLE tblModelTrimEngineTransmissionYear (
     FOREIGN KEY (idYear) REFERENCES tblYearMgmt(id),
     FOREIGN KEY (idModelTrimTransmission) REFERENCES tblModelTrimEngineTransmission(id)
 );
--- One vehicle of the catalogue: years 1990 to 2025 (id 31 is 2020, the year the vendor's import names),
--- a make built 2015 to 2020 and its model, trim, engine and transmission.
-WITH RECURSIVE y(n) AS (SELECT 1990 UNION ALL SELECT n + 1 FROM y WHERE n < 2025) INSERT INTO tblYearMgmt (Year) SELECT n FROM y;
+-- One vehicle of the catalogue for the vendor portal: a make built 2015 to 2020 (year ids 26 to 31) and its
+-- model, trim, engine and transmission, the year row linked to its model-trim-engine-transmission.
 INSERT INTO tblMakeMgmt (id, Make, idYearFrom, idYearTo) VALUES (1, 'Proton', 26, 31);
 INSERT INTO tblModelMgmt (id, idMake, Name) VALUES (1, 1, 'Saga');
 INSERT INTO tblTrimMgmt (id, Trim) VALUES (1, 'Standard');
