@@ -131,7 +131,7 @@ namespace Taps5.Tests
             Assert.Equal("Proton Saga Standard 2020 1.3L Manual", vehicle["MakeName"] + " " + vehicle["ModelName"] + " " + vehicle["TrimName"] + " " + vehicle["Year"] + " " + vehicle["EngineName"] + " " + vehicle["TransmissionName"]);
 
             string ids = string.Join(",", first["list"].Take(2).Select(p => (string)p["idProduct"]));
-            Assert.Equal(true, (bool)site.Json(Vp + "ProductStatusChange", "updateIds", ids.Split(',')[0], "updateIds", ids.Split(',')[1], "Status", "true"));
+            Assert.True((bool)site.Json(Vp + "ProductStatusChange", "updateIds", ids.Split(',')[0], "updateIds", ids.Split(',')[1], "Status", "true"));
             Assert.Equal(2, Get(site, "FetchInventoryProducts?page=1")["list"].Count(p => (string)p["Status"] == "Posted"));
 
             var excel = site.Get(Vp + "GetVendorExcel?updateIds=" + ids);
@@ -144,9 +144,9 @@ namespace Taps5.Tests
 
             // Another vendor can't delete these; their vendor can.
             string other;
-            Assert.Equal(true, (bool)Vendor(out other).Json(Vp + "DeleteInventoryProduct", "idProducts", ids.Split(',')[0]));
+            Assert.True((bool)Vendor(out other).Json(Vp + "DeleteInventoryProduct", "idProducts", ids.Split(',')[0]));
             Assert.Equal(11, (int)Get(site, "FetchInventoryProducts")["total"]);
-            Assert.Equal(true, (bool)site.Json(Vp + "DeleteInventoryProduct", "idProducts", ids.Split(',')[0]));
+            Assert.True((bool)site.Json(Vp + "DeleteInventoryProduct", "idProducts", ids.Split(',')[0]));
             var after = Get(site, "FetchInventoryProducts");
             Assert.Equal(10, (int)after["total"]);
             Assert.DoesNotContain(after["list"], p => (string)p["idProduct"] == ids.Split(',')[0]);
@@ -206,8 +206,8 @@ namespace Taps5.Tests
             Assert.Equal("1 Jalan Satu", (string)item["ShippingAddress"]);
             string id = (string)item["id"];
 
-            Assert.Equal(true, (bool)site.Json(Vp + "UpdateVendorOrderStatus", "id", "5", "updateIds", id));
-            Assert.Equal(true, (bool)site.Json(Vp + "UpdateVendorOrderSerialNumber", "id", id, "SerialNumber", "SN-77"));
+            Assert.True((bool)site.Json(Vp + "UpdateVendorOrderStatus", "id", "5", "updateIds", id));
+            Assert.True((bool)site.Json(Vp + "UpdateVendorOrderSerialNumber", "id", id, "SerialNumber", "SN-77"));
             item = Get(site, "GetOrderByVendorId").Single();
             Assert.Equal("Delivered", (string)item["Status"]);
             Assert.Equal("SN-77", (string)item["SerialNumber"]);
@@ -221,7 +221,7 @@ namespace Taps5.Tests
             Assert.Equal("RM 65", sheet.Cells[2, 8].Text.Split('.')[0]);
             Assert.Equal((string)item["OrderId"], sheet.Cells[2, 9].Text);
 
-            Assert.Equal(true, (bool)site.Json(Vp + "DeleteVendorOrderSerialNumber", "id", id));
+            Assert.True((bool)site.Json(Vp + "DeleteVendorOrderSerialNumber", "id", id));
             Assert.Null((string)Get(site, "GetOrderByVendorId").Single()["SerialNumber"]);
             // Another vendor's order items can't be changed.
             string other;
@@ -238,8 +238,8 @@ namespace Taps5.Tests
             int product = AddProduct(site, VendorId(site, code), name, "50");
             PlaceOrder(product);
             site.Json(Vp + "UpdateVendorOrderStatus", "id", "5", "updateIds", (string)Get(site, "GetOrderByVendorId").Single()["id"]);
-            string today = DateTime.Today.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
-            string range = "StartDate=" + DateTime.Today.AddDays(-1).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture) + "&EndDate=" + DateTime.Today.AddDays(1).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+            Func<int, string> day = n => DateTime.Today.AddDays(n).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+            string range = "StartDate=" + day(-1) + "&EndDate=" + day(1);
             // Year ends at midnight of 31 December.
             var formats = new[] { "", "DateFormat=CurrentMonth", "DateFormat=Last30Month", "DateFormat=Week", range }.Concat(DateTime.Today.AddDays(1).Year == DateTime.Today.Year ? new[] { "DateFormat=Year" } : new string[0]);
             foreach (var format in formats)
@@ -248,10 +248,10 @@ namespace Taps5.Tests
                 Assert.Equal(65m, (decimal)figures["TotalSales"]);
                 Assert.Equal(1, (int)figures["TotalOrders"]);
                 Assert.Equal(1, (int)figures["ItemsPurchased"]);
-                var day = Get(site, "GraphData?" + format).Single();
-                Assert.Equal(DateTime.Now.Day + " " + DateTime.Now.Month, (string)day["DateMonth"]);
-                Assert.Equal(65m, (decimal)day["PriceInclTax"]);
-                Assert.Equal(0m, (decimal)day["RevenueProfit"]);
+                var graph = Get(site, "GraphData?" + format).Single();
+                Assert.Equal(DateTime.Now.Day + " " + DateTime.Now.Month, (string)graph["DateMonth"]);
+                Assert.Equal(65m, (decimal)graph["PriceInclTax"]);
+                Assert.Equal(0m, (decimal)graph["RevenueProfit"]);
                 Assert.Equal(product, (int)Get(site, "BestSellingProduct?" + format).Single()["idProduct"]);
             }
             Assert.Equal(65m / 30, (decimal)Get(site, "SalesGraphData?DateFormat=Last30Month")["AverageDailySales"], 6);
@@ -271,15 +271,15 @@ namespace Taps5.Tests
         {
             string code;
             var site = Vendor(out code);
-            Assert.Equal(true, (bool)site.Json(Vp + "AddRecommandComponent", "RecommendComponent", "Wiper", "ComponentRemark", "rear"));
-            Assert.Equal(true, (bool)site.Json(Vp + "AddRecommandVehicle", "Make", "Perodua", "Model", "Myvi", "FromYear", "2015", "ToYear", "2020"));
+            Assert.True((bool)site.Json(Vp + "AddRecommandComponent", "RecommendComponent", "Wiper", "ComponentRemark", "rear"));
+            Assert.True((bool)site.Json(Vp + "AddRecommandVehicle", "Make", "Perodua", "Model", "Myvi", "FromYear", "2015", "ToYear", "2020"));
             // A second user given the same vendor code gets the role but no vendor row.
             var none = new Site();
             none.SignInAs("Vendor", code);
-            Assert.Equal(false, (bool)none.Json(Vp + "AddRecommandComponent", "RecommendComponent", "Wiper"));
-            Assert.Equal(false, (bool)none.Json(Vp + "AddRecommandVehicle", "Make", "Perodua"));
-            Assert.Equal(false, (bool)none.Json(Vp + "AddVendorProduct", "idComponent", "1", "ItemPrice", "1"));
-            Assert.Equal(false, (bool)Get(none, "FetchInventoryProducts"));
+            Assert.False((bool)none.Json(Vp + "AddRecommandComponent", "RecommendComponent", "Wiper"));
+            Assert.False((bool)none.Json(Vp + "AddRecommandVehicle", "Make", "Perodua"));
+            Assert.False((bool)none.Json(Vp + "AddVendorProduct", "idComponent", "1", "ItemPrice", "1"));
+            Assert.False((bool)Get(none, "FetchInventoryProducts"));
             Assert.Empty(Get(none, "FetchSaveProcessByVendorId"));
             Assert.Empty(Get(none, "GetOrderByVendorId"));
             Assert.Empty(Get(none, "BestSellingProduct"));
