@@ -155,7 +155,7 @@ CREATE TABLE tblModelTrimEngineTransmissionYear (
 -- One vehicle of the catalogue for the vendor portal: a make built 2015 to 2020 (year ids 26 to 31) and its
 -- model, trim, engine and transmission, the year row linked to its model-trim-engine-transmission.
 INSERT INTO tblMakeMgmt (id, Make, idYearFrom, idYearTo) VALUES (1, 'Proton', 26, 31);
-INSERT INTO tblModelMgmt (id, idMake, Name) VALUES (1, 1, 'Saga');
+INSERT INTO tblModelMgmt (id, idMake, Name, Seq) VALUES (1, 1, 'Saga', 1);
 INSERT INTO tblTrimMgmt (id, Trim) VALUES (1, 'Standard');
 INSERT INTO tblEngine (id, Name) VALUES (1, '1.3L');
 INSERT INTO tblTransmission (id, Name) VALUES (1, 'Manual');
@@ -426,8 +426,6 @@ CREATE TABLE tblAuthorizedCompany (
 INSERT INTO tblCountryMgmt (id, Country) VALUES (10, 'Malaysia');
 INSERT INTO tblCountryStateMgmt (id, idCountry, Name) VALUES (1, 10, 'Selangor'), (2, 10, 'Kuala Lumpur'), (3, 10, 'Penang'), (4, 10, 'Johor');
 INSERT INTO tblStateCityMgmt (id, idState, Name) VALUES (1, 1, 'Shah Alam'), (2, 1, 'Petaling Jaya'), (3, 2, 'Kuala Lumpur'), (4, 3, 'George Town'), (5, 4, 'Johor Bahru');
-INSERT INTO tblMakeMgmt (id, Make) VALUES (1, 'Proton');
-INSERT INTO tblModelMgmt (id, idMake, Name, Seq) VALUES (1, 1, 'Saga', 1);
 
 CREATE TABLE tblOrderStatu (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
