@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Net;
 using Newtonsoft.Json.Linq;
-using OfficeOpenXml;
 using Xunit;
 
 namespace Taps5.Tests
@@ -94,27 +93,6 @@ namespace Taps5.Tests
             Assert.Equal(HttpStatusCode.Found, other.Get("/TapsAdmin/WorkShop/Index").StatusCode);
         }
 
-        // An .xlsx with a sheet for each "name\nrow\nrow" text, its cells split on '|'.
-        static byte[] Book(params string[] sheets)
-        {
-            using (var book = new ExcelPackage())
-            {
-                foreach (var sheet in sheets)
-                {
-                    var lines = sheet.Split('\n');
-                    var ws = book.Workbook.Worksheets.Add(lines[0]);
-                    for (int r = 1; r < lines.Length; r++)
-                    {
-                        var cells = lines[r].Split('|');
-                        for (int c = 0; c < cells.Length; c++)
-                            if (cells[c] != "")
-                                ws.Cells[r, c + 1].Value = cells[c];
-                    }
-                }
-                return book.GetAsByteArray();
-            }
-        }
-
         static JToken Get(Site site, string path)
         {
             return JToken.Parse(site.GetText(path));
@@ -143,10 +121,10 @@ namespace Taps5.Tests
             admin.SignInAs("Admin");
             string id = Unique(""), make = "Mk" + id, model = "Md" + id, trim = "Tr" + id;
             // The back office's imports: the vehicle first, then the product import that links it to year id 31 (2020).
-            admin.Upload("/FrontTaps/ImportExcel/Index", "file", id + ".xlsx", Book(
+            admin.Upload("/FrontTaps/ImportExcel/Index", "file", id + ".xlsx", Site.Book(
                 "Products\nComponentName|Name|Description|RegularPrice|SalePrice|SalePriceDateFrom|SalePriceDateTo|StockQty|Warranty|Condition|Weight|VolumeL|VolumeW|VolumeH|DeliveryPrice\nBumper|P" + id + "|x|10|12",
                 "Vehicles\nProductName|MakeName|ModelName|Year|Trim|Engine|Transmission\nP" + id + "|" + make + "|" + model + "|2020|" + trim + "|En" + id + "|Tm" + id));
-            admin.Upload("/FrontTaps/Product/ImportExcel", "file", id + "p.xlsx", Book(
+            admin.Upload("/FrontTaps/Product/ImportExcel", "file", id + "p.xlsx", Site.Book(
                 "Parts\nMake|Model|Trim|Engine|Transmission|Product Name|Component|Price|Selling Price\n" + make + "|" + model + "|" + trim + "|En" + id + "|Tm" + id + "|Q" + id + "|Bumper|10|12"),
                 "Sheet", "Parts", "RowNumber", "1");
 

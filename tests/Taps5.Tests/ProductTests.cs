@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
-using OfficeOpenXml;
 using Xunit;
 
 namespace Taps5.Tests
@@ -23,34 +22,10 @@ namespace Taps5.Tests
             return Guid.NewGuid().ToString("N").Substring(0, 10);
         }
 
-        /// <summary>An .xlsx with one sheet a name, each row its cells split on '|' (numbers as numbers).</summary>
-        static byte[] Book(params string[] sheets)
-        {
-            using (var book = new ExcelPackage())
-            {
-                foreach (var sheet in sheets)
-                {
-                    var lines = sheet.Split('\n');
-                    var ws = book.Workbook.Worksheets.Add(lines[0]);
-                    for (int r = 1; r < lines.Length; r++)
-                    {
-                        var cells = lines[r].Split('|');
-                        for (int c = 0; c < cells.Length; c++)
-                        {
-                            double d;
-                            if (cells[c] != "")
-                                ws.Cells[r, c + 1].Value = double.TryParse(cells[c], out d) ? (object)d : cells[c];
-                        }
-                    }
-                }
-                return book.GetAsByteArray();
-            }
-        }
-
         /// <summary>Imports product P{id} (Bumper, price) with vehicle Mk/Md/Tr/En/Tm/Y{id} through ImportExcel/Index.</summary>
         static void Import(Site site, string id, int price = 100)
         {
-            var data = Book("Products\nComponentName|Name|Description|RegularPrice|SalePrice|SalePriceDateFrom|SalePriceDateTo|StockQty|Warranty|Condition|Weight|VolumeL|VolumeW|VolumeH|DeliveryPrice\n"
+            var data = Site.Book("Products\nComponentName|Name|Description|RegularPrice|SalePrice|SalePriceDateFrom|SalePriceDateTo|StockQty|Warranty|Condition|Weight|VolumeL|VolumeW|VolumeH|DeliveryPrice\n"
                 + "Bumper|P" + id + "|Front bumper|" + price + "|120|||5|12|New|1.5|10|20|30|8",
                 "Vehicles\nProductName|MakeName|ModelName|Year|Trim|Engine|Transmission\n"
                 + "P" + id + "|Mk" + id + "|Md" + id + "|" + Year(id) + "|Tr" + id + "|En" + id + "|Tm" + id);
@@ -117,7 +92,7 @@ namespace Taps5.Tests
             var site = Admin();
             string id = Id();
             Import(site, id);
-            var data = Book("Parts\nPrice list\nMake|Model|Trim|Engine|Transmission|Product Name|Component|Price|Selling Price\n"
+            var data = Site.Book("Parts\nPrice list\nMake|Model|Trim|Engine|Transmission|Product Name|Component|Price|Selling Price\n"
                 + "Mk" + id + "|Nd" + id + "|Tr" + id + "|En" + id + "|Tm" + id + "|Q" + id + "|Door Mirror|40|55");
             var answer = site.Upload(P + "ImportExcel", "file", id + ".xlsx", data, "Sheet", "Other", "RowNumber", "2");
             Assert.Equal(0, (int)Products(site, "Q" + id)["total"]);

@@ -4,6 +4,7 @@ using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
+using OfficeOpenXml;
 
 namespace Taps5.Tests
 {
@@ -67,6 +68,30 @@ namespace Taps5.Tests
         {
             var text = Post(path, fields).Content.ReadAsStringAsync().Result;
             return JToken.Parse(text);
+        }
+
+        /// <summary>An .xlsx with one sheet a name, each row its cells split on '|' (numbers as numbers).</summary>
+        public static byte[] Book(params string[] sheets)
+        {
+            using (var book = new ExcelPackage())
+            {
+                foreach (var sheet in sheets)
+                {
+                    var lines = sheet.Split('\n');
+                    var ws = book.Workbook.Worksheets.Add(lines[0]);
+                    for (int r = 1; r < lines.Length; r++)
+                    {
+                        var cells = lines[r].Split('|');
+                        for (int c = 0; c < cells.Length; c++)
+                        {
+                            double d;
+                            if (cells[c] != "")
+                                ws.Cells[r, c + 1].Value = double.TryParse(cells[c], out d) ? (object)d : cells[c];
+                        }
+                    }
+                }
+                return book.GetAsByteArray();
+            }
         }
     }
 }
