@@ -1,17 +1,18 @@
 -- The Taps database: every table of the data layer and the controllers' SQL, and the reference rows that jobs read.
 -- start.sh creates App_Data/Taps5.db from this script when the file is missing.
+-- Text columns compare and sort without regard to case, as under SQL Server's default collation.
 
 CREATE TABLE aspnet_Applications (
     ApplicationId uniqueidentifier NOT NULL PRIMARY KEY,
     ApplicationName nvarchar(256) NOT NULL COLLATE NOCASE,
-    LoweredApplicationName nvarchar(256) NOT NULL UNIQUE
+    LoweredApplicationName nvarchar(256) COLLATE NOCASE NOT NULL UNIQUE
 );
 
 CREATE TABLE aspnet_Users (
     UserId uniqueidentifier NOT NULL PRIMARY KEY,
     ApplicationId uniqueidentifier NOT NULL,
     UserName nvarchar(256) NOT NULL COLLATE NOCASE,
-    LoweredUserName nvarchar(256) NOT NULL,
+    LoweredUserName nvarchar(256) COLLATE NOCASE NOT NULL,
     IsAnonymous bit NOT NULL DEFAULT 0,
     LastActivityDate datetime NOT NULL,
     UNIQUE (ApplicationId, LoweredUserName),
@@ -21,18 +22,18 @@ CREATE TABLE aspnet_Users (
 CREATE TABLE aspnet_Membership (
     UserId uniqueidentifier NOT NULL PRIMARY KEY,
     ApplicationId uniqueidentifier NOT NULL,
-    Password nvarchar(128) NOT NULL,
+    Password nvarchar(128) COLLATE NOCASE NOT NULL,
     PasswordFormat INTEGER NOT NULL DEFAULT 1,
-    PasswordSalt nvarchar(128) NOT NULL,
+    PasswordSalt nvarchar(128) COLLATE NOCASE NOT NULL,
     Email nvarchar(256) COLLATE NOCASE,
-    LoweredEmail nvarchar(256),
-    PasswordQuestion nvarchar(256),
+    LoweredEmail nvarchar(256) COLLATE NOCASE,
+    PasswordQuestion nvarchar(256) COLLATE NOCASE,
     IsApproved bit NOT NULL,
     IsLockedOut bit NOT NULL DEFAULT 0,
     CreateDate datetime NOT NULL,
     LastLoginDate datetime NOT NULL,
     LastPasswordChangedDate datetime NOT NULL,
-    Comment TEXT,
+    Comment TEXT COLLATE NOCASE,
     FOREIGN KEY (UserId) REFERENCES aspnet_Users(UserId),
     FOREIGN KEY (ApplicationId) REFERENCES aspnet_Applications(ApplicationId)
 );
@@ -41,8 +42,8 @@ CREATE TABLE aspnet_Roles (
     RoleId uniqueidentifier NOT NULL PRIMARY KEY,
     ApplicationId uniqueidentifier NOT NULL,
     RoleName nvarchar(256) NOT NULL COLLATE NOCASE,
-    LoweredRoleName nvarchar(256) NOT NULL,
-    Description nvarchar(256),
+    LoweredRoleName nvarchar(256) COLLATE NOCASE NOT NULL,
+    Description nvarchar(256) COLLATE NOCASE,
     UNIQUE (ApplicationId, LoweredRoleName),
     FOREIGN KEY (ApplicationId) REFERENCES aspnet_Applications(ApplicationId)
 );
@@ -57,31 +58,31 @@ CREATE TABLE aspnet_UsersInRoles (
 
 CREATE TABLE tblCategoryMgmt (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
-    Name nvarchar(100)
+    Name nvarchar(100) COLLATE NOCASE
 );
 CREATE TABLE tblComponentCategoryMgmt (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
     idParent INTEGER,
     idCategory INTEGER NOT NULL,
-    Name nvarchar(200),
+    Name nvarchar(200) COLLATE NOCASE,
     Seq INTEGER,
     FOREIGN KEY (idCategory) REFERENCES tblCategoryMgmt(id)
 );
 CREATE TABLE tblUpdation (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
-    TableName nvarchar(100),
+    TableName nvarchar(100) COLLATE NOCASE,
     UpdatedDateTime datetime
 );
 CREATE TABLE tblYearMgmt (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
-    Year nvarchar(10)
+    Year nvarchar(10) COLLATE NOCASE
 );
 -- Years 1990 to 2025; the vehicle importers link to year id 31 (2020).
 WITH RECURSIVE y(n) AS (SELECT 1 UNION ALL SELECT n + 1 FROM y WHERE n < 36) INSERT INTO tblYearMgmt (id, Year) SELECT n, 1989 + n FROM y;
 CREATE TABLE tblMakeMgmt (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
-    Make nvarchar(100),
-    CreatedBy nvarchar(256),
+    Make nvarchar(100) COLLATE NOCASE,
+    CreatedBy nvarchar(256) COLLATE NOCASE,
     CreatedDate datetime,
     idYearFrom INTEGER,
     idYearTo INTEGER,
@@ -91,32 +92,32 @@ CREATE TABLE tblMakeMgmt (
 CREATE TABLE tblModelMgmt (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
     idMake INTEGER NOT NULL,
-    Name nvarchar(100),
+    Name nvarchar(100) COLLATE NOCASE,
     Seq INTEGER,
-    CreatedBy nvarchar(256),
+    CreatedBy nvarchar(256) COLLATE NOCASE,
     CreatedDate datetime,
     FOREIGN KEY (idMake) REFERENCES tblMakeMgmt(id)
 );
 CREATE TABLE tblTrimMgmt (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
-    Trim nvarchar(100),
-    CreatedBy nvarchar(256),
+    Trim nvarchar(100) COLLATE NOCASE,
+    CreatedBy nvarchar(256) COLLATE NOCASE,
     CreatedDate datetime,
-    ModifiedBy nvarchar(256),
+    ModifiedBy nvarchar(256) COLLATE NOCASE,
     ModifiedDate datetime
 );
 CREATE TABLE tblEngine (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
-    Name nvarchar(100),
-    CreatedBy nvarchar(256),
+    Name nvarchar(100) COLLATE NOCASE,
+    CreatedBy nvarchar(256) COLLATE NOCASE,
     CreatedDate datetime,
-    ModifiedBy nvarchar(256),
+    ModifiedBy nvarchar(256) COLLATE NOCASE,
     ModifiedDate datetime
 );
 CREATE TABLE tblTransmission (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
-    Name nvarchar(100),
-    CreatedBy nvarchar(256),
+    Name nvarchar(100) COLLATE NOCASE,
+    CreatedBy nvarchar(256) COLLATE NOCASE,
     CreatedDate datetime
 );
 CREATE TABLE tblModelTrimMgmt (
@@ -163,22 +164,22 @@ INSERT INTO tblModelTrimEngineTransmission (id, idModel, idTrim, idEngine, idTra
 INSERT INTO tblModelTrimEngineTransmissionYear (id, idModel, idTrim, idEngine, idTransmission, idYear, idModelTrimTransmission) VALUES (1, 1, 1, 1, 1, 31, 1);
 CREATE TABLE tblMediaMgmt (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
-    FileName nvarchar(260),
-    Name nvarchar(260),
-    Author nvarchar(256),
-    Description TEXT,
-    Caption nvarchar(500),
+    FileName nvarchar(260) COLLATE NOCASE,
+    Name nvarchar(260) COLLATE NOCASE,
+    Author nvarchar(256) COLLATE NOCASE,
+    Description TEXT COLLATE NOCASE,
+    Caption nvarchar(500) COLLATE NOCASE,
     AltText INTEGER
 );
 CREATE TABLE tblProductMgmt (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
     idComponent INTEGER NOT NULL,
     idVendor INTEGER,
-    Name nvarchar(500),
-    Description TEXT,
-    ImageUrl nvarchar(500),
-    SKU nvarchar(100),
-    SKUImageUrl nvarchar(500),
+    Name nvarchar(500) COLLATE NOCASE,
+    Description TEXT COLLATE NOCASE,
+    ImageUrl nvarchar(500) COLLATE NOCASE,
+    SKU nvarchar(100) COLLATE NOCASE,
+    SKUImageUrl nvarchar(500) COLLATE NOCASE,
     RegularPrice decimal(18,2) NOT NULL,
     SalePrice decimal(18,2) NOT NULL,
     MaxPrice decimal(18,2),
@@ -192,7 +193,7 @@ CREATE TABLE tblProductMgmt (
     StockQty INTEGER,
     StockStatus INTEGER,
     Warranty INTEGER,
-    Condition nvarchar(50),
+    Condition nvarchar(50) COLLATE NOCASE,
     AllowBackOrder bit,
     SoldIndividually bit,
     Weight decimal(18,2),
@@ -201,9 +202,9 @@ CREATE TABLE tblProductMgmt (
     VolumeH decimal(18,2),
     IsPosted bit,
     IsDeleted bit DEFAULT 0,
-    CreatedBy nvarchar(256),
+    CreatedBy nvarchar(256) COLLATE NOCASE,
     CreatedDate datetime,
-    ModifiedBy nvarchar(256),
+    ModifiedBy nvarchar(256) COLLATE NOCASE,
     ModifiedDate datetime,
     FOREIGN KEY (idComponent) REFERENCES tblComponentCategoryMgmt(id),
     FOREIGN KEY (idVendor) REFERENCES tblVendor(id)
@@ -231,16 +232,16 @@ CREATE TABLE tblProductImage (
 CREATE TABLE tblProductMetaMgmt (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
     idProduct INTEGER NOT NULL,
-    MetaKey nvarchar(200),
-    MetaValue TEXT,
+    MetaKey nvarchar(200) COLLATE NOCASE,
+    MetaValue TEXT COLLATE NOCASE,
     FOREIGN KEY (idProduct) REFERENCES tblProductMgmt(id)
 );
 CREATE TABLE tblUserReview (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
     idProduct INTEGER NOT NULL,
     idUser uniqueidentifier NOT NULL,
-    Review TEXT,
-    Rate nvarchar(10),
+    Review TEXT COLLATE NOCASE,
+    Rate nvarchar(10) COLLATE NOCASE,
     CreatedDate datetime,
     FOREIGN KEY (idProduct) REFERENCES tblProductMgmt(id),
     FOREIGN KEY (idUser) REFERENCES aspnet_Users(UserId)
@@ -248,20 +249,20 @@ CREATE TABLE tblUserReview (
 CREATE TABLE tblRecommendedVehicle (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
     idVendor INTEGER NOT NULL,
-    Make nvarchar(100),
-    Model nvarchar(100),
-    Trim nvarchar(100),
-    FromYear nvarchar(10),
-    ToYear nvarchar(10),
-    Remark TEXT,
+    Make nvarchar(100) COLLATE NOCASE,
+    Model nvarchar(100) COLLATE NOCASE,
+    Trim nvarchar(100) COLLATE NOCASE,
+    FromYear nvarchar(10) COLLATE NOCASE,
+    ToYear nvarchar(10) COLLATE NOCASE,
+    Remark TEXT COLLATE NOCASE,
     Flag bit NOT NULL DEFAULT 0,
     FOREIGN KEY (idVendor) REFERENCES tblVendor(id)
 );
 CREATE TABLE tblRecommendedComponent (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
     idVendor INTEGER NOT NULL,
-    ComponentName nvarchar(200),
-    Remark TEXT,
+    ComponentName nvarchar(200) COLLATE NOCASE,
+    Remark TEXT COLLATE NOCASE,
     Flag bit NOT NULL DEFAULT 0,
     FOREIGN KEY (idVendor) REFERENCES tblVendor(id)
 );
@@ -287,33 +288,33 @@ INSERT INTO tblUpdation (TableName, UpdatedDateTime) VALUES ('tblComponentCatego
 
 CREATE TABLE tblCountryMgmt (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
-    Country nvarchar(100)
+    Country nvarchar(100) COLLATE NOCASE
 );
 CREATE TABLE tblCountryStateMgmt (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
     idCountry INTEGER NOT NULL,
-    Name nvarchar(100),
-    ShortName nvarchar(50),
+    Name nvarchar(100) COLLATE NOCASE,
+    ShortName nvarchar(50) COLLATE NOCASE,
     Seq INTEGER,
     FOREIGN KEY (idCountry) REFERENCES tblCountryMgmt(id)
 );
 CREATE TABLE tblStateCityMgmt (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
     idState INTEGER NOT NULL,
-    Name nvarchar(100),
-    ShortName nvarchar(50),
+    Name nvarchar(100) COLLATE NOCASE,
+    ShortName nvarchar(50) COLLATE NOCASE,
     Seq INTEGER,
     FOREIGN KEY (idState) REFERENCES tblCountryStateMgmt(id)
 );
 CREATE TABLE tblWorkshopMgmt (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
-    Name nvarchar(200),
-    PersonInCharge nvarchar(200),
-    Address nvarchar(500),
-    CompanyNumber nvarchar(100),
-    ContactNumber nvarchar(50),
-    Email nvarchar(200),
-    ImageUrl nvarchar(500),
+    Name nvarchar(200) COLLATE NOCASE,
+    PersonInCharge nvarchar(200) COLLATE NOCASE,
+    Address nvarchar(500) COLLATE NOCASE,
+    CompanyNumber nvarchar(100) COLLATE NOCASE,
+    ContactNumber nvarchar(50) COLLATE NOCASE,
+    Email nvarchar(200) COLLATE NOCASE,
+    ImageUrl nvarchar(500) COLLATE NOCASE,
     idCountry INTEGER,
     idState INTEGER,
     idCity INTEGER,
@@ -327,41 +328,41 @@ CREATE TABLE tblGoogleMapAddress (
     idAuthorizeWorkshop INTEGER NOT NULL,
     Latitude float,
     Longitude float,
-    Address nvarchar(500),
-    Title nvarchar(200),
+    Address nvarchar(500) COLLATE NOCASE,
+    Title nvarchar(200) COLLATE NOCASE,
     FOREIGN KEY (idAuthorizeWorkshop) REFERENCES tblWorkshopMgmt(id)
 );
 CREATE TABLE tblDeliveryAddress (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
     idUser uniqueidentifier NOT NULL,
-    Name nvarchar(200),
-    ContactNo nvarchar(50),
+    Name nvarchar(200) COLLATE NOCASE,
+    ContactNo nvarchar(50) COLLATE NOCASE,
     idState INTEGER NOT NULL,
     idCity INTEGER NOT NULL,
-    Address nvarchar(500),
+    Address nvarchar(500) COLLATE NOCASE,
     FOREIGN KEY (idUser) REFERENCES aspnet_Users(UserId),
     FOREIGN KEY (idState) REFERENCES tblCountryStateMgmt(id),
     FOREIGN KEY (idCity) REFERENCES tblStateCityMgmt(id)
 );
 CREATE TABLE tblPageMgmt (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
-    Title nvarchar(200),
+    Title nvarchar(200) COLLATE NOCASE,
     Parent INTEGER,
-    Description TEXT,
-    PageType nvarchar(50),
-    pageImageUrl nvarchar(500),
-    Slug nvarchar(200)
+    Description TEXT COLLATE NOCASE,
+    PageType nvarchar(50) COLLATE NOCASE,
+    pageImageUrl nvarchar(500) COLLATE NOCASE,
+    Slug nvarchar(200) COLLATE NOCASE
 );
 CREATE TABLE tblPageMetaMgmt (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
     idPage INTEGER NOT NULL,
-    MetaKey nvarchar(200),
-    MetaValue TEXT,
+    MetaKey nvarchar(200) COLLATE NOCASE,
+    MetaValue TEXT COLLATE NOCASE,
     FOREIGN KEY (idPage) REFERENCES tblPageMgmt(id)
 );
 CREATE TABLE tblMenuMgmt (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
-    MenuLabel nvarchar(200)
+    MenuLabel nvarchar(200) COLLATE NOCASE
 );
 CREATE TABLE tblMenuStructure (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
@@ -371,57 +372,57 @@ CREATE TABLE tblMenuStructure (
     Depth INTEGER NOT NULL,
     LeftNumber INTEGER,
     RightNumber INTEGER,
-    NavigationLabel nvarchar(200),
-    TitleAttribute nvarchar(200),
+    NavigationLabel nvarchar(200) COLLATE NOCASE,
+    TitleAttribute nvarchar(200) COLLATE NOCASE,
     FOREIGN KEY (idMenu) REFERENCES tblMenuMgmt(id),
     FOREIGN KEY (idPage) REFERENCES tblPageMgmt(id)
 );
 CREATE TABLE tblMenuMetaMgmt (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
     idMenu INTEGER NOT NULL,
-    MetaKey nvarchar(200),
-    MetaValue TEXT,
+    MetaKey nvarchar(200) COLLATE NOCASE,
+    MetaValue TEXT COLLATE NOCASE,
     FOREIGN KEY (idMenu) REFERENCES tblMenuMgmt(id)
 );
 CREATE TABLE tblBanner (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
-    Name nvarchar(200)
+    Name nvarchar(200) COLLATE NOCASE
 );
 INSERT INTO tblBanner (id, Name) VALUES (1, 'Home Slider'), (2, 'Home Side Banner');
 
 CREATE TABLE tblBannerMgmt (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
     BannerId INTEGER NOT NULL,
-    ImageUrl nvarchar(500),
-    alt nvarchar(200),
-    UrlLink nvarchar(500),
-    Description TEXT,
+    ImageUrl nvarchar(500) COLLATE NOCASE,
+    alt nvarchar(200) COLLATE NOCASE,
+    UrlLink nvarchar(500) COLLATE NOCASE,
+    Description TEXT COLLATE NOCASE,
     FOREIGN KEY (BannerId) REFERENCES tblBanner(id)
 );
 CREATE TABLE tblBannerMetaMgmt (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
     idBanner INTEGER NOT NULL,
-    MetaKey nvarchar(200),
-    MetaValue TEXT,
+    MetaKey nvarchar(200) COLLATE NOCASE,
+    MetaValue TEXT COLLATE NOCASE,
     FOREIGN KEY (idBanner) REFERENCES tblBannerMgmt(id)
 );
 CREATE TABLE tblFaqHelp (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
-    Type nvarchar(200),
-    Description TEXT,
+    Type nvarchar(200) COLLATE NOCASE,
+    Description TEXT COLLATE NOCASE,
     Seq INTEGER
 );
 CREATE TABLE tblBlacklistedVehicle (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
-    EngineNo nvarchar(100),
-    RegistrationNo nvarchar(50),
-    ChassisNo nvarchar(100),
+    EngineNo nvarchar(100) COLLATE NOCASE,
+    RegistrationNo nvarchar(50) COLLATE NOCASE,
+    ChassisNo nvarchar(100) COLLATE NOCASE,
     DateofLoss datetime,
-    Remarks nvarchar(500)
+    Remarks nvarchar(500) COLLATE NOCASE
 );
 CREATE TABLE tblAuthorizedCompany (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
-    FullName nvarchar(200)
+    FullName nvarchar(200) COLLATE NOCASE
 );
 INSERT INTO tblCountryMgmt (id, Country) VALUES (10, 'Malaysia');
 INSERT INTO tblCountryStateMgmt (id, idCountry, Name) VALUES (1, 10, 'Selangor'), (2, 10, 'Kuala Lumpur'), (3, 10, 'Penang'), (4, 10, 'Johor');
@@ -429,7 +430,7 @@ INSERT INTO tblStateCityMgmt (id, idState, Name) VALUES (1, 1, 'Shah Alam'), (2,
 
 CREATE TABLE tblOrderStatu (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
-    OrderStatus nvarchar(100)
+    OrderStatus nvarchar(100) COLLATE NOCASE
 );
 CREATE TABLE tblBillingAddress (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
@@ -446,77 +447,83 @@ CREATE TABLE tblUserInformation (
 CREATE TABLE tblVendor (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
     idUser uniqueidentifier NOT NULL,
-    Password nvarchar(128),
-    VendorCode nvarchar(50),
-    CompanyName nvarchar(200),
-    RegistrationNo nvarchar(100),
-    BillingAddress1 nvarchar(200),
-    BillingAddress2 nvarchar(200),
-    BillingAddress3 nvarchar(200),
-    BillingAddress4 nvarchar(200),
-    PostCode nvarchar(20),
-    Phone1 nvarchar(50),
-    Phone2 nvarchar(50),
-    Fax1 nvarchar(50),
-    Fax2 nvarchar(50),
-    Area nvarchar(100),
-    Email nvarchar(256),
-    VendorWebsite nvarchar(256),
-    Attension nvarchar(200),
-    BusinessNature nvarchar(200),
-    Agent nvarchar(200),
-    Currency nvarchar(20),
-    BranchWarehouseLocation nvarchar(200),
-    BranchCode nvarchar(50),
-    BranchName nvarchar(200),
-    BranchAddress1 nvarchar(200),
-    BranchAddress2 nvarchar(200),
-    BranchAddress3 nvarchar(200),
-    BranchAddress4 nvarchar(200),
-    BranchPostCode nvarchar(20),
-    BranchAttension nvarchar(200),
-    BranchPhone1 nvarchar(50),
-    BranchPhone2 nvarchar(50),
-    BranchFax1 nvarchar(50),
-    BranchFax2 nvarchar(50),
-    BranchAgent nvarchar(200),
-    BranchArea nvarchar(100),
-    BranchEmail nvarchar(256),
+    Password nvarchar(128) COLLATE NOCASE,
+    VendorCode nvarchar(50) COLLATE NOCASE,
+    CompanyName nvarchar(200) COLLATE NOCASE,
+    RegistrationNo nvarchar(100) COLLATE NOCASE,
+    BillingAddress1 nvarchar(200) COLLATE NOCASE,
+    BillingAddress2 nvarchar(200) COLLATE NOCASE,
+    BillingAddress3 nvarchar(200) COLLATE NOCASE,
+    BillingAddress4 nvarchar(200) COLLATE NOCASE,
+    PostCode nvarchar(20) COLLATE NOCASE,
+    Phone1 nvarchar(50) COLLATE NOCASE,
+    Phone2 nvarchar(50) COLLATE NOCASE,
+    Fax1 nvarchar(50) COLLATE NOCASE,
+    Fax2 nvarchar(50) COLLATE NOCASE,
+    Area nvarchar(100) COLLATE NOCASE,
+    Email nvarchar(256) COLLATE NOCASE,
+    VendorWebsite nvarchar(256) COLLATE NOCASE,
+    Attension nvarchar(200) COLLATE NOCASE,
+    BusinessNature nvarchar(200) COLLATE NOCASE,
+    Agent nvarchar(200) COLLATE NOCASE,
+    Currency nvarchar(20) COLLATE NOCASE,
+    BranchWarehouseLocation nvarchar(200) COLLATE NOCASE,
+    BranchCode nvarchar(50) COLLATE NOCASE,
+    BranchName nvarchar(200) COLLATE NOCASE,
+    BranchAddress1 nvarchar(200) COLLATE NOCASE,
+    BranchAddress2 nvarchar(200) COLLATE NOCASE,
+    BranchAddress3 nvarchar(200) COLLATE NOCASE,
+    BranchAddress4 nvarchar(200) COLLATE NOCASE,
+    BranchPostCode nvarchar(20) COLLATE NOCASE,
+    BranchAttension nvarchar(200) COLLATE NOCASE,
+    BranchPhone1 nvarchar(50) COLLATE NOCASE,
+    BranchPhone2 nvarchar(50) COLLATE NOCASE,
+    BranchFax1 nvarchar(50) COLLATE NOCASE,
+    BranchFax2 nvarchar(50) COLLATE NOCASE,
+    BranchAgent nvarchar(200) COLLATE NOCASE,
+    BranchArea nvarchar(100) COLLATE NOCASE,
+    BranchEmail nvarchar(256) COLLATE NOCASE,
     FOREIGN KEY (idUser) REFERENCES aspnet_Users(UserId)
 );
+-- Vendor 4, to which both product importers give every product; its user has no password until one is reset.
+INSERT INTO aspnet_Applications (ApplicationId, ApplicationName, LoweredApplicationName) VALUES (X'0A7A2D1F5B3C4E6D8F9011223344AA01', '/', '/');
+INSERT INTO aspnet_Users (UserId, ApplicationId, UserName, LoweredUserName, LastActivityDate) VALUES (X'0A7A2D1F5B3C4E6D8F9011223344BB04', X'0A7A2D1F5B3C4E6D8F9011223344AA01', 'importvendor', 'importvendor', '2024-01-01 00:00:00');
+INSERT INTO aspnet_Membership (UserId, ApplicationId, Password, PasswordSalt, Email, LoweredEmail, IsApproved, CreateDate, LastLoginDate, LastPasswordChangedDate)
+VALUES (X'0A7A2D1F5B3C4E6D8F9011223344BB04', X'0A7A2D1F5B3C4E6D8F9011223344AA01', '-', '', 'importvendor@taps5.local', 'importvendor@taps5.local', 1, '2024-01-01 00:00:00', '2024-01-01 00:00:00', '2024-01-01 00:00:00');
+INSERT INTO tblVendor (id, idUser, VendorCode, CompanyName, Email) VALUES (4, X'0A7A2D1F5B3C4E6D8F9011223344BB04', 'IMPORT', 'Imported products', 'importvendor@taps5.local');
 CREATE TABLE tblVendorApplication (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
-    FullName nvarchar(200),
-    PreferredName nvarchar(200),
-    HandPhoneNo nvarchar(50),
-    CompanyName nvarchar(200),
-    CompanyNumber nvarchar(100),
-    Address nvarchar(500),
-    OfficeNumber1 nvarchar(50),
-    OfficeNumber2 nvarchar(50),
-    OfficeH_PNo nvarchar(50),
-    FaxNo nvarchar(50),
-    Email nvarchar(256)
+    FullName nvarchar(200) COLLATE NOCASE,
+    PreferredName nvarchar(200) COLLATE NOCASE,
+    HandPhoneNo nvarchar(50) COLLATE NOCASE,
+    CompanyName nvarchar(200) COLLATE NOCASE,
+    CompanyNumber nvarchar(100) COLLATE NOCASE,
+    Address nvarchar(500) COLLATE NOCASE,
+    OfficeNumber1 nvarchar(50) COLLATE NOCASE,
+    OfficeNumber2 nvarchar(50) COLLATE NOCASE,
+    OfficeH_PNo nvarchar(50) COLLATE NOCASE,
+    FaxNo nvarchar(50) COLLATE NOCASE,
+    Email nvarchar(256) COLLATE NOCASE
 );
 CREATE TABLE tblVendor_SellerApplication (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
-    FullName nvarchar(200),
-    PreferredName nvarchar(200),
-    HandPhoneNo nvarchar(50),
-    CompanyName nvarchar(200),
-    CompanyNumber nvarchar(100),
-    Address nvarchar(500),
-    OfficeNumber1 nvarchar(50),
-    OfficeNumber2 nvarchar(50),
-    OfficeH_PNo nvarchar(50),
-    FaxNo nvarchar(50),
-    Email nvarchar(256)
+    FullName nvarchar(200) COLLATE NOCASE,
+    PreferredName nvarchar(200) COLLATE NOCASE,
+    HandPhoneNo nvarchar(50) COLLATE NOCASE,
+    CompanyName nvarchar(200) COLLATE NOCASE,
+    CompanyNumber nvarchar(100) COLLATE NOCASE,
+    Address nvarchar(500) COLLATE NOCASE,
+    OfficeNumber1 nvarchar(50) COLLATE NOCASE,
+    OfficeNumber2 nvarchar(50) COLLATE NOCASE,
+    OfficeH_PNo nvarchar(50) COLLATE NOCASE,
+    FaxNo nvarchar(50) COLLATE NOCASE,
+    Email nvarchar(256) COLLATE NOCASE
 );
 CREATE TABLE tblRegisteredUser (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
     idUser uniqueidentifier NOT NULL,
-    Email1 nvarchar(256),
-    Email2 nvarchar(256),
+    Email1 nvarchar(256) COLLATE NOCASE,
+    Email2 nvarchar(256) COLLATE NOCASE,
     FOREIGN KEY (idUser) REFERENCES aspnet_Users(UserId)
 );
 CREATE TABLE tblOrder (
@@ -525,19 +532,19 @@ CREATE TABLE tblOrder (
     CustomerId uniqueidentifier NOT NULL,
     OrderStatusId INTEGER,
     PaymentStatusId INTEGER,
-    PaymentMethodSystemName nvarchar(100),
-    BillingCustomerName nvarchar(200),
-    BillingAddress nvarchar(500),
-    BillingCity nvarchar(100),
-    BillingState nvarchar(100),
-    BillingCountry nvarchar(100),
-    BillingContactNo nvarchar(50),
-    ShippingCustomerName nvarchar(200),
-    ShippingAddress nvarchar(500),
-    ShippingCity nvarchar(100),
-    ShippingState nvarchar(100),
-    ShippingCountry nvarchar(100),
-    ShippingContactNo nvarchar(50),
+    PaymentMethodSystemName nvarchar(100) COLLATE NOCASE,
+    BillingCustomerName nvarchar(200) COLLATE NOCASE,
+    BillingAddress nvarchar(500) COLLATE NOCASE,
+    BillingCity nvarchar(100) COLLATE NOCASE,
+    BillingState nvarchar(100) COLLATE NOCASE,
+    BillingCountry nvarchar(100) COLLATE NOCASE,
+    BillingContactNo nvarchar(50) COLLATE NOCASE,
+    ShippingCustomerName nvarchar(200) COLLATE NOCASE,
+    ShippingAddress nvarchar(500) COLLATE NOCASE,
+    ShippingCity nvarchar(100) COLLATE NOCASE,
+    ShippingState nvarchar(100) COLLATE NOCASE,
+    ShippingCountry nvarchar(100) COLLATE NOCASE,
+    ShippingContactNo nvarchar(50) COLLATE NOCASE,
     OrderSubtotalInclTax decimal(18,2),
     OrderSubtotalExclTax decimal(18,2),
     OrderShippingInclTax decimal(18,2),
@@ -545,8 +552,8 @@ CREATE TABLE tblOrder (
     PaymentMethodAdditionalFeeInclTax decimal(18,2),
     OrderTax decimal(18,2),
     OrderTotal decimal(18,2),
-    AuthorizationTransactionCode nvarchar(200),
-    PurchaseOrderNumber nvarchar(100),
+    AuthorizationTransactionCode nvarchar(200) COLLATE NOCASE,
+    PurchaseOrderNumber nvarchar(100) COLLATE NOCASE,
     PaidDateUtc datetime,
     CreatedOnUtc datetime NOT NULL,
     AuthorizeWorkId INTEGER,
@@ -568,33 +575,33 @@ CREATE TABLE tblOrderItem (
     Quantity INTEGER,
     UnitPriceInclTax decimal(18,2),
     PriceInclTax decimal(18,2),
-    ItemWeight nvarchar(50),
+    ItemWeight nvarchar(50) COLLATE NOCASE,
     idOrderStatus INTEGER,
-    SerialNumber nvarchar(100),
+    SerialNumber nvarchar(100) COLLATE NOCASE,
     FOREIGN KEY (OrderId) REFERENCES tblOrder(id),
     FOREIGN KEY (ProductId) REFERENCES tblProductMgmt(id),
     FOREIGN KEY (idOrderStatus) REFERENCES tblOrderStatu(id)
 );
 CREATE TABLE tblPaymentSummary (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
-    MerchantId nvarchar(100),
-    TxnModel nvarchar(100),
-    RefNo nvarchar(100),
-    TxnAmt nvarchar(50),
-    TxnCur nvarchar(10),
-    TxnDesc nvarchar(500),
-    TxnId nvarchar(100),
-    TxnStatus nvarchar(50),
-    ErrDesc nvarchar(500),
-    Version nvarchar(50),
-    Signature nvarchar(500),
-    SettlementAmt nvarchar(50),
-    SettlementCur nvarchar(10),
+    MerchantId nvarchar(100) COLLATE NOCASE,
+    TxnModel nvarchar(100) COLLATE NOCASE,
+    RefNo nvarchar(100) COLLATE NOCASE,
+    TxnAmt nvarchar(50) COLLATE NOCASE,
+    TxnCur nvarchar(10) COLLATE NOCASE,
+    TxnDesc nvarchar(500) COLLATE NOCASE,
+    TxnId nvarchar(100) COLLATE NOCASE,
+    TxnStatus nvarchar(50) COLLATE NOCASE,
+    ErrDesc nvarchar(500) COLLATE NOCASE,
+    Version nvarchar(50) COLLATE NOCASE,
+    Signature nvarchar(500) COLLATE NOCASE,
+    SettlementAmt nvarchar(50) COLLATE NOCASE,
+    SettlementCur nvarchar(10) COLLATE NOCASE,
     OrderId INTEGER NOT NULL,
     CreatedDate datetime,
-    PaymentMethod nvarchar(100),
-    Remark nvarchar(500),
-    AuthCode nvarchar(100)
+    PaymentMethod nvarchar(100) COLLATE NOCASE,
+    Remark nvarchar(500) COLLATE NOCASE,
+    AuthCode nvarchar(100) COLLATE NOCASE
 );
 CREATE TABLE tblShoppingCart (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
@@ -610,7 +617,7 @@ CREATE TABLE tblWishList (
     idUser uniqueidentifier NOT NULL,
     idComponent INTEGER NOT NULL,
     idMakeModel INTEGER NOT NULL,
-    Condition nvarchar(50),
+    Condition nvarchar(50) COLLATE NOCASE,
     CreatedDate datetime,
     FOREIGN KEY (idUser) REFERENCES aspnet_Users(UserId),
     FOREIGN KEY (idComponent) REFERENCES tblComponentCategoryMgmt(id),

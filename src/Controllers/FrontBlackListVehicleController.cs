@@ -61,7 +61,7 @@ namespace Taps5.Controllers
                 {
                     // Contains becomes a SQL LIKE substring match, so a partial engine number
                     // returns every row holding it anywhere.
-                    list = _db.tblBlacklistedVehicles.Where(x => x.EngineNo.Contains(EngineNo)).Select(x => new FrontBlackListedVehicleList
+                    list = _db.tblBlacklistedVehicles.Where(x => x.EngineNo.ToLower().Contains(EngineNo.ToLower())).Select(x => new FrontBlackListedVehicleList
              {
                  EngineNo = x.EngineNo,
                  ChassisNo = x.ChassisNo,
@@ -73,7 +73,7 @@ namespace Taps5.Controllers
                 }
                 if (!String.IsNullOrEmpty(RegistrationNo))
                 {
-                    list = _db.tblBlacklistedVehicles.Where(x => x.RegistrationNo.Contains(RegistrationNo)).Select(x => new FrontBlackListedVehicleList
+                    list = _db.tblBlacklistedVehicles.Where(x => x.RegistrationNo.ToLower().Contains(RegistrationNo.ToLower())).Select(x => new FrontBlackListedVehicleList
                     {
                         EngineNo = x.EngineNo,
                         ChassisNo = x.ChassisNo,
@@ -85,7 +85,7 @@ namespace Taps5.Controllers
                 }
                 if (!String.IsNullOrEmpty(ChassisNo))
                 {
-                    list = _db.tblBlacklistedVehicles.Where(x => x.ChassisNo.Contains(ChassisNo)).Select(x => new FrontBlackListedVehicleList
+                    list = _db.tblBlacklistedVehicles.Where(x => x.ChassisNo.ToLower().Contains(ChassisNo.ToLower())).Select(x => new FrontBlackListedVehicleList
                     {
                         EngineNo = x.EngineNo,
                         ChassisNo = x.ChassisNo,

@@ -64,13 +64,23 @@ namespace Taps5.Stubs
 
         public override bool ValidateUser(string username, string password)
         {
-            return _db.Run("SELECT m.Password, m.PasswordSalt FROM aspnet_Membership m WHERE m.IsApproved = 1 AND m.IsLockedOut = 0 AND m.UserId = " + UserIdSql, c =>
+            if (string.IsNullOrEmpty(username) || string.IsNullOrEmpty(password))
+            {
+                return false;
+            }
+            bool valid = _db.Run("SELECT m.Password, m.PasswordSalt FROM aspnet_Membership m WHERE m.IsApproved = 1 AND m.IsLockedOut = 0 AND m.UserId = " + UserIdSql, c =>
             {
                 using (var r = c.ExecuteReader())
                 {
                     return r.Read() && r.GetString(0) == Hash(password, r.GetString(1));
                 }
             }, "@u", username.ToLowerInvariant());
+            if (valid)
+            {
+                _db.Run("UPDATE aspnet_Membership SET LastLoginDate = @d WHERE UserId = " + UserIdSql + "; UPDATE aspnet_Users SET LastActivityDate = @d WHERE ApplicationId = @a AND LoweredUserName = @u",
+                    c => c.ExecuteNonQuery(), "@d", DateTime.UtcNow, "@u", username.ToLowerInvariant());
+            }
+            return valid;
         }
 
         public override MembershipUser GetUser(string username, bool userIsOnline)

@@ -49,6 +49,7 @@ namespace Taps5.Tests
             Assert.Contains("name=\"Password\"", site.GetText("/Account/Login"));
             Assert.Contains("Invalid Username or password", site.Post("/Account/Login", "Email", user, "Password", "wrong").Content.ReadAsStringAsync().Result);
             Assert.Contains("Invalid Username or password", site.Post("/Account/Login", "Email", NewName(), "Password", Pw).Content.ReadAsStringAsync().Result);
+            Assert.Contains("Invalid Username or password", site.Post("/Account/Login", "Email", user, "Password", "").Content.ReadAsStringAsync().Result);
             Assert.Equal(2, (int)site.Json("/Cart/CheckUserLogin")["error"]);
             Assert.Equal("/Cart/Cart", site.Post("/Account/Login", "Email", user, "Password", Pw, "returnUrl", "/Cart/Cart").Headers.Location.ToString());
             var login = site.Post("/Account/Login", "Email", user.ToUpper(), "Password", Pw);
@@ -97,7 +98,10 @@ namespace Taps5.Tests
             Assert.Contains("<h2>Manage User</h2>", site.GetText("/Admin/ManageUser"));
             site.Post("/FrontTaps/Admin/CreateRoleList", "RoleName", role, "Description", "d" + role);
             Assert.Contains(site.Json("/Admin/getAllRoles")["list1"], r => (string)r["RoleName"] == role && (string)r["Description"] == "d" + role);
-            Assert.Contains(site.Json("/Admin/GetAllUsers")["list1"], u => (string)u["UserName"] == user);
+            site.Post("/Account/Login", "Email", user, "Password", Pw);
+            // A sign-in is recorded as the user's last sign-in and activity.
+            Assert.Contains(site.Json("/Admin/GetAllUsers")["list1"], u => (string)u["UserName"] == user
+                && (DateTime)u["LastLoginDate"] > (DateTime)u["CreationDate"] && (DateTime)u["LastActivityDate"] == (DateTime)u["LastLoginDate"]);
 
             Assert.False((bool)site.Json("/Admin/AddUserInRole", "userName", user, "roleName", role));
             Assert.True((bool)site.Json("/Admin/AddUserInRole", "userName", user, "roleName", role));
@@ -156,6 +160,7 @@ namespace Taps5.Tests
 
             Assert.Contains("name=\"UserName\"", site.GetText("/FrontTaps/Account/Index"));
             Assert.Contains("Invalid Username or password", site.Post("/FrontTaps/Account/Index", "UserName", name, "Password", "wrong").Content.ReadAsStringAsync().Result);
+            Assert.Contains("Invalid Username or password", site.Post("/FrontTaps/Account/Index", "UserName", name, "Password", "").Content.ReadAsStringAsync().Result);
             Assert.Contains("User is not Admin", site.Post("/FrontTaps/Account/Index", "UserName", name, "Password", Pw).Content.ReadAsStringAsync().Result);
             site.Post("/FrontTaps/Admin/CreateRoleList", "RoleName", "Admin", "Description", "Admin");
             site.Post("/FrontTaps/Admin/AddUserInRole", "userName", name, "roleName", "Admin");

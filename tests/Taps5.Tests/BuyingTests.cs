@@ -26,7 +26,7 @@ namespace Taps5.Tests
         /// <summary>A product through the back office (regular price 10, so sale price 135); returns its id.</summary>
         static string Product(string name, string condition = "Used")
         {
-            Admin.Post("/FrontTaps/Product/CreateProduct", "Name", name, "idComponent", "1", "RegularPrice", "10", "Condition", condition, "Weight", "2", "idForVehicleSave", "0");
+            Admin.Post("/FrontTaps/Product/CreateProduct", "Name", name, "idComponent", "1", "RegularPrice", "100", "Condition", condition, "Weight", "2", "idForVehicleSave", "0");
             return (string)Admin.Json("/FrontTaps/Product/GetAllProductBySearch", "q", name).Single()["id"];
         }
 

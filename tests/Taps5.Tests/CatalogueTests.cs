@@ -57,11 +57,11 @@ namespace Taps5.Tests
             Import(admin, new[]
             {
                 Product("Bumper", tag + " Alpha", "101", "REMAN"), Product("Alternator", tag + " Bravo", "200", "GQUP"),
-                Product("Radiator", tag + " Charlie", "300", "NP"), Product("Gearbox", tag + " Delta", "400", "NP-Ori"),
+                Product("Radiator", tag + " Charlie", "300", "NP"), Product("Gearbox", tag + " delta", "400", "NP-Ori"),
                 Product("Bumper", other, "1", "NP")
             }, new[] { fit("Alpha", "2020", trimX), fit("Bravo", "2020", trimY), fit("Charlie", "2019", trimX) }
                 .Concat(Enumerable.Range(1990, 31).Select(y => new[] { other, make, model, y.ToString(), trimX, "Eng" + tag, "Gear" + tag })).ToArray());
-            var echo = admin.Json("/FrontTaps/Product/CreateProduct", "Name", tag + " Echo", "idComponent", "1", "RegularPrice", "100", "SalePrice", "0",
+            var echo = admin.Json("/FrontTaps/Product/CreateProduct", "Name", tag + " Echo", "idComponent", "1", "RegularPrice", "1000", "SalePrice", "0",
                 "SoldIndividually", "false", "Condition", "NP-Non-Ori", "idForVehicleSave", "0");
             Assert.Equal(1, (int)echo["success"]);
             var yearSheet = Workbook(new[] { new[] { "Make", "Model", "Trim", "Engine", "Transmission", "Product Name", "Component", "Price", "Selling Price" },
@@ -97,18 +97,18 @@ namespace Taps5.Tests
             // FilterLeftMenu: every filter narrows the tagged products; names are listed without the tag.
             Func<string[], JToken> filter = f => site.Json("/Filter/FilterLeftMenu", f.Concat(new[] { "SearchText", tag.ToUpper(), "items", "false", "pageSizeNo", "10" }).ToArray());
             Func<string[], string> names = f => string.Join(",", filter(f)["list"].Select(x => ((string)x["Name"]).Substring(9)));
-            Assert.Equal("Alpha,Bravo,Charlie,Delta,Echo", names(new string[0]));
-            Assert.Equal("Echo,Delta,Charlie,Bravo,Alpha", names(new[] { "OrderBy", "NameDesc" }));
-            Assert.Equal("Bravo,Charlie,Echo,Delta,Alpha", names(new[] { "OrderBy", "Condition" }));
-            Assert.Equal("Alpha,Delta,Echo,Charlie,Bravo", names(new[] { "OrderBy", "ConditionDesc" }));
-            Assert.Equal("Alpha,Bravo,Charlie,Delta,Echo", names(new[] { "OrderBy", "SalePrice" }));
-            Assert.Equal("Echo,Delta,Charlie,Bravo,Alpha", names(new[] { "OrderBy", "SalePriceDesc" }));
+            Assert.Equal("Alpha,Bravo,Charlie,delta,Echo", names(new string[0]));
+            Assert.Equal("Echo,delta,Charlie,Bravo,Alpha", names(new[] { "OrderBy", "NameDesc" }));
+            Assert.Equal("Bravo,Charlie,Echo,delta,Alpha", names(new[] { "OrderBy", "Condition" }));
+            Assert.Equal("Alpha,delta,Echo,Charlie,Bravo", names(new[] { "OrderBy", "ConditionDesc" }));
+            Assert.Equal("Alpha,Bravo,Charlie,delta,Echo", names(new[] { "OrderBy", "SalePrice" }));
+            Assert.Equal("Echo,delta,Charlie,Bravo,Alpha", names(new[] { "OrderBy", "SalePriceDesc" }));
             Assert.Equal("Bravo,Charlie", names(new[] { "RM", "150", "To", "350" }));
-            Assert.Equal("Charlie,Delta,Echo", names(new[] { "RM", "250", "To", "" }));
+            Assert.Equal("Charlie,delta,Echo", names(new[] { "RM", "250", "To", "" }));
             Assert.Equal("Alpha", names(new[] { "RM", "", "To", "150" }));
-            Assert.Equal("Alpha,Charlie,Delta", names(new[] { "conditions", "Remanufactured Parts (REMAN),New Part (NP),Original (NP-Ori)" }));
+            Assert.Equal("Alpha,Charlie,delta", names(new[] { "conditions", "Remanufactured Parts (REMAN),New Part (NP),Original (NP-Ori)" }));
             Assert.Equal("Alpha,Charlie,Echo", names(new[] { "others", "Bumper,Radiator" }));
-            Assert.Equal("Alpha,Bravo,Charlie,Delta", names(new[] { "items", "true" }));
+            Assert.Equal("Alpha,Bravo,Charlie,delta", names(new[] { "items", "true" }));
             string idAlternator = (string)Find(site.Json("/ComponentCategory/FilterCategoryByElectricalGroup"), "Name", "Alternator")["id"];
             Assert.Equal("Alpha,Bravo,Echo", names(new[] { "ids", idAlternator, "ids", "1" }));
             Assert.Equal(80.8m, (decimal)filter(new string[0])["list"][0]["WorkshopPrice"]);
@@ -235,9 +235,9 @@ namespace Taps5.Tests
                     "ChassisNo", "C" + tag + n, "DateofLoss", "2024-03-01", "Remarks", "stolen")["success"]);
             Assert.Equal("stolen", (string)Find(site.Json("/FrontBlackListVehicle/GetAllBlackListedVehicle"), "RegistrationNo", "R" + tag + "2")["Remarks"]);
             Func<string[], string> found = f => string.Join(",", site.Json("/FrontBlackListVehicle/FilterBlackListedVehicle", f).Select(x => (string)x["RegistrationNo"]));
-            Assert.Equal("R" + tag + "1,R" + tag + "2", found(new[] { "EngineNo", "E" + tag }));
-            Assert.Equal("R" + tag + "2", found(new[] { "RegistrationNo", "R" + tag + "2" }));
-            Assert.Equal("R" + tag + "1", found(new[] { "ChassisNo", "C" + tag + "1" }));
+            Assert.Equal("R" + tag + "1,R" + tag + "2", found(new[] { "EngineNo", "e" + tag }));
+            Assert.Equal("R" + tag + "2", found(new[] { "RegistrationNo", "r" + tag + "2" }));
+            Assert.Equal("R" + tag + "1", found(new[] { "ChassisNo", "c" + tag + "1" }));
             // Several given: chassis decides over registration, registration over engine.
             Assert.Equal("R" + tag + "2", found(new[] { "EngineNo", "E" + tag + "1", "ChassisNo", "C" + tag + "2" }));
             Assert.Equal("R" + tag + "1", found(new[] { "EngineNo", "E" + tag + "2", "RegistrationNo", "R" + tag + "1" }));
@@ -251,7 +251,7 @@ namespace Taps5.Tests
             string name = "Co " + Guid.NewGuid().ToString("N");
             Assert.Contains("<h2>Company Vendor Application</h2>", site.GetText("/CompanyVendorApplication/CompanyVendorApplication/seller"));
             Assert.Equal(1, (int)site.Json("/CompanyVendorApplication/CreateAuthorisedCompany", "FullName", name)["success"]);
-            var again = site.Json("/CompanyVendorApplication/CreateAuthorisedCompany", "FullName", name);
+            var again = site.Json("/CompanyVendorApplication/CreateAuthorisedCompany", "FullName", name.ToUpper());
             Assert.Equal("-1/Company is already Exist", again["error"] + "/" + again["message"]);
             string[] form = { "FullName", name, "CompanyName", name, "Email", "v@taps.test", "HandPhoneNo", "0123" };
             Assert.Equal(1, (int)site.Json("/CompanyVendorApplication/CreateNewVendor", form)["success"]);

@@ -23,7 +23,7 @@ namespace Taps5.Tests
         int PlaceOrder()
         {
             string name = "Part " + Guid.NewGuid().ToString("N");
-            Assert.Equal(1, (int)admin.Json("/FrontTaps/Product/CreateProduct", "Name", name, "idComponent", "1", "RegularPrice", "10", "idForVehicleSave", "0")["success"]);
+            Assert.Equal(1, (int)admin.Json("/FrontTaps/Product/CreateProduct", "Name", name, "idComponent", "1", "RegularPrice", "100", "idForVehicleSave", "0")["success"]);
             int product = (int)admin.Json("/FrontTaps/Product/GetAllProductBySearch", "q", name)[0]["id"];
             var customer = new Site();
             customer.SignInAs(null);

@@ -19,7 +19,7 @@ namespace Taps5.Tests
             var admin = new Site();
             admin.SignInAs("Admin");
             var made = admin.Json("/FrontTaps/Product/CreateProduct", "idForVehicleSave", "0", "Name", name, "idComponent", "1",
-                "RegularPrice", "10", "SalePrice", "0", "Condition", "Used", "Weight", "2", "idVendor", idVendor);
+                "RegularPrice", "100", "SalePrice", "0", "Condition", "Used", "Weight", "2", "idVendor", idVendor);
             Assert.Equal(1, (int)made["success"]);
             return (int)admin.Json("/FrontTaps/Product/GetAllProductBySearch", "q", name).Single()["id"];
         }

@@ -151,13 +151,13 @@ namespace Taps5.Tests
             Assert.Equal(10, all["list"].Count());
             Assert.Contains(site.Json(P + "GetAllProductDrop"), x => (int)x["id"] == first);
 
-            // CostPrice 10: moving average 10 x regular, max 10 x moving average, sale 135% of moving average
+            // CostPrice 1: moving average and max at the regular price, sale 135% of moving average
             var fetched = site.Json(P + "FetchProductById", "id", first.ToString());
-            Assert.Equal(new[] { 10m, 1000m, 135m }, new[] { "RegularPrice", "MaxPrice", "SalePrice" }.Select(k => (decimal)fetched[k]));
+            Assert.Equal(new[] { 10m, 10m, 13.5m }, new[] { "RegularPrice", "MaxPrice", "SalePrice" }.Select(k => (decimal)fetched[k]));
             var update = site.Json(P + "UpdateProduct", "id", first.ToString(), "Name", id + "-00", "idComponent", "12", "RegularPrice", "20");
             Assert.Equal(1, (int)update["success"]);
             fetched = site.Json(P + "FetchProductById", "id", first.ToString());
-            Assert.Equal(new[] { 20m, 2000m, 270m }, new[] { "RegularPrice", "MaxPrice", "SalePrice" }.Select(k => (decimal)fetched[k]));
+            Assert.Equal(new[] { 20m, 20m, 27m }, new[] { "RegularPrice", "MaxPrice", "SalePrice" }.Select(k => (decimal)fetched[k]));
             Assert.Equal(2, (int)site.Json(P + "UpdateProduct", "id", "0", "Name", id, "idComponent", "12")["error"]);
 
             Assert.Equal(1, (int)site.Json(P + "DeleteProduct", "id", first.ToString())["success"]);
@@ -267,14 +267,22 @@ namespace Taps5.Tests
             Assert.Equal(1, (int)site.Json(P + "UpdateProduct", "id", ids[0], "Name", "A" + id, "idComponent", "12", "RegularPrice", "1", "idVendor", vendor)["success"]);
 
             Assert.Equal(2, (int)site.Json(P + "CalculateMovingAvgPrice", "ProductIds", "")["error"]);
-            // median of the vendors' prices 1, 1, 1000 is 1: C's max price falls to 10, below its price of 1000
+            // median of the vendors' prices 1, 1, 1000 is 1: C's max price falls to 1, below its price of 1000
             Assert.Equal(1, (int)site.Json(P + "CalculateMovingAvgPrice", "ProductIds", ids[2])["success"]);
             var c = Products(site, "C" + id)["list"].Single();
-            Assert.Equal(new[] { 1m, 10m }, new[] { "MovingAvgPrice", "MaxPrice" }.Select(k => (decimal)c[k]));
+            Assert.Equal(new[] { 1m, 1m }, new[] { "MovingAvgPrice", "MaxPrice" }.Select(k => (decimal)c[k]));
             Assert.False((bool)c["IsPosted"]);
             Assert.True((bool)Products(site, "A" + id)["list"].Single()["IsPosted"]);
             string mails = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../src/App_Data/Mail");
             Assert.Contains(Directory.GetFiles(mails, "*.eml").Select(File.ReadAllText), m => m.Contains(vendorUser) && m.Contains("C" + id));
+
+            // The import gives its product to vendor 4: above the median of 100 and 1, its mail goes to vendor 4's address.
+            var imported = Products(site, "P" + id)["list"].Single();
+            Assert.Equal(4, (int)imported["idVendor"]);
+            string d = CreateProduct(site, "D" + id, "1", "idVendor", vendor, "idComponent", "1").ToString();
+            site.Json(P + "CreateProductVehicle", new[] { "idProduct", d }.Concat(vehicle).ToArray());
+            Assert.Equal(1, (int)site.Json(P + "CalculateMovingAvgPrice", "ProductIds", (string)imported["id"])["success"]);
+            Assert.Contains(Directory.GetFiles(mails, "*.eml").Select(File.ReadAllText), m => m.Contains("importvendor@taps5.local") && m.Contains("P" + id));
         }
     }
 }

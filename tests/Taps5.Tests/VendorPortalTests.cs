@@ -169,16 +169,16 @@ namespace Taps5.Tests
             Assert.Equal(65m, (decimal)listed()["ItemPrice"]);
             Assert.Equal(6, listed()["ProductVehicle"].Count());
 
-            // The maximum price is the item price times CostPrice (10) twice: 5000 here.
+            // The maximum price is the item price times CostPrice (1) twice: 50 here.
             Assert.StartsWith("Your Regular Price is Higher then Maximum Price.", (string)site.Json(Vp + "AddVendorProduct", "idComponent", "1",
-                "idModelTrimTransmission", "1", "Make", "1", "Model", "1", "ItemPrice", "5001", "ProductName", name + "x", "idVendor", vendorId.ToString()));
+                "idModelTrimTransmission", "1", "Make", "1", "Model", "1", "ItemPrice", "51", "ProductName", name + "x", "idVendor", vendorId.ToString()));
 
-            // Updating sets the moving average price (item price times 10) and the sale price (135 % of it), the years and the meta rows.
+            // Updating sets the moving average price (item price times CostPrice) and the sale price (135 % of it), the years and the meta rows.
             Assert.Equal(true, (bool)site.Json(Vp + "UpdateVendorProduct", "idProduct", id.ToString(), "idComponent", "1", "idModelTrimTransmission", "1",
                 "Make", "1", "Model", "1", "Year", "2018-2019", "ItemPrice", "40", "Condition", "New", "Quantity", "2", "IsPosted", "false",
                 "idVendor", vendorId.ToString(), "ProductMetaMgmt[0].MetaKey", "Item Age", "ProductMetaMgmt[0].MetaValue", "3"));
             var updated = listed();
-            Assert.Equal(540m, (decimal)updated["ItemPrice"]);
+            Assert.Equal(54m, (decimal)updated["ItemPrice"]);
             Assert.Equal("New", (string)updated["Condition"]);
             Assert.Equal(new[] { "2018", "2019" }, updated["ProductVehicle"].Select(v => (string)v["Year"]));
             Assert.Equal("3", (string)updated["ProductMetaMgmt"].Single()["MetaValue"]);
