@@ -93,7 +93,8 @@ namespace Taps5.Tests
             string id = Id();
             Import(site, id);
             var data = Site.Book("Parts\nPrice list\nMake|Model|Trim|Engine|Transmission|Product Name|Component|Price|Selling Price\n"
-                + "Mk" + id + "|Nd" + id + "|Tr" + id + "|En" + id + "|Tm" + id + "|Q" + id + "|Door Mirror|40|55");
+                + "Mk" + id + "|Nd" + id + "|Tr" + id + "|En" + id + "|Tm" + id + "|Q" + id + "|Door Mirror|40|55\n"
+                + "Mk" + id + "|Nd" + id + "|Tr" + id + "|Fn" + id + "|Tm" + id + "|R" + id + "|Door Mirror|40|55");
             var answer = site.Upload(P + "ImportExcel", "file", id + ".xlsx", data, "Sheet", "Other", "RowNumber", "2");
             Assert.Equal(0, (int)Products(site, "Q" + id)["total"]);
             answer = site.Upload(P + "ImportExcel", "file", id + ".xlsx", data, "Sheet", "Parts", "RowNumber", "2");
@@ -104,8 +105,16 @@ namespace Taps5.Tests
             Assert.Equal(40m, (decimal)product["RegularPrice"]);
             Assert.Equal(55m, (decimal)product["SalePrice"]);
             int make = Value(site.Json("/FrontTaps/LookupMethods/GetAllMakes"), "Mk" + id);
-            Value(site.Json("/FrontTaps/LookupMethods/GetAllModels", "SelectedMake", make.ToString()), "Nd" + id);
+            int model = Value(site.Json("/FrontTaps/LookupMethods/GetAllModels", "SelectedMake", make.ToString()), "Nd" + id);
             Assert.Equal("1", site.GetText(P + "GetTotalSearchVehicle?SearchText=Q" + id));
+            // the storefront's filter finds each part by its own vehicle (one trim, two engines), which its detail shows
+            foreach (var v in site.Json("/Filter/GetVehicles/" + model))
+            {
+                var part = site.Json("/Filter/FilterLeftMenu", "idMake", make.ToString(), "idModel", model.ToString(), "idTrim", (string)v["id"], "items", "false")["list"].Single();
+                Assert.Equal(((string)v["EngineName"]).Replace("En", "Q").Replace("Fn", "R"), (string)part["Name"]);
+                var fit = site.Json("/ProductDetail/GetVahicleListByProductId", "idProduct", (string)part["id"]).Single();
+                Assert.Equal(v["EngineName"] + " " + v["TransmissionName"], fit["EngineName"] + " " + fit["TransmissionName"]);
+            }
         }
 
         [Fact]

@@ -1108,19 +1108,8 @@ namespace Taps5.Areas.FrontTaps.Controllers
                                             idTransmission = db.tblTransmissions.Where(x => x.Name.Trim() == Transmission.Trim()).FirstOrDefault().id;
 
                                             #region Product Vehicle
-                                            if (db.tblProductVehicles.Where(x => x.idProduct == ProductId && x.idMake == idMake && x.idMakeModel == idModel && x.idModelTrimTransmission == idTrim && x.idModelYear == 31).FirstOrDefault() == null)
-                                            {
-                                                tblProductVehicle objProductVehicle = new tblProductVehicle();
-                                                objProductVehicle.idProduct = ProductId;
-                                                objProductVehicle.idMake = idMake;
-                                                objProductVehicle.idMakeModel = idModel;
-                                                objProductVehicle.idModelTrimTransmission = idTrim;
-                                                objProductVehicle.idModelYear = 31;
-                                                db.tblProductVehicles.Add(objProductVehicle);
-                                                db.SaveChanges();
-                                            }
-
-                                            if (db.tblModelTrimEngineTransmissions.Where(x => x.idModel == idModel && x.idTrim == idTrim && x.idEngine == idEngine && x.idTransmission == idTransmission).FirstOrDefault() == null)
+                                            var objModelTrimEngineTransmission = db.tblModelTrimEngineTransmissions.Where(x => x.idModel == idModel && x.idTrim == idTrim && x.idEngine == idEngine && x.idTransmission == idTransmission).FirstOrDefault();
+                                            if (objModelTrimEngineTransmission == null)
                                             {
                                                 tblModelTrimEngineTransmission objMdoelTrimEngineTansmission = new tblModelTrimEngineTransmission();
                                                 objMdoelTrimEngineTansmission.idModel = idModel;
@@ -1128,6 +1117,19 @@ namespace Taps5.Areas.FrontTaps.Controllers
                                                 objMdoelTrimEngineTansmission.idEngine = idEngine;
                                                 objMdoelTrimEngineTansmission.idTransmission = idTransmission;
                                                 db.tblModelTrimEngineTransmissions.Add(objMdoelTrimEngineTansmission);
+                                                db.SaveChanges();
+                                                objModelTrimEngineTransmission = objMdoelTrimEngineTansmission;
+                                            }
+
+                                            if (db.tblProductVehicles.Where(x => x.idProduct == ProductId && x.idMake == idMake && x.idMakeModel == idModel && x.idModelTrimTransmission == objModelTrimEngineTransmission.id && x.idModelYear == 31).FirstOrDefault() == null)
+                                            {
+                                                tblProductVehicle objProductVehicle = new tblProductVehicle();
+                                                objProductVehicle.idProduct = ProductId;
+                                                objProductVehicle.idMake = idMake;
+                                                objProductVehicle.idMakeModel = idModel;
+                                                objProductVehicle.idModelTrimTransmission = objModelTrimEngineTransmission.id;
+                                                objProductVehicle.idModelYear = 31;
+                                                db.tblProductVehicles.Add(objProductVehicle);
                                                 db.SaveChanges();
                                             }
 

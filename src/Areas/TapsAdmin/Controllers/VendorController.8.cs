@@ -458,21 +458,6 @@ namespace Taps5.Areas.TapsAdmin.Controllers
 
 
 
-                                            var ProductVehicle = db.tblProductVehicles.Where(x => x.idProduct == ProductId && x.idMake == idMake && x.idMakeModel == idModel && x.idModelTrimTransmission == idTrim && x.idModelYear == 31).FirstOrDefault();
-                                            if (ProductVehicle == null)
-                                            {
-                                                tblProductVehicle obj = new tblProductVehicle();
-                                                obj.idProduct = ProductId;
-                                                obj.idMake = idMake;
-                                                obj.idMakeModel = idModel;
-                                                obj.idModelTrimTransmission = idTrim;
-                                                obj.idModelYear = 31;
-                                                db.tblProductVehicles.Add(obj);
-                                                db.SaveChanges();
-                                            }
-
-
-
                                             var ModelTrimEngineTransmissions = db.tblModelTrimEngineTransmissions.Where(x => x.idModel == idModel && x.idTrim == idTrim && x.idEngine == idEngine && x.idTransmission == idTransmission).FirstOrDefault();
                                             if (ModelTrimEngineTransmissions == null)
                                             {
@@ -483,7 +468,23 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                                                 obj.idTransmission = idTransmission;
                                                 db.tblModelTrimEngineTransmissions.Add(obj);
                                                 db.SaveChanges();
+                                                ModelTrimEngineTransmissions = obj;
                                             }
+
+
+                                            var ProductVehicle = db.tblProductVehicles.Where(x => x.idProduct == ProductId && x.idMake == idMake && x.idMakeModel == idModel && x.idModelTrimTransmission == ModelTrimEngineTransmissions.id && x.idModelYear == 31).FirstOrDefault();
+                                            if (ProductVehicle == null)
+                                            {
+                                                tblProductVehicle obj = new tblProductVehicle();
+                                                obj.idProduct = ProductId;
+                                                obj.idMake = idMake;
+                                                obj.idMakeModel = idModel;
+                                                obj.idModelTrimTransmission = ModelTrimEngineTransmissions.id;
+                                                obj.idModelYear = 31;
+                                                db.tblProductVehicles.Add(obj);
+                                                db.SaveChanges();
+                                            }
+
 
 
                                             var idTablemodelTrimEngineTransmissionYear = db.tblModelTrimEngineTransmissionYears.Where(x => x.idModel == idModel && x.idTrim == idTrim && x.idEngine == idEngine && x.idTransmission == idTransmission && x.idYear == 31).FirstOrDefault();
