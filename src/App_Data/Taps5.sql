@@ -83,11 +83,7 @@ CREATE TABLE tblMakeMgmt (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
     Make nvarchar(100) COLLATE NOCASE,
     CreatedBy nvarchar(256) COLLATE NOCASE,
-    CreatedDate datetime,
-    idYearFrom INTEGER,
-    idYearTo INTEGER,
-    FOREIGN KEY (idYearFrom) REFERENCES tblYearMgmt(id),
-    FOREIGN KEY (idYearTo) REFERENCES tblYearMgmt(id)
+    CreatedDate datetime
 );
 CREATE TABLE tblModelMgmt (
     id INTEGER PRIMARY KEY AUTOINCREMENT,
@@ -153,9 +149,9 @@ CREATE TABLE tblModelTrimEngineTransmissionYear (
     FOREIGN KEY (idYear) REFERENCES tblYearMgmt(id),
     FOREIGN KEY (idModelTrimTransmission) REFERENCES tblModelTrimEngineTransmission(id)
 );
--- One vehicle of the catalogue for the vendor portal: a make built 2015 to 2020 (year ids 26 to 31) and its
--- model, trim, engine and transmission, the year row linked to its model-trim-engine-transmission.
-INSERT INTO tblMakeMgmt (id, Make, idYearFrom, idYearTo) VALUES (1, 'Proton', 26, 31);
+-- One vehicle of the catalogue for the vendor portal: a make, its model, trim, engine and transmission, and
+-- its year 2020 (year id 31), the year row linked to its model-trim-engine-transmission.
+INSERT INTO tblMakeMgmt (id, Make) VALUES (1, 'Proton');
 INSERT INTO tblModelMgmt (id, idMake, Name, Seq) VALUES (1, 1, 'Saga', 1);
 INSERT INTO tblTrimMgmt (id, Trim) VALUES (1, 'Standard');
 INSERT INTO tblEngine (id, Name) VALUES (1, '1.3L');

@@ -49,13 +49,13 @@ namespace Taps5.Tests
 
         static readonly string[] ImportHeader = { "Make", "Model", "Trim", "Engine", "Transmission", "Product Name", "Component", "Price" };
 
-        static string[] ImportRow(string product)
+        static string[] ImportRow(string product, string engine = "1.3L")
         {
-            return new[] { "Proton", "Saga", "Standard", "1.3L", "Manual", product, "Bumper", "120" };
+            return new[] { "Proton", "Saga", "Standard", engine, "Manual", product, "Bumper", "120" };
         }
 
         /// <summary>Imports one product of the component Bumper (which AddVendorProduct needs), then adds the vendor's
-        /// own Bumper for the reference vehicle (Proton Saga Standard 1.3L, 2015 to 2020) and returns its id.</summary>
+        /// own Bumper for the reference vehicle (Proton Saga Standard 1.3L, 2020) and returns its id.</summary>
         static int AddProduct(Site site, int vendorId, string name, string price)
         {
             site.Upload(Vp + "ImportExcel", "file", "one.xlsx", Xlsx("sheet1", ImportHeader, ImportRow("I" + name)));
@@ -161,13 +161,23 @@ namespace Taps5.Tests
             string name = "B" + Guid.NewGuid().ToString("N");
             int id = AddProduct(site, vendorId, name, "50");
             var saved = Get(site, "FetchSaveProcessByVendorId").Single(p => (int)p["idProduct"] == id);
-            Assert.Equal("Proton Saga Standard 1.3L 2015 2020", (string)saved["VehicleName"]);
+            Assert.Equal("Proton Saga Standard 1.3L 2020 2020", (string)saved["VehicleName"]);
             Assert.Equal(50m, (decimal)saved["ItemPrice"]);
             Assert.Equal(new[] { "Item Age=2", "Product No=A1" }, saved["ProductMetaMgmt"].Select(m => m["MetaKey"] + "=" + m["MetaValue"]));
             // The sale price is the item price and 30 %.
             Func<JToken> listed = () => Get(site, "FetchInventoryProducts")["list"].Single(p => (int)p["idProduct"] == id);
             Assert.Equal(65m, (decimal)listed()["ItemPrice"]);
-            Assert.Equal(6, listed()["ProductVehicle"].Count());
+            Assert.Single(listed()["ProductVehicle"]);
+            // A part imported for a vehicle the import makes (an engine of its own) is found by that vehicle, which
+            // its detail shows; a product added for that vehicle takes the years of its year rows.
+            site.Upload(Vp + "ImportExcel", "file", "e.xlsx", Xlsx("sheet1", ImportHeader, ImportRow("J" + name, "E" + name)));
+            string fit = (string)site.Json("/Filter/GetVehicles/1").Single(v => (string)v["EngineName"] == "E" + name)["id"];
+            var part = site.Json("/Filter/FilterLeftMenu", "idMake", "1", "idModel", "1", "idTrim", fit, "SearchText", "J" + name, "items", "false")["list"].Single();
+            var shown = site.Json("/ProductDetail/GetVahicleListByProductId", "idProduct", (string)part["id"]).Single();
+            Assert.Equal("E" + name + " Manual", shown["EngineName"] + " " + shown["TransmissionName"]);
+            string vehicle = (string)JToken.Parse(site.GetText("/TapsAdmin/LookUp/FilterVehicleList?idModel=1&FromYear=2020&ToYear=2020")).Single(v => (string)v["EngineName"] == "E" + name)["id"];
+            Assert.True((bool)site.Json(Vp + "AddVendorProduct", "idComponent", "1", "idModelTrimTransmission", vehicle, "Make", "1", "Model", "1", "ItemPrice", "50", "ProductName", "E" + name, "IsPosted", "false", "idVendor", vendorId.ToString()));
+            Assert.Equal("Proton Saga Standard E" + name + " 2020 2020", (string)Get(site, "FetchSaveProcessByVendorId").Single(p => (string)p["ProductName"] == "E" + name)["VehicleName"]);
 
             // The maximum price is the item price times CostPrice (1) twice: 50 here.
             Assert.StartsWith("Your Regular Price is Higher then Maximum Price.", (string)site.Json(Vp + "AddVendorProduct", "idComponent", "1",

@@ -11,12 +11,5 @@ namespace TapsDataAccess.Model
         public string Make { get; set; }
         public string CreatedBy { get; set; }
         public DateTime? CreatedDate { get; set; }
-        public int? idYearFrom { get; set; }
-        public int? idYearTo { get; set; }
-
-        [ForeignKey("idYearFrom")]
-        public virtual tblYearMgmt tblYearMgmt { get; set; }
-        [ForeignKey("idYearTo")]
-        public virtual tblYearMgmt tblYearMgmt1 { get; set; }
     }
 }

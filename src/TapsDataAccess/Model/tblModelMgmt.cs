@@ -16,8 +16,5 @@ namespace TapsDataAccess.Model
 
         [ForeignKey("idMake")]
         public virtual tblMakeMgmt tblMakeMgmt { get; set; }
-        // Older name of tblMakeMgmt, read by the vendor portal.
-        [NotMapped]
-        public tblMakeMgmt tblModelTrimEngineMake { get { return tblMakeMgmt; } }
     }
 }

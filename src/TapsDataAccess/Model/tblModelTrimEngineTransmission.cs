@@ -21,8 +21,5 @@ namespace TapsDataAccess.Model
         public virtual tblEngine tblEngine { get; set; }
         [ForeignKey("idTransmission")]
         public virtual tblTransmission tblTransmission { get; set; }
-        // Older name of tblModelMgmt, read by the vendor portal.
-        [NotMapped]
-        public tblModelMgmt tblModelTrimEngineModel { get { return tblModelMgmt; } }
     }
 }

@@ -25,7 +25,5 @@ namespace TapsDataAccess.Model
         public virtual tblTransmission tblTransmission { get; set; }
         [ForeignKey("idYear")]
         public virtual tblYearMgmt tblYearMgmt { get; set; }
-        [ForeignKey("idModelTrimTransmission")]
-        public virtual tblModelTrimEngineTransmission tblModelTrimEngineTransmission { get; set; }
     }
 }

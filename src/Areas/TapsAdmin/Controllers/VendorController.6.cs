@@ -60,7 +60,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                                 IdProductTransmissionTrim = objModelTrimEngineTransmission.id;
                             }
 
-                            var years = (from y in dbcontext.tblYearMgmts.AsEnumerable() where Convert.ToInt32(y.YearName) >= Convert.ToInt32(CheckTransmissiontrim.tblModelTrimEngineTransmission.tblModelTrimEngineModel.tblModelTrimEngineMake.tblYearMgmt.YearName) && Convert.ToInt32(y.YearName) <= Convert.ToInt32(CheckTransmissiontrim.tblModelTrimEngineTransmission.tblModelTrimEngineModel.tblModelTrimEngineMake.tblYearMgmt1.YearName) select y).ToList();
+                            var years = (from y in dbcontext.tblModelTrimEngineTransmissionYears where y.idModel == CheckTransmissiontrim.idModel && y.idTrim == CheckTransmissiontrim.idTrim && y.idEngine == CheckTransmissiontrim.idEngine && y.idTransmission == CheckTransmissiontrim.idTransmission select y.tblYearMgmt).ToList();
                             List<int?> myyears = new List<int?>();
                             foreach (tblYearMgmt item in years)
                             {
@@ -154,7 +154,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                                 dbcontext.SaveChanges();
                             }
 
-                            var years1 = (from y in dbcontext.tblYearMgmts.AsEnumerable() where Convert.ToInt32(y.YearName) >= Convert.ToInt32(CheckTransmissiontrim.tblModelTrimEngineTransmission.tblModelTrimEngineModel.tblModelTrimEngineMake.tblYearMgmt.YearName) && Convert.ToInt32(y.YearName) <= Convert.ToInt32(CheckTransmissiontrim.tblModelTrimEngineTransmission.tblModelTrimEngineModel.tblModelTrimEngineMake.tblYearMgmt1.YearName) select y).ToList();
+                            var years1 = years;
                             foreach (var item in years1)
                             {
                                 tblProductVehicle objNewProductVehicle = new tblProductVehicle();
