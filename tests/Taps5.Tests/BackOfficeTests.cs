@@ -264,10 +264,21 @@ namespace Taps5.Tests
             Assert.Equal(3.0733, (double)map["Latitude"], 4);
             Assert.Equal(name, (string)map["Title"]);
 
-            Ok(Post(site, "WorkshopMgmt/AddNewWorkshope", "id", id, "Name", name, "Address", "5 Jalan Dua", "idCountry", "10", "idState", "1", "idCity", "2"));
+            for (int i = 0; i < 2; i++)
+                Ok(Post(site, "WorkshopMgmt/AddNewWorkshope", "id", id, "Name", name, "Address", "5 Jalan Dua", "idCountry", "10", "idState", "1", "idCity", "2"));
+            Assert.Equal("5 Jalan Dua", (string)Post(site, "WorkshopMgmt/FetchWorkshopById", "id", id)["Address"]);
             map = JToken.Parse(site.GetText("/Address/GetTapsAuthorizedWorkShopById?id=" + id));
             Assert.Equal("Petaling Jaya, Malaysia", (string)map["Address"]);
             Assert.Equal(101.6067, (double)map["Longitude"], 4);
+
+            // A workshop a customer submits has no map row: verifying it puts it on the map.
+            string sent = Unique("W");
+            var customer = new Site();
+            customer.SignInAs(null);
+            customer.Post("/AuthoriseWorkshop/SubmitWorkshope", "Name", sent, "Address", "7 Jalan Tiga", "idState", "2", "idCity", "3");
+            string sentId = (string)Find(Post(site, "WorkshopMgmt/GetAllWorkshoplist"), "Name", sent)["id"];
+            Ok(Post(site, "WorkshopMgmt/AddNewWorkshope", "id", sentId, "Name", sent, "Address", "7 Jalan Tiga", "idCountry", "10", "idState", "2", "idCity", "3", "Verified", "true"));
+            Assert.Equal("Kuala Lumpur, Malaysia", (string)JToken.Parse(site.GetText("/Address/GetTapsAuthorizedWorkShopById?id=" + sentId))["Address"]);
 
             string lost = Unique("W");
             site.Post("/FrontTaps/WorkshopMgmt/AddNewWorkshope", "Name", lost, "Address", "Nowhere Lane");

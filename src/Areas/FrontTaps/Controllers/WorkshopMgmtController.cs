@@ -137,17 +137,16 @@ namespace Taps5.Areas.FrontTaps.Controllers
                         string City = db.tblStateCityMgmts.Where(x => x.id == objWorkshop.idCity).FirstOrDefault().Name;
                         string State = db.tblCountryStateMgmts.Where(x => x.id == objWorkshop.idState).FirstOrDefault().Name;
                         string Country = db.tblCountryMgmts.Where(x => x.id == objWorkshop.idCountry).FirstOrDefault().Country;
-                        objWorkshop.Address = objWorkshop.Address + "," + City + "," + State+","+Country;
-                        Add = JsonConvert.DeserializeObject<AddressLocations>(w.DownloadString(System.Configuration.ConfigurationManager.AppSettings["GeocodeBaseUrl"] + "maps/api/geocode/json?address=" + Uri.EscapeDataString(objWorkshop.Address)));
+                        string Address = objWorkshop.Address + "," + City + "," + State+","+Country;
+                        Add = JsonConvert.DeserializeObject<AddressLocations>(w.DownloadString(System.Configuration.ConfigurationManager.AppSettings["GeocodeBaseUrl"] + "maps/api/geocode/json?address=" + Uri.EscapeDataString(Address)));
                         if (Add.results.Count > 0)
                         {
-                            tblGoogleMapAddress objmap = db.tblGoogleMapAddresses.Where(x => x.idAuthorizeWorkshop == objWorkshop.id).FirstOrDefault();
+                            tblGoogleMapAddress objmap = db.tblGoogleMapAddresses.Where(x => x.idAuthorizeWorkshop == objWorkshop.id).FirstOrDefault() ?? db.tblGoogleMapAddresses.Add(new tblGoogleMapAddress { idAuthorizeWorkshop = objWorkshop.id });
                             
                             objmap.Latitude = Add.results[0].geometry.location.lat;
                             objmap.Longitude = Add.results[0].geometry.location.lng;
                             objmap.Address = Add.results[0].formatted_address;
                             objmap.Title = objWorkshop.Name;
-                            db.Entry(objmap).State = System.Data.Entity.EntityState.Modified;
                             db.SaveChanges();
                         }
                         returnResult["success"] = 1;
