@@ -274,6 +274,11 @@ namespace Taps5.Tests
             Assert.Empty(Get(site, "BestSellingProduct?" + past));
             Assert.Empty(Get(site, "SalesGraphData?DateFormat=Decade"));
             Assert.Equal("", site.GetText(Vp + "GraphData?DateFormat=Decade"));
+            // Best sellers list each product once, best first.
+            int second = AddProduct(site, VendorId(site, code), "T" + name, "50");
+            PlaceOrder(second);
+            PlaceOrder(second);
+            Assert.Equal(new[] { second, product }, Get(site, "BestSellingProduct").Select(p => (int)p["idProduct"]));
         }
 
         [Fact]

@@ -130,9 +130,8 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                     {
                         listProducts.Add(objBestSellingList[i].idProduct);
                     }
-                    // Loads every order item whose ProductId is in the top list, not one row per
-                    // product, so a product appears once for each time it was ordered; the result
-                    // is not in rank order.
+                    // Loads the order items of the top products, then keeps one row per product, in
+                    // rank order.
                     objBestSellingProductList = dbTaps.tblOrderItems.Where(x => listProducts.Contains(x.ProductId)).Select(x => new BestSellingProductList
                     {
                         id = x.id,
@@ -143,7 +142,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                         ImageUrl = x.tblProductMgmt.ImageUrl,
                         Warranty = x.tblProductMgmt.Warranty,
                         Price = x.tblProductMgmt.SalePrice
-                    }).ToList();
+                    }).ToList().GroupBy(x => x.idProduct).Select(x => x.First()).OrderBy(x => listProducts.IndexOf(x.idProduct)).ToList();
                     // AllowGet is needed because MVC blocks JSON responses to GET requests by
                     // default.
                     return Json(objBestSellingProductList, JsonRequestBehavior.AllowGet);
