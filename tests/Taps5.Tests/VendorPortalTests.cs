@@ -181,7 +181,7 @@ namespace Taps5.Tests
 
             // The maximum price is the item price times CostPrice (1) twice: 50 here.
             Assert.StartsWith("Your Regular Price is Higher then Maximum Price.", (string)site.Json(Vp + "AddVendorProduct", "idComponent", "1",
-                "idModelTrimTransmission", "1", "Make", "1", "Model", "1", "ItemPrice", "51", "ProductName", name + "x", "idVendor", vendorId.ToString()));
+                "idModelTrimTransmission", vehicle, "Make", "1", "Model", "1", "ItemPrice", "51", "ProductName", name + "x", "idVendor", vendorId.ToString()));
 
             // Updating sets the moving average price (item price times CostPrice) and the sale price (135 % of it), the years and the meta rows.
             Assert.Equal(true, (bool)site.Json(Vp + "UpdateVendorProduct", "idProduct", id.ToString(), "idComponent", "1", "idModelTrimTransmission", "1",

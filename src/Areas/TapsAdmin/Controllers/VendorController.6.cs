@@ -89,7 +89,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                                             {
                                                 tempmodelForId = objVendorProduct.Model;
                                             }
-                                            if (obj2[i].idMake == objVendorProduct.Make && obj2[i].idMakeModel == tempmodelForId && obj2[i].idModelTrimTransmission == objVendorProduct.idModelTrimTransmission && obj2[i].tblProductMgmt.MaxPrice < objVendorProduct.ItemPrice && objVendorProduct.idComponent == obj2[i].tblProductMgmt.idComponent)
+                                            if (obj2[i].idMake == objVendorProduct.Make && obj2[i].idMakeModel == tempmodelForId && obj2[i].idModelTrimTransmission == IdProductTransmissionTrim && obj2[i].tblProductMgmt.MaxPrice < objVendorProduct.ItemPrice && objVendorProduct.idComponent == obj2[i].tblProductMgmt.idComponent)
                                             {
                                                 return Json("Your Regular Price is Higher then Maximum Price. Please Re-Insert Regular Price Which is Less then Maximum Price.", JsonRequestBehavior.AllowGet);
                                             }
