@@ -59,7 +59,7 @@ namespace Taps5.Tests
                 Product("Bumper", tag + " Alpha", "101", "REMAN"), Product("Alternator", tag + " Bravo", "200", "GQUP"),
                 Product("Radiator", tag + " Charlie", "300", "NP"), Product("Gearbox", tag + " delta", "400", "NP-Ori"),
                 Product("Bumper", other, "1", "NP")
-            }, new[] { fit("Alpha", "2020", trimX), fit("Bravo", "2020", trimY), fit("Charlie", "2019", trimX) }
+            }, new[] { fit("Alpha", "2020", trimX), fit("Alpha", "2019", trimY), fit("Bravo", "2020", trimY), fit("Charlie", "2019", trimX) }
                 .Concat(Enumerable.Range(1990, 31).Select(y => new[] { other, make, model, y.ToString(), trimX, "Eng" + tag, "Gear" + tag })).ToArray());
             var echo = admin.Json("/FrontTaps/Product/CreateProduct", "Name", tag + " Echo", "idComponent", "1", "RegularPrice", "1000", "SalePrice", "0",
                 "SoldIndividually", "false", "Condition", "NP-Non-Ori", "idForVehicleSave", "0");
@@ -121,9 +121,11 @@ namespace Taps5.Tests
             Assert.Equal(3, (int)paged["pager"]["PageNum"]);
             Assert.Equal("Echo", ((string)paged["list"].Single()["Name"]).Substring(9));
 
-            // Fitment joins: make and model, then year and/or vehicle (model/trim/engine/transmission row).
+            // Fitments: make and model, then year and/or vehicle (model/trim/engine/transmission row); Alpha, fitted twice, once.
             string[] mm = { "idMake", idMake.ToString(), "idModel", idModel.ToString() };
             Assert.Equal("Alpha,Bravo,Charlie", names(mm));
+            Assert.Equal("Charlie,Bravo,Alpha", names(mm.Concat(new[] { "OrderBy", "NameDesc" }).ToArray()));
+            Assert.Equal(80.8m, (decimal)filter(mm)["list"][0]["WorkshopPrice"]);
             Assert.Equal("Alpha,Bravo", names(mm.Concat(new[] { "idYear", idYear2020 }).ToArray()));
             Assert.Equal("Alpha,Charlie", names(mm.Concat(new[] { "idTrim", idTrimX }).ToArray()));
             Assert.Equal("Alpha", names(mm.Concat(new[] { "idYear", idYear2020, "idTrim", idTrimX }).ToArray()));
