@@ -122,8 +122,7 @@ namespace Taps5.Controllers
                         objShoppingCart = new tblShoppingCart();
                         objShoppingCart.idProduct = idProduct;
                         objShoppingCart.idUser = UserId;
-                        var product = (from x in db.tblProductMgmts where x.id == idProduct select x).FirstOrDefault();
-                        objShoppingCart.UnitPrice = product.SalePrice;
+                        objShoppingCart.UnitPrice = Convert.ToDecimal(unitPrice);
                         if (Roles.IsUserInRole(User.Identity.Name, "Workshop"))
                         {
                             objShoppingCart.UnitPrice = objShoppingCart.UnitPrice - ((objShoppingCart.UnitPrice * 20) / 100);

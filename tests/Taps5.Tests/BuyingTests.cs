@@ -138,8 +138,11 @@ namespace Taps5.Tests
             Assert.Equal(new[] { 80m, 90m }, offers.Select(x => (decimal)x["Price"]));
 
             Assert.Equal(1, (int)site.Json("/Cart/AddtoCartFromWishList", "idProduct", p, "idWishList", wid, "unitPrice", "80")["success"]);
-            Assert.Equal(p, (string)site.Json("/Cart/FetchCart").Single()["idProduct"]);
+            var line = site.Json("/Cart/FetchCart").Single();
+            Assert.Equal(p, (string)line["idProduct"]);
+            Assert.Equal(80m, (decimal)line["SalePrice"]);
             Assert.Empty(Get(site, "/WishList/FetchWishListById"));
+            Assert.Equal(80m, (decimal)site.Json("/Order/PlaceOrder", "PaymentMethod", "COD")["Amount"]);
 
             site.Json("/WishList/AddtoWishList", "idComponent", "2", "idMakeModel", "1", "Condition", condition);
             site.Json("/WishList/AddtoWishList", "idComponent", "3", "idMakeModel", "1", "Condition", condition);
