@@ -130,8 +130,8 @@ namespace Taps5.Controllers
                     OrderItem.ProductId = Cart.idProduct;
                     OrderItem.idOrderStatus = 1;
                     OrderItem.Quantity = Cart.Qauntity;
-                    OrderItem.UnitPriceInclTax = Cart.tblProductMgmt.SalePrice;
-                    OrderItem.PriceInclTax = (decimal)Cart.Qauntity * Cart.tblProductMgmt.SalePrice;
+                    OrderItem.UnitPriceInclTax = Cart.UnitPrice;
+                    OrderItem.PriceInclTax = (decimal)Cart.Qauntity * Cart.UnitPrice;
                     OrderItem.ItemWeight = Cart.tblProductMgmt.Weight.ToString(); ;
 
                     db.tblOrderItems.Add(OrderItem);

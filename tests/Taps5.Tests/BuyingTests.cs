@@ -269,7 +269,9 @@ namespace Taps5.Tests
             var workshop = SignedIn("Workshop");
             workshop.Json("/Cart/AddtoCart", "id", p);
             workshop.GetText("/OrderSummary/SetAuthorizeWorkshop?id=" + ws);
+            Assert.Equal(108m, (decimal)Get(workshop, "/OrderSummary/GetOrderSummary")["lstShoppingCart"].Single()["SalePrice"]);
             order = workshop.Json("/Order/PlaceOrder", "PaymentMethod", "paydollar");
+            Assert.Equal(108m, (decimal)order["Amount"]);
             id = (string)order["OrderId"];
             page = Paid(workshop, "/OrderSummary/paydollarPaymentResponce", "successcode", "0", "Ref", (string)order["BillNo"], "PayRef", "9", "Amt", "135", "Cur", "458");
             Assert.Contains("Status: 1", page);

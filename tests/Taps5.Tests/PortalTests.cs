@@ -87,7 +87,7 @@ namespace Taps5.Tests
             Assert.Equal(idProduct, (int)item["ProductId"]);
             Assert.Equal(name, (string)item["ProductName"]);
             Assert.Equal(user, (string)item["CustomerName"]);
-            Assert.Equal(135m, (decimal)item["UnitPriceInclTax"]);
+            Assert.Equal(108m, (decimal)item["UnitPriceInclTax"]);
             // The answer is refused to GET, and the portal to users without the Workshop role.
             Assert.Equal(HttpStatusCode.InternalServerError, workshop.Get("/TapsAdmin/WorkShop/GetAllOrderByUser").StatusCode);
             Assert.Equal(HttpStatusCode.Found, other.Get("/TapsAdmin/WorkShop/Index").StatusCode);
