@@ -166,6 +166,8 @@ namespace Taps5.Controllers
 
                 UpdatePurchaseIOrder.PurchaseOrderNumber = PurchaseOrderNumber;
                 UpdatePurchaseIOrder.OrderTotal = total;
+                UpdatePurchaseIOrder.OrderSubtotalInclTax = total;
+                UpdatePurchaseIOrder.OrderShippingInclTax = 0;
                 db.Entry(UpdatePurchaseIOrder).State = System.Data.Entity.EntityState.Modified;
                 db.SaveChanges();
 

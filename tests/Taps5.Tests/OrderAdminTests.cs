@@ -131,6 +131,9 @@ namespace Taps5.Tests
             Assert.Equal(150m, decimal.Parse(row["OrderTotal"], CultureInfo.InvariantCulture));
             Assert.Equal(12m, decimal.Parse(row["OrderShippingExclTax"], CultureInfo.InvariantCulture));
             Assert.Equal(150m, (decimal)Orders("0").First(o => (int)o["id"] == id)["OrderTotal"]);
+            // a storefront order keeps its total: 135 sub-total, no shipping
+            row = Rows(admin.GetText("/FrontTaps/Order/DocumentViewerOrderInvoiceReportDocument?OrderId=" + fresh)).Single();
+            Assert.Equal(135m, decimal.Parse(row["OrderTotal"], CultureInfo.InvariantCulture));
 
             admin.Json("/FrontTaps/Order/UpdateOrderStatusWithItem", "id", id.ToString(), "StatusId", "5");
             admin.Json("/FrontTaps/Order/UpdateOrderStatusWithItem", "id", cancelled.ToString(), "StatusId", "4");
