@@ -26,11 +26,11 @@ namespace Taps5.Controllers
 
                 AddObj.RefNo = objPaymentSummary.RefNo;
                 AddObj.Amount = objPaymentSummary.Amount;
-                AddObj.Currency = objPaymentSummary.Currency;
+                AddObj.Currency = objPaymentSummary.TxnCur;
                 AddObj.Remark = objPaymentSummary.Remark;
                 AddObj.TransId = objPaymentSummary.TransId;
                 AddObj.AuthCode = objPaymentSummary.AuthCode;
-                AddObj.Status = objPaymentSummary.Status;
+                AddObj.Status = objPaymentSummary.TxnStatus;
                 AddObj.ErrDesc = objPaymentSummary.ErrDesc;
                 AddObj.Signature = objPaymentSummary.Signature;
                 AddObj.PaymentMethod = objPaymentSummary.PaymentMethod;
@@ -44,7 +44,7 @@ namespace Taps5.Controllers
                 else if(objPaymentSummary.PaymentMethod == "iPay88")
                 {
                     AddObj.Amount = objPaymentSummary.TxnAmt;
-                    AddObj.TransId = objPaymentSummary.TransId;
+                    AddObj.TransId = objPaymentSummary.TxnId;
                     AddObj.ErrDesc = objPaymentSummary.ErrDesc;
                 }
                 else

@@ -230,6 +230,9 @@ namespace Taps5.Tests
                 "Remark", "r", "TransId", "T88", "AuthCode", "A1", "Status", "1", "ErrDesc", "", "Signature", "sig");
             Assert.Contains("RefNo: " + bill, page);
             Assert.Contains("Amount: 270.00", page);
+            Assert.Contains("Currency: MYR", page);
+            Assert.Contains("TransId: T88", page);
+            Assert.Contains("Status: 1", page);
             Assert.Contains("OrderTotal: 270", page);
             Assert.Contains("<td>" + name + "</td>", page);
 
@@ -258,6 +261,8 @@ namespace Taps5.Tests
             var page = Paid(site, "/OrderSummary/revPayPaymentResponce", "MerchantId", "M9", "TxnModel", "SALE", "RefNo", (string)order["BillNo"], "TxnCur", "MYR", "TxnAmt", "135.00",
                 "TxnDesc", "d", "TxnId", "R77", "TxnStatus", "00", "ErrDesc", "", "Version", "1", "Signature", "s", "SettlementCur", "MYR", "SettlementAmt", "135.00");
             Assert.Contains("TransId: R77", page);
+            Assert.Contains("Currency: MYR", page);
+            Assert.Contains("Status: 00", page);
             Assert.Contains("PaymentMethod: revPay", page);
             var html = site.GetText("/Account/ExportDocumentViewerOrderInvoiceReportDocument?OrderId=" + id);
             Assert.Equal(shop, Cell(html, "ShippingCustomerName"));
