@@ -87,6 +87,7 @@ namespace Taps5.Controllers
                     objtblPaymentSummary.ErrDesc = objPaymentModel.ErrDesc;
                     objtblPaymentSummary.Signature = objPaymentModel.Signature;
                     objtblPaymentSummary.OrderId = OrderId;
+                    objtblPaymentSummary.CreatedDate = DateTime.Now;
                     objtblPaymentSummary.PaymentMethod = objTblOrder != null ? objTblOrder.PaymentMethodSystemName : null;
 
                     #region PaymentSumary

@@ -153,6 +153,7 @@ namespace Taps5.Tests
             Assert.Equal("BillNo" + id, (string)payment["RefNo"]);
             Assert.Equal("135.00", (string)payment["TxnAmt"]);
             Assert.Equal("iPay88", (string)payment["PaymentMethod"]);
+            Assert.NotEqual(JTokenType.Null, payment["CreatedDate"].Type);
             var customer = new Site();
             customer.SignInAs(null);
             Assert.Contains("/Account/Login", customer.Get("/FrontTaps/PaymentTransaction/GetAllPaymentTransaction").Headers.Location.ToString());
