@@ -106,6 +106,7 @@ namespace Taps5.Controllers
                 #region Address
                 
                 model.BillingAddress = "";
+                model.BillingCustomerName = model.ShippingCustomerName;
                 #endregion
 
                 model.PaymentMethodSystemName = PaymentMethod;

@@ -214,6 +214,7 @@ namespace Taps5.Tests
             Assert.Equal(name, (string)item["ProductName"]);
             Assert.Equal("New", (string)item["Status"]);
             Assert.Equal("1 Jalan Satu", (string)item["ShippingAddress"]);
+            Assert.Equal("Ali", (string)item["CustomerName"]);
             string id = (string)item["id"];
 
             Assert.True((bool)site.Json(Vp + "UpdateVendorOrderStatus", "id", "5", "updateIds", id));
@@ -227,6 +228,7 @@ namespace Taps5.Tests
             var sheet = Sheet(excel.Content.ReadAsByteArrayAsync().Result);
             Assert.Equal("Delivered", sheet.Cells[2, 1].Text);
             Assert.Equal(name, sheet.Cells[2, 4].Text);
+            Assert.Equal("Ali - 1 Jalan Satu", sheet.Cells[2, 6].Text);
             Assert.Equal("SN-77", sheet.Cells[2, 7].Text);
             Assert.Equal("RM 65", sheet.Cells[2, 8].Text.Split('.')[0]);
             Assert.Equal((string)item["OrderId"], sheet.Cells[2, 9].Text);
