@@ -176,6 +176,7 @@ namespace Taps5.Controllers
                 objtblPaymentSummary.TxnAmt = orderTotal;
                 objtblPaymentSummary.TxnId = Ref;
                 objtblPaymentSummary.TxnStatus = "1";
+                objtblPaymentSummary.TxnCur = Cur;
                 objtblPaymentSummary.SettlementAmt = orderTotal;
                 objtblPaymentSummary.PaymentMethod = "paydollar";
 
@@ -217,6 +218,7 @@ namespace Taps5.Controllers
                 objtblPaymentSummary.TxnAmt = orderTotal;
                 objtblPaymentSummary.TxnId = Ref;
                 objtblPaymentSummary.TxnStatus = "0";
+                objtblPaymentSummary.TxnCur = Cur;
                 objtblPaymentSummary.SettlementAmt = orderTotal;
                 objtblPaymentSummary.PaymentMethod = "paydollar";
 

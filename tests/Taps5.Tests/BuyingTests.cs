@@ -280,6 +280,7 @@ namespace Taps5.Tests
             id = (string)order["OrderId"];
             page = Paid(workshop, "/OrderSummary/paydollarPaymentResponce", "successcode", "0", "Ref", (string)order["BillNo"], "PayRef", "9", "Amt", "135", "Cur", "458");
             Assert.Contains("Status: 1", page);
+            Assert.Contains("Currency: 458", page);
             html = workshop.GetText("/Account/ExportDocumentViewerOrderInvoiceReportDocument?OrderId=" + id);
             Assert.Equal("", Cell(html, "AuthorizeWorkshopCommission"));
             Assert.Equal("1", Cell(html, "PaymentStatusId"));
