@@ -169,7 +169,7 @@ namespace Taps5.Tests
             Assert.Equal(65m, (decimal)listed()["ItemPrice"]);
             Assert.Single(listed()["ProductVehicle"]);
             // A part imported for a vehicle the import makes (an engine of its own) is found by that vehicle, which
-            // its detail shows; a product added for that vehicle takes the years of its year rows.
+            // its detail shows; a product added for that vehicle takes the years of its year rows and is saved with it.
             site.Upload(Vp + "ImportExcel", "file", "e.xlsx", Xlsx("sheet1", ImportHeader, ImportRow("J" + name, "E" + name)));
             string fit = (string)site.Json("/Filter/GetVehicles/1").Single(v => (string)v["EngineName"] == "E" + name)["id"];
             var part = site.Json("/Filter/FilterLeftMenu", "idMake", "1", "idModel", "1", "idTrim", fit, "SearchText", "J" + name, "items", "false")["list"].Single();
@@ -177,7 +177,9 @@ namespace Taps5.Tests
             Assert.Equal("E" + name + " Manual", shown["EngineName"] + " " + shown["TransmissionName"]);
             string vehicle = (string)JToken.Parse(site.GetText("/TapsAdmin/LookUp/FilterVehicleList?idModel=1&FromYear=2020&ToYear=2020")).Single(v => (string)v["EngineName"] == "E" + name)["id"];
             Assert.True((bool)site.Json(Vp + "AddVendorProduct", "idComponent", "1", "idModelTrimTransmission", vehicle, "Make", "1", "Model", "1", "ItemPrice", "50", "ProductName", "E" + name, "IsPosted", "false", "idVendor", vendorId.ToString()));
-            Assert.Equal("Proton Saga Standard E" + name + " 2020 2020", (string)Get(site, "FetchSaveProcessByVendorId").Single(p => (string)p["ProductName"] == "E" + name)["VehicleName"]);
+            var added = Get(site, "FetchSaveProcessByVendorId").Single(p => (string)p["ProductName"] == "E" + name);
+            Assert.Equal("Proton Saga Standard E" + name + " 2020 2020", (string)added["VehicleName"]);
+            Assert.Equal(vehicle, (string)added["Vehicle"]);
 
             // The maximum price is the item price times CostPrice (1) twice: 50 here.
             Assert.StartsWith("Your Regular Price is Higher then Maximum Price.", (string)site.Json(Vp + "AddVendorProduct", "idComponent", "1",

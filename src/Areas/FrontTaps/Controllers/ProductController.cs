@@ -1141,6 +1141,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
                                                 objMdoelTrimEngineTansmissionYear.idEngine = idEngine;
                                                 objMdoelTrimEngineTansmissionYear.idTransmission = idTransmission;
                                                 objMdoelTrimEngineTansmissionYear.idYear = 31;
+                                                objMdoelTrimEngineTansmissionYear.idModelTrimTransmission = objModelTrimEngineTransmission.id;
                                                 db.tblModelTrimEngineTransmissionYears.Add(objMdoelTrimEngineTansmissionYear);
                                                 db.SaveChanges();
                                             }

@@ -496,6 +496,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                                                 obj.idEngine = idEngine;
                                                 obj.idTransmission = idTransmission;
                                                 obj.idYear = 31;
+                                                obj.idModelTrimTransmission = ModelTrimEngineTransmissions.id;
                                                 db.tblModelTrimEngineTransmissionYears.Add(obj);
                                                 db.SaveChanges();
                                             }
