@@ -134,6 +134,8 @@ namespace Taps5.Controllers
                     {
                         var user = db.aspnet_Users.Where(x => x.UserId == objMembership.UserId).FirstOrDefault();
                         var PasswordDefault = Membership.GeneratePassword(7, 1);
+                        // Mono's GeneratePassword may hold "<" or "&#", which request validation refuses at sign-in: draw again.
+                        while (PasswordDefault.Contains("<") || PasswordDefault.Contains("&#")) PasswordDefault = Membership.GeneratePassword(7, 1);
                         MembershipUser u = Membership.GetUser(user.UserName);
                         u.ChangePassword(u.ResetPassword(), PasswordDefault);
                         List<EmailContent> Contents = new List<EmailContent>();

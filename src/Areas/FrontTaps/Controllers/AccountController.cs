@@ -122,6 +122,8 @@ namespace Taps5.Areas.FrontTaps.Controllers
                     {
                         aspnet_Users objUsers = entities.aspnet_Users.Where(x => x.UserId.Equals(objMembership.UserId)).FirstOrDefault();
                         string objNewPassword =  Membership.GeneratePassword(7, 1);
+                        // Mono's GeneratePassword may hold "<" or "&#", which request validation refuses at sign-in: draw again.
+                        while (objNewPassword.Contains("<") || objNewPassword.Contains("&#")) objNewPassword = Membership.GeneratePassword(7, 1);
                         MembershipUser objMember = Membership.GetUser(objUsers.UserName);
                         objMember.ChangePassword(objMember.ResetPassword(), objNewPassword);
 

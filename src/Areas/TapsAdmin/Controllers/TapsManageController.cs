@@ -77,6 +77,8 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                         var objuser = entity.aspnet_Users.Where(x => x.UserId == objMembership.UserId).FirstOrDefault();
 
                         var pass = System.Web.Security.Membership.GeneratePassword(7, 1);
+                        // Mono's GeneratePassword may hold "<" or "&#", which request validation refuses at sign-in: draw again.
+                        while (pass.Contains("<") || pass.Contains("&#")) pass = System.Web.Security.Membership.GeneratePassword(7, 1);
                         MembershipUser u = Membership.GetUser(objuser.UserName);
                         u.ChangePassword(u.ResetPassword(), pass);
 
