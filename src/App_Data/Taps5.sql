@@ -483,6 +483,8 @@ CREATE TABLE tblVendor (
 );
 -- Vendor 4, to which both product importers give every product; its user has no password until one is reset.
 INSERT INTO aspnet_Applications (ApplicationId, ApplicationName, LoweredApplicationName) VALUES (X'0A7A2D1F5B3C4E6D8F9011223344AA01', '/', '/');
+-- The Admin role that the back office and role management ask for; README tells how to give it to the first user.
+INSERT INTO aspnet_Roles (RoleId, ApplicationId, RoleName, LoweredRoleName, Description) VALUES (X'0A7A2D1F5B3C4E6D8F9011223344CC01', X'0A7A2D1F5B3C4E6D8F9011223344AA01', 'Admin', 'admin', 'Admin');
 INSERT INTO aspnet_Users (UserId, ApplicationId, UserName, LoweredUserName, LastActivityDate) VALUES (X'0A7A2D1F5B3C4E6D8F9011223344BB04', X'0A7A2D1F5B3C4E6D8F9011223344AA01', 'importvendor', 'importvendor', '2024-01-01 00:00:00');
 INSERT INTO aspnet_Membership (UserId, ApplicationId, Password, PasswordSalt, Email, LoweredEmail, IsApproved, CreateDate, LastLoginDate, LastPasswordChangedDate)
 VALUES (X'0A7A2D1F5B3C4E6D8F9011223344BB04', X'0A7A2D1F5B3C4E6D8F9011223344AA01', '-', '', 'importvendor@taps5.local', 'importvendor@taps5.local', 1, '2024-01-01 00:00:00', '2024-01-01 00:00:00', '2024-01-01 00:00:00');

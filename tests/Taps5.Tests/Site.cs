@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -46,9 +47,32 @@ namespace Taps5.Tests
             return client.PostAsync(BaseUrl + path, form).Result;
         }
 
+        static Site admin;
+
+        /// <summary>A signed-in user in the Admin role, made once as the README makes the first admin.</summary>
+        public static Site Admin
+        {
+            get
+            {
+                if (admin != null) return admin;
+                var site = new Site();
+                string user = site.SignInAs(null);
+                var psi = new ProcessStartInfo("sqlite3", Environment.GetEnvironmentVariable("TAPS_DB") ?? "src/App_Data/Taps5.db")
+                    { UseShellExecute = false, RedirectStandardInput = true };
+                using (var sqlite = Process.Start(psi))
+                {
+                    sqlite.StandardInput.WriteLine("INSERT INTO aspnet_UsersInRoles SELECT u.UserId, r.RoleId FROM aspnet_Users u, aspnet_Roles r"
+                        + " WHERE u.LoweredUserName = '" + user + "' AND r.LoweredRoleName = 'admin';");
+                    sqlite.StandardInput.Close();
+                    sqlite.WaitForExit();
+                }
+                return admin = site;
+            }
+        }
+
         /// <summary>
         /// Registers a new user through the storefront, gives it the role (created when missing) through the back
-        /// office, signs it in and returns its user name.
+        /// office as the admin, signs it in and returns its user name.
         /// </summary>
         public string SignInAs(string role, string vendorCode = null)
         {
@@ -56,8 +80,8 @@ namespace Taps5.Tests
             Post("/Account/RegisterUser", "Email", user, "Password", "Secret#123", "Email1", user, "Email2", "");
             if (role != null)
             {
-                Post("/FrontTaps/Admin/CreateRoleList", "RoleName", role, "Description", role);
-                Post("/FrontTaps/Admin/AddUserInRole", "userName", user, "roleName", role, "VendorCode", vendorCode ?? user);
+                Admin.Post("/FrontTaps/Admin/CreateRoleList", "RoleName", role, "Description", role);
+                Admin.Post("/FrontTaps/Admin/AddUserInRole", "userName", user, "roleName", role, "VendorCode", vendorCode ?? user);
             }
             Post("/Account/Login", "Email", user, "Password", "Secret#123", "returnUrl", "/Parts/Parts");
             return user;
