@@ -60,13 +60,23 @@ namespace Taps5.Tests
             Assert.Equal(pickup, (string)item["PickupAddress"]);
             Assert.Equal(135m, (decimal)item["PriceInclTax"]);
 
+            Assert.Equal(HttpStatusCode.NotFound, logistic.Get("/TapsAdmin/Logistic/UpdateOrderStatus?id=5&updateIds=" + item["id"]).StatusCode);
             Assert.True((bool)logistic.Json("/TapsAdmin/Logistic/UpdateOrderStatus", "id", "5", "updateIds", item["id"].ToString()));
             item = logistic.Json("/TapsAdmin/Logistic/GetOrderItems").Single(x => (int)x["OrderId"] == idOrder);
             Assert.Equal("Delivered", (string)item["Status"]);
-            // An unknown item: the exception's text comes back.
-            Assert.Contains("NullReferenceException", (string)logistic.Json("/TapsAdmin/Logistic/UpdateOrderStatus", "id", "5", "updateIds", "-1"));
+            // An unknown item: the exception's message comes back.
+            Assert.Equal("Object reference not set to an instance of an object", (string)logistic.Json("/TapsAdmin/Logistic/UpdateOrderStatus", "id", "5", "updateIds", "-1"));
             // The portal is for the Logistic role only.
             Assert.Equal(HttpStatusCode.Found, customer.Get("/TapsAdmin/Logistic/GetOrderItems").StatusCode);
+        }
+
+        [Fact]
+        public void PortalPasswordResetsOnlyOnAPost()
+        {
+            var site = new Site();
+            string user = site.SignInAs(null);
+            Assert.Equal(HttpStatusCode.NotFound, site.Get("/TapsAdmin/TapsManage/ResetPassword?Email=" + user).StatusCode);
+            Assert.Contains("You are not authorize user.", site.Post("/TapsAdmin/TapsManage/Index", "UserName", user, "Password", "Secret#123").Content.ReadAsStringAsync().Result);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using Newtonsoft.Json.Linq;
 using OfficeOpenXml;
 using Xunit;
@@ -185,22 +186,40 @@ namespace Taps5.Tests
             Assert.StartsWith("Your Regular Price is Higher then Maximum Price.", (string)site.Json(Vp + "AddVendorProduct", "idComponent", "1",
                 "idModelTrimTransmission", vehicle, "Make", "1", "Model", "1", "ItemPrice", "51", "ProductName", name + "x", "idVendor", vendorId.ToString()));
 
+            // Another vendor can't update or strip the product; an update for a component with no products changes nothing.
+            string other;
+            var stranger = Vendor(out other);
+            Func<Site, string, JToken> update = (s, component) => s.Json(Vp + "UpdateVendorProduct", "idProduct", id.ToString(), "idComponent", component,
+                "idModelTrimTransmission", "1", "Make", "1", "Model", "1", "Year", "2018-2019", "ItemPrice", "40", "Condition", "New", "Quantity", "2",
+                "IsPosted", "false", "idVendor", vendorId.ToString(), "ImageUrl", "p" + name + ".jpg", "ProductMetaMgmt[0].MetaKey", "Item Age", "ProductMetaMgmt[0].MetaValue", "3");
+            Assert.Equal("No Product Found", (string)update(stranger, "1"));
+            Assert.Equal("No Product Found", (string)update(site, "999"));
+            stranger.Post(Vp + "DeleteVendorProduct", "idProduct", id.ToString());
+            Assert.Equal(65m, (decimal)listed()["ItemPrice"]);
+            Assert.Single(listed()["ProductVehicle"]);
+            Assert.Equal(2, listed()["ProductMetaMgmt"].Count());
+
             // Updating sets the moving average price (item price times CostPrice) and the sale price (135 % of it), the years and the meta rows.
-            Assert.Equal(true, (bool)site.Json(Vp + "UpdateVendorProduct", "idProduct", id.ToString(), "idComponent", "1", "idModelTrimTransmission", "1",
-                "Make", "1", "Model", "1", "Year", "2018-2019", "ItemPrice", "40", "Condition", "New", "Quantity", "2", "IsPosted", "false",
-                "idVendor", vendorId.ToString(), "ProductMetaMgmt[0].MetaKey", "Item Age", "ProductMetaMgmt[0].MetaValue", "3"));
+            Assert.Equal(true, (bool)update(site, "1"));
             var updated = listed();
             Assert.Equal(54m, (decimal)updated["ItemPrice"]);
             Assert.Equal("New", (string)updated["Condition"]);
             Assert.Equal(new[] { "2018", "2019" }, updated["ProductVehicle"].Select(v => (string)v["Year"]));
             Assert.Equal("3", (string)updated["ProductMetaMgmt"].Single()["MetaValue"]);
 
-            site.GetText(Vp + "SendMailToVendor?vendorId=" + vendorId + "&ProductName=" + name);
+            site.Post(Vp + "SendMailToVendor", "vendorId", vendorId.ToString(), "ProductName", name);
             string mails = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../src/App_Data/Mail");
             string mail = Directory.GetFiles(mails).Select(File.ReadAllText).Single(m => m.Contains("The moving price of " + name + " has changed."));
             Assert.Contains("Subject: Moving Price Has Change", mail);
 
-            site.GetText(Vp + "DeleteVendorProduct?idProduct=" + id);
+            // The product's image is its vendor's to remove.
+            site.Upload(Vp + "UploadFile", "f", "p" + name + ".jpg", new byte[] { 1 });
+            Assert.Equal("Error in Deleting file", (string)stranger.Json(Vp + "RemoveFile", "name", "p" + name + ".jpg")["error"]);
+            Assert.Equal("File Deleted", (string)site.Json(Vp + "RemoveFile", "name", "p" + name + ".jpg")["error"]);
+
+            Assert.Equal(HttpStatusCode.NotFound, site.Get(Vp + "DeleteVendorProduct?idProduct=" + id).StatusCode);
+            Assert.Equal(2, listed()["ProductVehicle"].Count());
+            site.Post(Vp + "DeleteVendorProduct", "idProduct", id.ToString());
             Assert.Empty(listed()["ProductVehicle"]);
             Assert.Empty(listed()["ProductMetaMgmt"]);
         }
@@ -219,6 +238,10 @@ namespace Taps5.Tests
             Assert.Equal("Ali", (string)item["CustomerName"]);
             string id = (string)item["id"];
 
+            // Order status and serial numbers change only on a POST.
+            Assert.Equal(HttpStatusCode.NotFound, site.Get(Vp + "UpdateVendorOrderStatus?id=5&updateIds=" + id).StatusCode);
+            Assert.Equal(HttpStatusCode.NotFound, site.Get(Vp + "UpdateVendorOrderSerialNumber?id=" + id + "&SerialNumber=X").StatusCode);
+            Assert.Equal("New", (string)Get(site, "GetOrderByVendorId").Single()["Status"]);
             Assert.True((bool)site.Json(Vp + "UpdateVendorOrderStatus", "id", "5", "updateIds", id));
             Assert.True((bool)site.Json(Vp + "UpdateVendorOrderSerialNumber", "id", id, "SerialNumber", "SN-77"));
             item = Get(site, "GetOrderByVendorId").Single();
@@ -239,7 +262,7 @@ namespace Taps5.Tests
             Assert.Null((string)Get(site, "GetOrderByVendorId").Single()["SerialNumber"]);
             // Another vendor's order items can't be changed.
             string other;
-            Assert.Contains("NullReferenceException", (string)Vendor(out other).Json(Vp + "UpdateVendorOrderStatus", "id", "4", "updateIds", id));
+            Assert.Equal("Object reference not set to an instance of an object", (string)Vendor(out other).Json(Vp + "UpdateVendorOrderStatus", "id", "4", "updateIds", id));
             Assert.Equal("Delivered", (string)Get(site, "GetOrderByVendorId").Single()["Status"]);
         }
 
@@ -254,8 +277,9 @@ namespace Taps5.Tests
             site.Json(Vp + "UpdateVendorOrderStatus", "id", "5", "updateIds", (string)Get(site, "GetOrderByVendorId").Single()["id"]);
             Func<int, string> day = n => DateTime.Today.AddDays(n).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
             string range = "StartDate=" + day(-1) + "&EndDate=" + day(1);
-            // Year ends at midnight of 31 December.
-            var formats = new[] { "", "DateFormat=CurrentMonth", "DateFormat=Last30Month", "DateFormat=Week", range }.Concat(DateTime.Today.AddDays(1).Year == DateTime.Today.Year ? new[] { "DateFormat=Year" } : new string[0]);
+            // A range of one day holds that whole day.
+            string today = "StartDate=" + day(0) + "&EndDate=" + day(0);
+            var formats = new[] { "", "DateFormat=CurrentMonth", "DateFormat=Last30Month", "DateFormat=Week", range, today, "DateFormat=Year" };
             foreach (var format in formats)
             {
                 var figures = Get(site, "SalesGraphData?" + format);
@@ -263,14 +287,15 @@ namespace Taps5.Tests
                 Assert.Equal(1, (int)figures["TotalOrders"]);
                 Assert.Equal(1, (int)figures["ItemsPurchased"]);
                 var graph = Get(site, "GraphData?" + format).Single();
-                Assert.Equal(DateTime.Now.Day + " " + DateTime.Now.Month, (string)graph["DateMonth"]);
+                Assert.Equal(DateTime.Now.Day + " " + DateTime.Now.Month + " " + DateTime.Now.Year, (string)graph["DateMonth"]);
                 Assert.Equal(65m, (decimal)graph["PriceInclTax"]);
                 Assert.Equal(0m, (decimal)graph["RevenueProfit"]);
                 Assert.Equal(product, (int)Get(site, "BestSellingProduct?" + format).Single()["idProduct"]);
             }
             Assert.Equal(65m / 30, (decimal)Get(site, "SalesGraphData?DateFormat=Last30Month")["AverageDailySales"], 6);
             Assert.Equal(65m / 7, (decimal)Get(site, "SalesGraphData?DateFormat=Week")["AverageDailySales"], 6);
-            Assert.Equal(32.5, (double)Get(site, "SalesGraphData?" + range)["AverageDailySales"], 6);
+            Assert.Equal(65.0 / 3, (double)Get(site, "SalesGraphData?" + range)["AverageDailySales"], 6);
+            Assert.Equal(65.0, (double)Get(site, "SalesGraphData?" + today)["AverageDailySales"], 6);
             // A range before the order has no sales; an unknown DateFormat gives nothing.
             string past = "StartDate=01/01/2020&EndDate=01/31/2020";
             Assert.Equal(0m, (decimal)Get(site, "SalesGraphData?" + past)["TotalSales"]);
@@ -300,7 +325,7 @@ namespace Taps5.Tests
             Assert.False((bool)none.Json(Vp + "AddVendorProduct", "idComponent", "1", "ItemPrice", "1"));
             Assert.False((bool)Get(none, "FetchInventoryProducts"));
             Assert.Empty(Get(none, "FetchSaveProcessByVendorId"));
-            Assert.Empty(Get(none, "GetOrderByVendorId"));
+            Assert.Equal("Please Contact Administrator", (string)Get(none, "GetOrderByVendorId")["message"]);
             Assert.Empty(Get(none, "BestSellingProduct"));
             Assert.Equal(0, (int)Get(none, "SalesGraphData"));
             Assert.Equal("", none.GetText(Vp + "GraphData"));
@@ -331,6 +356,9 @@ namespace Taps5.Tests
             Assert.Equal("File Deleted", (string)site.Json(Vp + "RemoveFile", "name", file)["error"]);
             Assert.Equal("Media Saved successfully", (string)JToken.Parse(upload())["Message"]);
             site.Json(Vp + "RemoveFile", "name", file);
+            // Only images are taken.
+            Assert.Equal("Only image files can be uploaded", (string)JToken.Parse(site.Upload(Vp + "UploadFile", "f", "x" + file + ".aspx", new byte[] { 1 }).Content.ReadAsStringAsync().Result)["error"]);
+            Assert.Equal(HttpStatusCode.NotFound, site.Get("/Areas/TapsAdmin/VendorMediaUploads/x" + file + ".aspx").StatusCode);
         }
     }
 }

@@ -39,6 +39,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
             return Json(orderitems, JsonRequestBehavior.AllowGet);
         }
 
+        [HttpPost]
         public ActionResult UpdateOrderStatus(int id, int[] updateIds)
         {
             try
@@ -51,14 +52,14 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                         orderitem.idOrderStatus = id;
 
                         entities.Entry(orderitem).State = EntityState.Modified;
-                        entities.SaveChanges();
                     }
+                    entities.SaveChanges();
                 }
                 return Json(true, JsonRequestBehavior.AllowGet);
             }
             catch (Exception ex)
             {
-                return Json(ex.ToString(), JsonRequestBehavior.AllowGet);
+                return Json(ex.Message, JsonRequestBehavior.AllowGet);
             }
         }
     }

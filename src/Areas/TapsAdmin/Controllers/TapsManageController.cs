@@ -64,6 +64,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
             return View();
         }
 
+        [HttpPost]
         public JsonResult ResetPassword(string Email)
         {
             var dic = new Dictionary<string, object>();

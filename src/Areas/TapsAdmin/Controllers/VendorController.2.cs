@@ -44,14 +44,14 @@ namespace Taps5.Areas.TapsAdmin.Controllers
 
                     if (DateFormat == "Year") {
                         DateTime FirstYearDay = new DateTime(DateTime.Now.Year, 1, 1);
-                        // LastYearDay is midnight on 31 December, so orders later that day are
-                        // excluded.
-                        DateTime LastYearDay = new DateTime(DateTime.Now.Year, 12, 31);
+                        // LastYearDay is the midnight after 31 December, so all of that day is
+                        // included.
+                        DateTime LastYearDay = new DateTime(DateTime.Now.Year, 12, 31).AddDays(1);
 
                         // Dates are compared to CreatedOnUtc while the bounds come from local
                         // time, so the edges shift by the server's UTC offset.
                         objBestSellingList = dbTaps.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId
-                        && x.tblOrder.CreatedOnUtc >= FirstYearDay && x.tblOrder.CreatedOnUtc <= LastYearDay).GroupBy(x => x.ProductId)
+                        && x.tblOrder.CreatedOnUtc >= FirstYearDay && x.tblOrder.CreatedOnUtc < LastYearDay).GroupBy(x => x.ProductId)
                         .Select(z => new
                         {
                             idProduct = z.Key,
@@ -112,13 +112,12 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                     {
                         var provider = new CultureInfo("en-US");
                         DateTime startDate = DateTime.ParseExact(StartDate, "MM/dd/yyyy", provider);
-                        // endDate parses to midnight, so orders later on the end day fall outside
-                        // the range; for 03/01/2024 to 03/31/2024 the last day counts only orders
-                        // at 00:00:00.
-                        DateTime endDate = DateTime.ParseExact(EndDate, "MM/dd/yyyy", provider);
+                        // endDate is the midnight after the end day, so all of the end day counts;
+                        // for 03/01/2024 to 03/31/2024 the range runs up to 04/01/2024 00:00:00.
+                        DateTime endDate = DateTime.ParseExact(EndDate, "MM/dd/yyyy", provider).AddDays(1);
 
                         objBestSellingList = dbTaps.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId
-                        && x.tblOrder.CreatedOnUtc >= startDate && x.tblOrder.CreatedOnUtc <= endDate).GroupBy(x => x.ProductId)
+                        && x.tblOrder.CreatedOnUtc >= startDate && x.tblOrder.CreatedOnUtc < endDate).GroupBy(x => x.ProductId)
                        .Select(z => new
                        {
                            idProduct = z.Key,

@@ -78,18 +78,18 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                     if(DateFormat == "Year")
                     {
                         DateTime FirstYearDay = new DateTime(DateTime.Now.Year, 1, 1);
-                        DateTime LastYearDay = new DateTime(DateTime.Now.Year, 12, 31);
-                        // Both ends are midnight, so the span is 364 days in a common year and 365
-                        // in a leap year.
+                        DateTime LastYearDay = new DateTime(DateTime.Now.Year, 12, 31).AddDays(1);
+                        // LastYearDay is the midnight after 31 December, so the span is 365 days in
+                        // a common year and 366 in a leap year.
                         ts = LastYearDay - FirstYearDay;
                         double yearSaleSpanInDays = ts.TotalDays;
-                        // The upper bound is midnight on 31 December, so later times that day fall
-                        // outside the year.
-                        var SalesYear = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.tblOrder.CreatedOnUtc >= FirstYearDay && x.tblOrder.CreatedOnUtc <= LastYearDay).Sum(x => x.PriceInclTax);
+                        // The upper bound is the midnight after 31 December, so all of that day is
+                        // in the year.
+                        var SalesYear = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.tblOrder.CreatedOnUtc >= FirstYearDay && x.tblOrder.CreatedOnUtc < LastYearDay).Sum(x => x.PriceInclTax);
                         SalesGraphData["TotalSales"] = SalesYear;
-                        var TotalOrdersInYear = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.idOrderStatus == 5 && x.tblOrder.CreatedOnUtc >= FirstYearDay && x.tblOrder.CreatedOnUtc <= LastYearDay).Count();
+                        var TotalOrdersInYear = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.idOrderStatus == 5 && x.tblOrder.CreatedOnUtc >= FirstYearDay && x.tblOrder.CreatedOnUtc < LastYearDay).Count();
                         SalesGraphData["TotalOrders"] = TotalOrdersInYear;
-                        var yearlyOrders = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.tblOrder.CreatedOnUtc >= FirstYearDay && x.tblOrder.CreatedOnUtc <= LastYearDay).Count();
+                        var yearlyOrders = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.tblOrder.CreatedOnUtc >= FirstYearDay && x.tblOrder.CreatedOnUtc < LastYearDay).Count();
                         SalesGraphData["ItemsPurchased"] = yearlyOrders;
                         SalesGraphData["AverageDailySales"] = Convert.ToDouble(SalesYear) / yearSaleSpanInDays;
 
@@ -153,20 +153,19 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                     {
                         System.Globalization.CultureInfo provider = new System.Globalization.CultureInfo("en-US");
                         // Both dates must be exactly MM/dd/yyyy, or ParseExact throws
-                        // FormatException. Each date parses to midnight, so the range ends at the
-                        // very start of EndDate.
+                        // FormatException. The range ends at the midnight after EndDate, so all of
+                        // the end day counts.
                         DateTime startDate = DateTime.ParseExact(StartDate, "MM/dd/yyyy", provider);
-                        DateTime endDate = DateTime.ParseExact(EndDate, "MM/dd/yyyy", provider);
-                        // For example, 01/01/2024 to 01/08/2024 gives 7 days. When both dates are
-                        // equal the span is 0, and the double division gives NaN (no sales) or
-                        // Infinity.
+                        DateTime endDate = DateTime.ParseExact(EndDate, "MM/dd/yyyy", provider).AddDays(1);
+                        // For example, 01/01/2024 to 01/08/2024 gives 8 days, and a single day gives
+                        // 1.
                         ts = endDate - startDate;
                         double moreSaleSpanInDays = ts.TotalDays;
-                        var salesThisWeek = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.tblOrder.CreatedOnUtc >= startDate && x.tblOrder.CreatedOnUtc <= endDate).Sum(x => x.PriceInclTax);
+                        var salesThisWeek = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.tblOrder.CreatedOnUtc >= startDate && x.tblOrder.CreatedOnUtc < endDate).Sum(x => x.PriceInclTax);
                         SalesGraphData["TotalSales"] = salesThisWeek;
-                        var totalOrdersthisWeek = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.idOrderStatus == 5 && x.tblOrder.CreatedOnUtc >= startDate && x.tblOrder.CreatedOnUtc <= endDate).Count();
+                        var totalOrdersthisWeek = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.idOrderStatus == 5 && x.tblOrder.CreatedOnUtc >= startDate && x.tblOrder.CreatedOnUtc < endDate).Count();
                         SalesGraphData["TotalOrders"] = totalOrdersthisWeek;
-                        var ItemthisWeek = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.tblOrder.CreatedOnUtc >= startDate && x.tblOrder.CreatedOnUtc <= endDate).Count();
+                        var ItemthisWeek = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.tblOrder.CreatedOnUtc >= startDate && x.tblOrder.CreatedOnUtc < endDate).Count();
                         SalesGraphData["ItemsPurchased"] = ItemthisWeek;
                         SalesGraphData["AverageDailySales"] = Convert.ToDouble(salesThisWeek) / moreSaleSpanInDays;
                     }

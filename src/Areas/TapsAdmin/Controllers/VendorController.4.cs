@@ -45,19 +45,19 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                         
                         // Get OrderCreatedDate from Orders in which the current Vendor's Products are located or sold
                         DateTime firstOrderDateTime = tapsEntities.tblOrderItems.Where(x => x.tblProductMgmt.idVendor == VendorId).OrderBy(x => x.tblOrder.CreatedOnUtc).Take(1).FirstOrDefault().tblOrder.CreatedOnUtc;
-                        // The group key is day and month only, so in this all-time branch the same
-                        // calendar day in different years falls into one group and is summed
-                        // together; the year filter only bounds the range.
+                        // The group key is day, month and year, so the same calendar day in
+                        // different years makes groups of its own; the year filter only bounds the
+                        // range.
                         var grpData = from item in tapsEntities.tblOrderItems
                                       where item.tblOrder.CreatedOnUtc.Year >= firstOrderDateTime.Year
                                       && item.tblOrder.CreatedOnUtc.Year <= DateTime.Now.Year
                                       && item.tblProductMgmt.idVendor == VendorId
-                                      group item by (item.tblOrder.CreatedOnUtc.Day + " " + item.tblOrder.CreatedOnUtc.Month) into grp
+                                      group item by (item.tblOrder.CreatedOnUtc.Day + " " + item.tblOrder.CreatedOnUtc.Month + " " + item.tblOrder.CreatedOnUtc.Year) into grp
                                       select new
                                       {
-                                          // The key is the day followed by a space and the month,
-                                          // e.g. 5 March gives "5 3". Results are not sorted, so
-                                          // the client has to order them.
+                                          // The key is the day, the month and the year apart by
+                                          // spaces, e.g. 5 March 2024 gives "5 3 2024". Results are
+                                          // not sorted, so the client has to order them.
                                           DateMonth = grp.Key,
                                           PriceInclTax = grp.Sum(x => x.PriceInclTax).Value,
                                           RevenueProfit = (grp.Sum(x => x.PriceInclTax).Value - grp.Sum(x => x.UnitPriceInclTax).Value),
@@ -67,16 +67,16 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                     }
                     else if (DateFormat == "Year")
                     {
-                        // The upper bound is 31 December at midnight, so orders later on that day
-                        // fall outside the range.
+                        // The upper bound is the midnight after 31 December, so all of that day is
+                        // in the range.
                         DateTime FirstYearDay = new DateTime(DateTime.Now.Year, 1, 1);
-                        DateTime LastYearDay = new DateTime(DateTime.Now.Year, 12, 31);
+                        DateTime LastYearDay = new DateTime(DateTime.Now.Year, 12, 31).AddDays(1);
 
                         var grpData = from item in tapsEntities.tblOrderItems
                                       where item.tblOrder.CreatedOnUtc >= FirstYearDay
-                                      && item.tblOrder.CreatedOnUtc <= LastYearDay
+                                      && item.tblOrder.CreatedOnUtc < LastYearDay
                                       && item.tblProductMgmt.idVendor == VendorId
-                                      group item by (item.tblOrder.CreatedOnUtc.Day + " " + item.tblOrder.CreatedOnUtc.Month) into grp
+                                      group item by (item.tblOrder.CreatedOnUtc.Day + " " + item.tblOrder.CreatedOnUtc.Month + " " + item.tblOrder.CreatedOnUtc.Year) into grp
                                       select new
                                       {
                                           // RevenueProfit subtracts the summed unit prices from
@@ -103,7 +103,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                                       where item.tblOrder.CreatedOnUtc >= thisMonthStart
                                             && item.tblOrder.CreatedOnUtc <= thisMonthEnd
                                             && item.tblProductMgmt.idVendor == VendorId
-                                      group item by (item.tblOrder.CreatedOnUtc.Day + " " + item.tblOrder.CreatedOnUtc.Month) into grp
+                                      group item by (item.tblOrder.CreatedOnUtc.Day + " " + item.tblOrder.CreatedOnUtc.Month + " " + item.tblOrder.CreatedOnUtc.Year) into grp
                                       select new
                                       {
                                           DateMonth = grp.Key,
@@ -123,7 +123,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                                       where item.tblOrder.CreatedOnUtc >= Last30Date
                                             && item.tblOrder.CreatedOnUtc <= CurrentDate
                                             && item.tblProductMgmt.idVendor == VendorId
-                                      group item by (item.tblOrder.CreatedOnUtc.Day + " " + item.tblOrder.CreatedOnUtc.Month) into grp
+                                      group item by (item.tblOrder.CreatedOnUtc.Day + " " + item.tblOrder.CreatedOnUtc.Month + " " + item.tblOrder.CreatedOnUtc.Year) into grp
                                       select new
                                       {
                                           DateMonth = grp.Key,
@@ -143,7 +143,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                                       where item.tblOrder.CreatedOnUtc >= thisWeekEnd
                                             && item.tblOrder.CreatedOnUtc <= thisWeekStart
                                             && item.tblProductMgmt.idVendor == VendorId
-                                      group item by (item.tblOrder.CreatedOnUtc.Day + " " + item.tblOrder.CreatedOnUtc.Month) into grp
+                                      group item by (item.tblOrder.CreatedOnUtc.Day + " " + item.tblOrder.CreatedOnUtc.Month + " " + item.tblOrder.CreatedOnUtc.Year) into grp
                                       select new
                                       {
                                           DateMonth = grp.Key,
@@ -161,15 +161,15 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                         // ParseExact throws FormatException unless the text is exactly MM/dd/yyyy,
                         // e.g. "03/05/2024" parses as 5 March.
                         DateTime startDate = DateTime.ParseExact(StartDate, "MM/dd/yyyy", culture);
-                        // endDate is midnight at the start of that day, so orders placed later on
-                        // the end day are left out.
-                        DateTime endDate = DateTime.ParseExact(EndDate, "MM/dd/yyyy", culture);
+                        // endDate is the midnight after that day, so all orders of the end day are
+                        // in.
+                        DateTime endDate = DateTime.ParseExact(EndDate, "MM/dd/yyyy", culture).AddDays(1);
 
                         var grpData = from item in tapsEntities.tblOrderItems
                                       where item.tblOrder.CreatedOnUtc >= startDate
-                                            && item.tblOrder.CreatedOnUtc <= endDate
+                                            && item.tblOrder.CreatedOnUtc < endDate
                                             && item.tblProductMgmt.idVendor == VendorId
-                                      group item by (item.tblOrder.CreatedOnUtc.Day + " " + item.tblOrder.CreatedOnUtc.Month) into grp
+                                      group item by (item.tblOrder.CreatedOnUtc.Day + " " + item.tblOrder.CreatedOnUtc.Month + " " + item.tblOrder.CreatedOnUtc.Year) into grp
                                       select new
                                       {
                                           DateMonth = grp.Key,

@@ -15,7 +15,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
 {
     public partial class VendorController : Controller
     {
-        
+        [HttpPost]
         public ActionResult AddRecommandComponent(string RecommendComponent,string ComponentRemark)
         {
             try
@@ -50,6 +50,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
             }
         }
 
+        [HttpPost]
         public ActionResult AddRecommandVehicle(tblRecommendedVehicle objRecommandVehicle)
         {
             try

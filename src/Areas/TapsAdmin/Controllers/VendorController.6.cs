@@ -21,6 +21,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
 {
     public partial class VendorController : Controller
     {
+        [HttpPost]
         public ActionResult AddVendorProduct(VendorProductList objVendorProduct)
         {
             using (TapsEntities dbcontext = new TapsEntities())
@@ -68,7 +69,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                             }
                             List<decimal> myMaxPrice = new List<decimal>();
                             List<int> myProductVehicleId = new List<int>();
-                            var obj2 = (dbcontext.tblProductVehicles.AsEnumerable().Where(x =>(x.idMake == objVendorProduct.Make || objVendorProduct.Model == 0) && (x.idMakeModel == objVendorProduct.Model || objVendorProduct.Model == 0) && (x.idModelTrimTransmission == IdProductTransmissionTrim || IdProductTransmissionTrim == 0) && myyears.Contains(Convert.ToInt32(x.idModelYear))).OrderBy(x => x.tblProductMgmt.idVendor).Distinct()).ToList();
+                            var obj2 = (dbcontext.tblProductVehicles.AsEnumerable().Where(x =>(x.idMake == objVendorProduct.Make || objVendorProduct.Make == 0) && (x.idMakeModel == objVendorProduct.Model || objVendorProduct.Model == 0) && (x.idModelTrimTransmission == IdProductTransmissionTrim || IdProductTransmissionTrim == 0) && myyears.Contains(Convert.ToInt32(x.idModelYear))).OrderBy(x => x.tblProductMgmt.idVendor).Distinct()).ToList();
                             
                             if (obj2.Count() > 0)
                             {
@@ -194,6 +195,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
             }
         }
 
+        [HttpPost]
         public ActionResult UpdateVendorProduct(VendorProductList objVendorProduct)
         {
             int Dollar = 135;
@@ -205,7 +207,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                     var obj = dbcontext.tblProductMgmts.Where(x => x.idComponent == objVendorProduct.idComponent && x.IsDeleted == false).ToList();
                     var obj1 = dbcontext.tblProductMgmts.Where(x => x.id == objVendorProduct.idProduct).FirstOrDefault();
                     var objvendor = dbcontext.tblVendors.Where(x => x.aspnet_Users.UserName == User.Identity.Name).FirstOrDefault();
-                    if (obj != null)
+                    if (obj.Count > 0 && obj1.idVendor == objvendor.id)
                     {
                         var years = (from y in dbcontext.tblYearMgmts.AsEnumerable() where Convert.ToInt32(y.YearName) >= Convert.ToInt32(objVendorProduct.Year.Split('-')[0]) && Convert.ToInt32(y.YearName) <= Convert.ToInt32(objVendorProduct.Year.Split('-')[1]) select y).ToList();
                         List<int?> myyears = new List<int?>();
@@ -219,7 +221,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                         {
                             myProductVehicleId.Add(item.id);
                         }
-                        var obj2 = (dbcontext.tblProductVehicles.AsEnumerable().Where(x => (x.idMake == objVendorProduct.Make || objVendorProduct.Model == 0) && (x.idMakeModel == objVendorProduct.Model || objVendorProduct.Model == 0) && (x.idModelTrimTransmission == objVendorProduct.idModelTrimTransmission || objVendorProduct.idModelTrimTransmission == 0) && myyears.Contains(Convert.ToInt32(x.idModelYear))).OrderBy(x => x.tblProductMgmt.idVendor).Distinct()).ToList();
+                        var obj2 = (dbcontext.tblProductVehicles.AsEnumerable().Where(x => (x.idMake == objVendorProduct.Make || objVendorProduct.Make == 0) && (x.idMakeModel == objVendorProduct.Model || objVendorProduct.Model == 0) && (x.idModelTrimTransmission == objVendorProduct.idModelTrimTransmission || objVendorProduct.idModelTrimTransmission == 0) && myyears.Contains(Convert.ToInt32(x.idModelYear))).OrderBy(x => x.tblProductMgmt.idVendor).Distinct()).ToList();
 
                         if (obj2.Count() > 0)
                         {
@@ -316,11 +318,12 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                 }
                 catch (Exception ex)
                 {
-                    return Json(ex.ToString(), JsonRequestBehavior.AllowGet);
+                    return Json(ex.Message, JsonRequestBehavior.AllowGet);
                 }
             }
         }
 
+        [HttpPost]
         public void SendMailToVendor(int? vendorId, string ProductName)
         {
             using (TapsEntities dbcontext = new TapsEntities())
@@ -342,11 +345,12 @@ namespace Taps5.Areas.TapsAdmin.Controllers
             }
         }
 
+        [HttpPost]
         public void DeleteVendorProduct(int? idProduct)
         {
             using (TapsEntities dbcontext = new TapsEntities())
             {
-                var result = dbcontext.tblProductVehicles.Where(x => x.idProduct == idProduct).ToList();
+                var result = dbcontext.tblProductVehicles.Where(x => x.idProduct == idProduct && x.tblProductMgmt.tblVendor.aspnet_Users.UserName == User.Identity.Name).ToList();
                 if (result.Count > 0)
                 {
                     foreach (tblProductVehicle obj in result)
@@ -356,7 +360,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                     dbcontext.SaveChanges();
                 }
 
-                var objMeta = dbcontext.tblProductMetaMgmts.Where(x => x.idProduct == idProduct).ToList();
+                var objMeta = dbcontext.tblProductMetaMgmts.Where(x => x.idProduct == idProduct && x.tblProductMgmt.tblVendor.aspnet_Users.UserName == User.Identity.Name).ToList();
                 if (objMeta.Count > 0)
                 {
                     foreach (tblProductMetaMgmt obj in objMeta)

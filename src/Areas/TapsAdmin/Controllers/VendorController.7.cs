@@ -187,6 +187,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
             return objVendor != null ? objVendor.id : 0;
         }
 
+        [HttpPost]
         public ActionResult ProductStatusChange(int[] updateIds, bool Status)
         {
             try
@@ -223,6 +224,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
 
             }
         }
+        [HttpPost]
         public JsonResult DeleteInventoryProduct(int[] idProducts)
         {
             try
@@ -273,11 +275,11 @@ namespace Taps5.Areas.TapsAdmin.Controllers
             // Success is compared with string.Empty, so a null Success still enters this branch;
             // only an empty string reaches the "Valid" branch.
             if (captchaResponse.Success != string.Empty)
-                if (captchaResponse.ErrorCodes != null)
+                if (captchaResponse.ErrorCodes != null || !Convert.ToBoolean(captchaResponse.Success))
                 {
-                    // Only the first error code decides the message; an empty ErrorCodes array
-                    // throws here.
-                    switch (captchaResponse.ErrorCodes[0].ToLower())
+                    // Only the first error code decides the message, and a failure without codes
+                    // gets the default one; an empty ErrorCodes array throws here.
+                    switch (captchaResponse.ErrorCodes == null ? string.Empty : captchaResponse.ErrorCodes[0].ToLower())
                     {
                         case ("missing-input-secret"):
                             response["Message"] = "The secret parameter is missing.";
@@ -325,7 +327,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                 Ep.Workbook.Worksheets.Add("sheet1");
                 // Worksheet indexes start at 1 here, so index 1 is the sheet added just above.
                 ExcelWorksheet Sheet = Ep.Workbook.Worksheets[1];
-                int[] productIds = null;
+                int[] productIds = new int[0];
                 if (updateIds != null)
                 {
                     string[] productId = updateIds.Split(',');
@@ -338,9 +340,8 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                 
                 int VendorId = GetVendorId(db);
                 var items = new List<OrderList>();
-                // productIds stays null when updateIds is null, so Contains on it is reached with
-                // no ids; callers are expected to always pass at least one id. The vendor filter
-                // limits the export to order items of this vendor's own products.
+                // productIds stays empty when updateIds is null, so no order item matches. The
+                // vendor filter limits the export to order items of this vendor's own products.
                 items = db.tblOrderItems.Where(x=>productIds.Contains(x.id) && x.tblProductMgmt.idVendor == VendorId).Select(x => new OrderList()
                 {
                     id=x.id,

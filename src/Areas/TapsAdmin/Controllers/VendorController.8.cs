@@ -43,7 +43,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                 ExcelWorksheet Excel = ExcelPkg.Workbook.Worksheets[1];
 
 
-                int[] productIds = null;
+                int[] productIds = new int[0];
 
                 if (updateIds != null)
                 {
@@ -189,6 +189,10 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                         string fileFirstName = System.IO.Path.GetFileName(file.FileName);
                         string path = Server.MapPath("~/Areas/TapsAdmin/VendorMediaUploads/" + fileFirstName);
 
+                        if (!new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp" }.Contains(Path.GetExtension(fileFirstName).ToLower()))
+                        {
+                            return Json(new f<string>("Only image files can be uploaded"));
+                        }
                         if (System.IO.File.Exists(path))
                         {
                             return Json(new f<string>("File With Same name Already Exist"));
@@ -207,7 +211,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
             }
             catch (Exception ex)
             {
-                return Json(new f<string>(ex.ToString()));
+                return Json(new f<string>(ex.Message));
 
             }
             return RedirectToAction("MediaMgmt", "MediaMgmt");
@@ -215,12 +219,19 @@ namespace Taps5.Areas.TapsAdmin.Controllers
         #endregion
 
         #region Remove File
+        [HttpPost]
         public JsonResult RemoveFile(string name)
         {
             try
             {
                 using (var db = new TapsEntities())
                 {
+                    string fileName = System.IO.Path.GetFileName(name);
+                    int VendorId = GetVendorId(db);
+                    if (db.tblProductMgmts.Any(x => (x.ImageUrl == fileName || x.ImageUrl.EndsWith("/" + fileName)) && x.idVendor != VendorId))
+                    {
+                        return Json(new f<string>("Error in Deleting file"));
+                    }
                     System.IO.File.Delete(Server.MapPath("~/Areas/TapsAdmin/VendorMediaUploads/" + System.IO.Path.GetFileName(name)));
                     return Json(new f<string>("File Deleted"));
 
@@ -346,7 +357,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                                                 RegularPrice = Convert.ToDecimal(PartNo);
                                             }
 
-                                            decimal SalePrice = new decimal();
+                                            decimal SalePrice = Convert.ToDecimal(RegularPrice * Convert.ToDecimal(System.Configuration.ConfigurationManager.AppSettings["CostPrice"]) * 135 / 100);
 
 
 

@@ -250,7 +250,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                 }
                 error["error"] = 1;
                 error["message"] = "Please Contact Administrator";
-                return Json(orderlist, JsonRequestBehavior.AllowGet);
+                return Json(error, JsonRequestBehavior.AllowGet);
             }
         }
 
@@ -260,6 +260,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
         /// <param name="id">Status Id</param>
         /// <param name="updateIds">Order Item Ids</param>
         /// <returns>return true as json, or the error text</returns>
+        [HttpPost]
         public ActionResult UpdateVendorOrderStatus(int id, int[] updateIds)
         {
             try
@@ -282,7 +283,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
             }
             catch (Exception ex)
             {
-                return Json(ex.ToString(), JsonRequestBehavior.AllowGet);
+                return Json(ex.Message, JsonRequestBehavior.AllowGet);
             }
         }
 
@@ -292,6 +293,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
         /// <param name="id">Order Item Id</param>
         /// <param name="SerialNumber">Serial Number</param>
         /// <returns>return true as json</returns>
+        [HttpPost]
         public ActionResult UpdateVendorOrderSerialNumber(int id, string SerialNumber)
         {
             using (var db = new TapsEntities())
@@ -310,6 +312,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
         /// </summary>
         /// <param name="id">Order Item Id</param>
         /// <returns>return true as json</returns>
+        [HttpPost]
         public ActionResult DeleteVendorOrderSerialNumber(int id)
         {
             using (var db = new TapsEntities())
