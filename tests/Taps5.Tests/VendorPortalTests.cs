@@ -287,7 +287,7 @@ namespace Taps5.Tests
                 Assert.Equal(1, (int)figures["TotalOrders"]);
                 Assert.Equal(1, (int)figures["ItemsPurchased"]);
                 var graph = Get(site, "GraphData?" + format).Single();
-                Assert.Equal(DateTime.Now.Day + " " + DateTime.Now.Month + " " + DateTime.Now.Year, (string)graph["DateMonth"]);
+                Assert.Equal(DateTime.Now.Day + " " + DateTime.Now.Month + (format == "" || format.StartsWith("Start") ? " " + DateTime.Now.Year : ""), (string)graph["DateMonth"]);
                 Assert.Equal(65m, (decimal)graph["PriceInclTax"]);
                 Assert.Equal(0m, (decimal)graph["RevenueProfit"]);
                 Assert.Equal(product, (int)Get(site, "BestSellingProduct?" + format).Single()["idProduct"]);

@@ -76,7 +76,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                                       where item.tblOrder.CreatedOnUtc >= FirstYearDay
                                       && item.tblOrder.CreatedOnUtc < LastYearDay
                                       && item.tblProductMgmt.idVendor == VendorId
-                                      group item by (item.tblOrder.CreatedOnUtc.Day + " " + item.tblOrder.CreatedOnUtc.Month + " " + item.tblOrder.CreatedOnUtc.Year) into grp
+                                      group item by (item.tblOrder.CreatedOnUtc.Day + " " + item.tblOrder.CreatedOnUtc.Month) into grp
                                       select new
                                       {
                                           // RevenueProfit subtracts the summed unit prices from
@@ -103,7 +103,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                                       where item.tblOrder.CreatedOnUtc >= thisMonthStart
                                             && item.tblOrder.CreatedOnUtc <= thisMonthEnd
                                             && item.tblProductMgmt.idVendor == VendorId
-                                      group item by (item.tblOrder.CreatedOnUtc.Day + " " + item.tblOrder.CreatedOnUtc.Month + " " + item.tblOrder.CreatedOnUtc.Year) into grp
+                                      group item by (item.tblOrder.CreatedOnUtc.Day + " " + item.tblOrder.CreatedOnUtc.Month) into grp
                                       select new
                                       {
                                           DateMonth = grp.Key,
@@ -123,7 +123,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                                       where item.tblOrder.CreatedOnUtc >= Last30Date
                                             && item.tblOrder.CreatedOnUtc <= CurrentDate
                                             && item.tblProductMgmt.idVendor == VendorId
-                                      group item by (item.tblOrder.CreatedOnUtc.Day + " " + item.tblOrder.CreatedOnUtc.Month + " " + item.tblOrder.CreatedOnUtc.Year) into grp
+                                      group item by (item.tblOrder.CreatedOnUtc.Day + " " + item.tblOrder.CreatedOnUtc.Month) into grp
                                       select new
                                       {
                                           DateMonth = grp.Key,
@@ -143,7 +143,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                                       where item.tblOrder.CreatedOnUtc >= thisWeekEnd
                                             && item.tblOrder.CreatedOnUtc <= thisWeekStart
                                             && item.tblProductMgmt.idVendor == VendorId
-                                      group item by (item.tblOrder.CreatedOnUtc.Day + " " + item.tblOrder.CreatedOnUtc.Month + " " + item.tblOrder.CreatedOnUtc.Year) into grp
+                                      group item by (item.tblOrder.CreatedOnUtc.Day + " " + item.tblOrder.CreatedOnUtc.Month) into grp
                                       select new
                                       {
                                           DateMonth = grp.Key,
