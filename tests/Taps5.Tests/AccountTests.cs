@@ -96,7 +96,7 @@ namespace Taps5.Tests
             string user = Register(site), role = NewName("");
             Assert.Contains("<h2>Manage Role</h2>", site.GetText("/Admin/ManageRole"));
             Assert.Contains("<h2>Manage User</h2>", site.GetText("/Admin/ManageUser"));
-            site.Post("/FrontTaps/Admin/CreateRoleList", "RoleName", role, "Description", "d" + role);
+            Site.Admin.Post("/FrontTaps/Admin/CreateRoleList", "RoleName", role, "Description", "d" + role);
             Assert.Contains(site.Json("/Admin/getAllRoles")["list1"], r => (string)r["RoleName"] == role && (string)r["Description"] == "d" + role);
             site.Post("/Account/Login", "Email", user, "Password", Pw);
             // A sign-in is recorded as the user's last sign-in and activity.
@@ -115,36 +115,44 @@ namespace Taps5.Tests
         public void BackOfficeRolesCreateRenameAssignAndDelete()
         {
             var site = new Site();
+            var admin = Site.Admin;
             string user = Register(site), role = NewName(""), renamed = NewName("");
-            Assert.Contains("<h2>Manage Role</h2>", site.GetText("/FrontTaps/Admin/ManageRole"));
-            Assert.Contains("<h2>Manage User</h2>", site.GetText("/FrontTaps/Admin/ManageUser"));
+            Assert.Contains("<h2>Manage Role</h2>", admin.GetText("/FrontTaps/Admin/ManageRole"));
+            Assert.Contains("<h2>Manage User</h2>", admin.GetText("/FrontTaps/Admin/ManageUser"));
 
-            Assert.Equal(1, (int)site.Json("/FrontTaps/Admin/CreateRoleList", "RoleName", role, "Description", "first")["success"]);
-            Assert.False((bool)site.Json("/FrontTaps/Admin/CreateRoleList", "RoleName", role.ToUpper(), "Description", "again"));
-            Assert.Contains(site.Json("/FrontTaps/Admin/getAllRoles")["list1"], r => (string)r["RoleName"] == role && (string)r["Description"] == "first");
-            string id = (string)site.Json("/FrontTaps/Admin/UpdateRole", "RoleName", role)[0]["RoleId"];
-            Assert.Equal(1, (int)site.Json("/FrontTaps/Admin/CreateRoleList", "RoleId", id, "RoleName", renamed, "Description", "second")["success"]);
-            var found = site.Json("/FrontTaps/Admin/UpdateRole", "RoleName", renamed)[0];
+            // Only an admin manages roles and reads the users.
+            Assert.Equal(HttpStatusCode.Found, site.Post("/FrontTaps/Admin/CreateRoleList", "RoleName", role, "Description", "first").StatusCode);
+            Assert.Equal(HttpStatusCode.Found, site.Get("/FrontTaps/Admin/GetAllUsers").StatusCode);
+            Assert.Equal(1, (int)admin.Json("/FrontTaps/Admin/CreateRoleList", "RoleName", role, "Description", "first")["success"]);
+            Assert.False((bool)admin.Json("/FrontTaps/Admin/CreateRoleList", "RoleName", role.ToUpper(), "Description", "again"));
+            Assert.Contains(admin.Json("/FrontTaps/Admin/getAllRoles")["list1"], r => (string)r["RoleName"] == role && (string)r["Description"] == "first");
+            string id = (string)admin.Json("/FrontTaps/Admin/UpdateRole", "RoleName", role)[0]["RoleId"];
+            Assert.Equal(1, (int)admin.Json("/FrontTaps/Admin/CreateRoleList", "RoleId", id, "RoleName", renamed, "Description", "second")["success"]);
+            var found = admin.Json("/FrontTaps/Admin/UpdateRole", "RoleName", renamed)[0];
             Assert.Equal(id, (string)found["RoleId"]);
             Assert.Equal("second", (string)found["Description"]);
-            Assert.Empty(site.Json("/FrontTaps/Admin/UpdateRole", "RoleName", role));
+            Assert.Empty(admin.Json("/FrontTaps/Admin/UpdateRole", "RoleName", role));
+            // The same name with a new description; another role's name is refused.
+            Assert.Equal(1, (int)admin.Json("/FrontTaps/Admin/CreateRoleList", "RoleId", id, "RoleName", renamed, "Description", "third")["success"]);
+            Assert.Equal("third", (string)admin.Json("/FrontTaps/Admin/UpdateRole", "RoleName", renamed)[0]["Description"]);
+            Assert.False((bool)admin.Json("/FrontTaps/Admin/CreateRoleList", "RoleId", id, "RoleName", "Admin", "Description", "third"));
 
             // AddUserInRole replaces the user's roles; Vendor also makes the vendor row.
-            Assert.True((bool)site.Json("/FrontTaps/Admin/AddUserInRole", "userName", user, "roleName", renamed)["success"]);
-            site.Post("/FrontTaps/Admin/CreateRoleList", "RoleName", "Vendor", "Description", "Vendor");
-            Assert.True((bool)site.Json("/FrontTaps/Admin/AddUserInRole", "userName", user, "roleName", "Vendor", "VendorCode", user)["success"]);
-            Func<JToken> roles = () => site.Json("/FrontTaps/Admin/FetchUserByRole")["list2"].First(x => (string)x["User"]["UserName"] == user)["Roles"];
+            Assert.True((bool)admin.Json("/FrontTaps/Admin/AddUserInRole", "userName", user, "roleName", renamed)["success"]);
+            admin.Post("/FrontTaps/Admin/CreateRoleList", "RoleName", "Vendor", "Description", "Vendor");
+            Assert.True((bool)admin.Json("/FrontTaps/Admin/AddUserInRole", "userName", user, "roleName", "Vendor", "VendorCode", user)["success"]);
+            Func<JToken> roles = () => admin.Json("/FrontTaps/Admin/FetchUserByRole")["list2"].First(x => (string)x["User"]["UserName"] == user)["Roles"];
             Assert.Equal(new JArray("Vendor"), roles());
-            Assert.Contains(site.Json("/FrontTaps/Admin/GetAllUsers")["list1"], u => (string)u["UserName"] == user);
+            Assert.Contains(admin.Json("/FrontTaps/Admin/GetAllUsers")["list1"], u => (string)u["UserName"] == user);
             site.Post("/Account/Login", "Email", user, "Password", Pw);
             Assert.True((bool)site.Json("/Lookup/CheckUser"));
 
-            site.Json("/FrontTaps/Admin/AddUserInRole", "userName", user, "roleName", renamed);
-            Assert.False((bool)site.Json("/FrontTaps/Admin/DeleteRole", "roleName", renamed));
-            Assert.False((bool)site.Json("/FrontTaps/Admin/RemoveUserFromRole", "userName", user, "roleName", renamed));
+            admin.Json("/FrontTaps/Admin/AddUserInRole", "userName", user, "roleName", renamed);
+            Assert.False((bool)admin.Json("/FrontTaps/Admin/DeleteRole", "roleName", renamed));
+            Assert.False((bool)admin.Json("/FrontTaps/Admin/RemoveUserFromRole", "userName", user, "roleName", renamed));
             Assert.Empty(roles());
-            Assert.True((bool)site.Json("/FrontTaps/Admin/DeleteRole", "roleName", renamed));
-            Assert.DoesNotContain(site.Json("/FrontTaps/Admin/getAllRoles")["list1"], r => (string)r["RoleName"] == renamed);
+            Assert.True((bool)admin.Json("/FrontTaps/Admin/DeleteRole", "roleName", renamed));
+            Assert.DoesNotContain(admin.Json("/FrontTaps/Admin/getAllRoles")["list1"], r => (string)r["RoleName"] == renamed);
         }
 
         [Fact]
@@ -162,8 +170,8 @@ namespace Taps5.Tests
             Assert.Contains("Invalid Username or password", site.Post("/FrontTaps/Account/Index", "UserName", name, "Password", "wrong").Content.ReadAsStringAsync().Result);
             Assert.Contains("Invalid Username or password", site.Post("/FrontTaps/Account/Index", "UserName", name, "Password", "").Content.ReadAsStringAsync().Result);
             Assert.Contains("User is not Admin", site.Post("/FrontTaps/Account/Index", "UserName", name, "Password", Pw).Content.ReadAsStringAsync().Result);
-            site.Post("/FrontTaps/Admin/CreateRoleList", "RoleName", "Admin", "Description", "Admin");
-            site.Post("/FrontTaps/Admin/AddUserInRole", "userName", name, "roleName", "Admin");
+            Site.Admin.Post("/FrontTaps/Admin/CreateRoleList", "RoleName", "Admin", "Description", "Admin");
+            Site.Admin.Post("/FrontTaps/Admin/AddUserInRole", "userName", name, "roleName", "Admin");
             Assert.Equal("/FrontTaps/Home", site.Post("/FrontTaps/Account/Index", "UserName", name, "Password", Pw).Headers.Location.ToString());
 
             Assert.Contains("<h2>Change Password</h2>", site.GetText("/FrontTaps/Account/ChangePassword"));
@@ -192,8 +200,8 @@ namespace Taps5.Tests
             var pages = new[] { "Admin", "/TapsAdmin/Performance", "Workshop", "/TapsAdmin/WorkShop", "Vendor", "/TapsAdmin/Vendor/Order", "Logistic", "/TapsAdmin/Logistic" };
             for (int i = 0; i < pages.Length; i += 2)
             {
-                site.Post("/FrontTaps/Admin/CreateRoleList", "RoleName", pages[i], "Description", pages[i]);
-                site.Post("/FrontTaps/Admin/AddUserInRole", "userName", user, "roleName", pages[i], "VendorCode", user);
+                Site.Admin.Post("/FrontTaps/Admin/CreateRoleList", "RoleName", pages[i], "Description", pages[i]);
+                Site.Admin.Post("/FrontTaps/Admin/AddUserInRole", "userName", user, "roleName", pages[i], "VendorCode", user);
                 Assert.Equal(pages[i + 1], site.Post("/TapsAdmin/TapsManage/Index", "UserName", user, "Password", Pw).Headers.Location.ToString());
                 if (i == 0)
                     Assert.Contains("<h2>Performance</h2>", site.GetText("/TapsAdmin/Performance/Index"));

@@ -43,8 +43,16 @@ namespace Taps5.Tests
             Assert.Equal("Vendor is already Exist", (string)Post(site, "Vendor/CreateVendor", "VendorCode", code, "Password", "Secret#123", "UserName", Unique("x"))["message"]);
             Assert.Equal("User Name Already Exist.", (string)Post(site, "Vendor/CreateVendor", "VendorCode", Unique("V"), "Password", "Secret#123", "UserName", user)["message"]);
 
+            Assert.Equal(HttpStatusCode.Found, new Site().Get("/FrontTaps/Vendor/GetAllVendor").StatusCode);
             var vendor = Find(Post(site, "Vendor/GetAllVendor"), "VendorCode", code);
             Assert.Equal(user, (string)vendor["UserName"]);
+            Assert.Null((string)vendor["Password"]);
+            // A password given with another account's name changes neither.
+            string other = new Site().SignInAs(null);
+            Assert.Equal(2, (int)Post(site, "Vendor/CreateVendor", "id", (string)vendor["id"], "idUser", (string)vendor["idUser"], "VendorCode", code,
+                "CompanyName", "Acme Two", "Password", "Changed#456", "UserName", other)["error"]);
+            Assert.Equal(HttpStatusCode.OK, new Site().Post("/Account/Login", "Email", other, "Password", "Changed#456").StatusCode);
+            Assert.Equal("Acme", (string)Find(Post(site, "Vendor/GetAllVendor"), "VendorCode", code)["CompanyName"]);
             Ok(Post(site, "Vendor/CreateVendor", "id", (string)vendor["id"], "idUser", (string)vendor["idUser"], "VendorCode", code,
                 "CompanyName", "Acme Two", "Password", "Changed#456", "UserName", user));
             Assert.Equal("Acme Two", (string)Find(Post(site, "Vendor/GetAllVendor"), "VendorCode", code)["CompanyName"]);
@@ -90,13 +98,21 @@ namespace Taps5.Tests
             Assert.Contains(JToken.Parse(site.GetText("/Image.json")), x => (string)x["image"] == "/MediaUploads/" + file);
 
             string type = Unique("T");
+            var anonymous = new Site();
+            Assert.Equal(HttpStatusCode.Found, anonymous.Post("/FrontTaps/Faq/CreateFaq", "Type", type, "Description", "How?", "Seq", "1").StatusCode);
+            Assert.Null(Find(Post(site, "Faq/GetAllFaq"), "Type", type));
             Ok(Post(site, "Faq/CreateFaq", "Type", type, "Description", "How?", "Seq", "1"));
             string id = (string)Find(Post(site, "Faq/GetAllFaq"), "Type", type)["id"];
+            Assert.Equal(HttpStatusCode.Found, anonymous.Post("/FrontTaps/Faq/DeleteFaq", "id", id).StatusCode);
+            site.Get("/FrontTaps/Faq/DeleteFaq?id=" + id);
             Assert.Equal("Faq Updated successfully", (string)Post(site, "Faq/CreateFaq", "id", id, "Type", type, "Description", "Why?", "Seq", "2")["message"]);
             var faq = Find(Post(site, "Faq/GetAllFaq"), "Type", type);
             Assert.Equal("Why?", (string)faq["Description"]);
             Ok(Post(site, "Faq/DeleteFaq", "id", id));
             Assert.Null(Find(Post(site, "Faq/GetAllFaq"), "Type", type));
+            var again = Post(site, "Faq/DeleteFaq", "id", id);
+            Assert.Equal(2, (int)again["error"]);
+            Assert.DoesNotContain(" at ", (string)again["message"]);
         }
 
         [Fact]
@@ -105,6 +121,8 @@ namespace Taps5.Tests
             var site = Admin();
             Assert.Contains("<h2>Page Management</h2>", Text(site, "PageMgmt/PageMgmt"));
             string title = Unique("P"), child = Unique("C");
+            var anonymous = new Site();
+            Assert.Equal(HttpStatusCode.Found, anonymous.Post("/FrontTaps/PageMgmt/CreatePageMgmt", "Title", title).StatusCode);
             Ok(Post(site, "PageMgmt/CreatePageMgmt", "Title", title, "Slug", "about", "PageType", "Page"));
             Refused(Post(site, "PageMgmt/CreatePageMgmt", "Title", title));
             string id = (string)Find(Get(site, "PageMgmt/GetAllPageMgmt"), "Title", title)["id"];
@@ -125,6 +143,9 @@ namespace Taps5.Tests
 
             Refused(Post(site, "PageMgmt/DeletePageMgmt", "id", id));
             Ok(Post(site, "PageMgmt/DeletePageMeta", "id", (string)meta["id"]));
+            Assert.Equal(HttpStatusCode.Found, anonymous.Post("/FrontTaps/PageMgmt/DeletePageMgmt", "id", childId).StatusCode);
+            site.Get("/FrontTaps/PageMgmt/DeletePageMgmt?id=" + childId);
+            Assert.NotNull(Find(Get(site, "PageMgmt/GetAllPageMgmt"), "Title", child));
             Ok(Post(site, "PageMgmt/DeletePageMgmt", "id", childId));
             Ok(Post(site, "PageMgmt/DeletePageMgmt", "id", id));
             Assert.Null(Find(Get(site, "PageMgmt/GetAllPageMgmt"), "Title", title));
@@ -202,8 +223,11 @@ namespace Taps5.Tests
 
             Refused(Post(site, "BannerMgmt/DeleteBannerMgmt", "id", id));
             Ok(Post(site, "BannerMgmt/DeleteBannerMeta", "id", meta));
+            site.Get("/FrontTaps/BannerMgmt/DeleteBannerMgmt?id=" + id);
+            Assert.NotNull(Find(Post(site, "BannerMgmt/GetBanner"), "ImageUrl", image));
             Ok(Post(site, "BannerMgmt/DeleteBannerMgmt", "id", id));
             Assert.Null(Find(Post(site, "BannerMgmt/GetBanner"), "ImageUrl", image));
+            Assert.DoesNotContain(" at ", (string)Post(site, "BannerMgmt/DeleteBannerMgmt", "id", id)["message"]);
         }
 
         [Fact]
@@ -217,6 +241,8 @@ namespace Taps5.Tests
                 Assert.Equal(1, (int)Upload(site, tag + i + ".png", "png" + i)["Count"]);
             }
             Assert.Equal("File With Same name Already Exist", (string)Upload(site, tag + "0.png", "x")["error"]);
+            Assert.Equal("Only image files can be uploaded", (string)Upload(site, tag + ".txt", "text")["error"]);
+            Assert.Equal(HttpStatusCode.NotFound, site.Get("/MediaUploads/" + tag + ".txt").StatusCode);
             Assert.Equal("png3", site.GetText("/MediaUploads/" + tag + "3.png"));
 
             Assert.Equal("11", Text(site, "MediaMgmt/GetTotalMediaBySearch?SearchText=" + tag.ToUpper()));

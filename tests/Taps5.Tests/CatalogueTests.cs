@@ -222,7 +222,7 @@ namespace Taps5.Tests
             string tag = Guid.NewGuid().ToString("N");
             Assert.Contains("<h2>FAQ Help</h2>", site.GetText("/FaqHelp/FaqHelp"));
             foreach (var faq in new[] { "30", "10", "20" })
-                Assert.Equal(1, (int)site.Json("/FrontTaps/Faq/CreateFaq", "Type", tag, "Description", "Q" + faq, "Seq", faq)["success"]);
+                Assert.Equal(1, (int)Site.Admin.Json("/FrontTaps/Faq/CreateFaq", "Type", tag, "Description", "Q" + faq, "Seq", faq)["success"]);
             Assert.Equal("Q10,Q20,Q30", string.Join(",", site.Json("/FaqHelp/GetAllFaqBySeq").Where(x => (string)x["Type"] == tag).Select(x => (string)x["Description"])));
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -57,7 +58,11 @@ namespace Taps5.Tests
                 if (admin != null) return admin;
                 var site = new Site();
                 string user = site.SignInAs(null);
-                var psi = new ProcessStartInfo("sqlite3", Environment.GetEnvironmentVariable("TAPS_DB") ?? "src/App_Data/Taps5.db")
+                // The runner works in the tests' bin folder: the database is found above it.
+                var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+                while (!Directory.Exists(Path.Combine(dir.FullName, "src", "App_Data")))
+                    dir = dir.Parent;
+                var psi = new ProcessStartInfo("sqlite3", Environment.GetEnvironmentVariable("TAPS_DB") ?? Path.Combine(dir.FullName, "src", "App_Data", "Taps5.db"))
                     { UseShellExecute = false, RedirectStandardInput = true };
                 using (var sqlite = Process.Start(psi))
                 {

@@ -23,7 +23,7 @@ namespace Taps5.Tests
 
         static int VendorId(Site site, string code)
         {
-            return (int)JToken.Parse(site.GetText("/FrontTaps/Vendor/GetAllVendor")).First(v => (string)v["VendorCode"] == code)["id"];
+            return (int)JToken.Parse(Site.Admin.GetText("/FrontTaps/Vendor/GetAllVendor")).First(v => (string)v["VendorCode"] == code)["id"];
         }
 
         static JToken Get(Site site, string path)

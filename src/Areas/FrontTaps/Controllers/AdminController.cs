@@ -13,6 +13,7 @@ namespace Taps5.Areas.FrontTaps.Controllers {
     using Taps5.Models;
     using Taps5.Models.Lookup;
 
+    [Authorize(Roles = "Admin")]
     public class AdminController : Controller {
         // GET: /FrontTaps/Admin/
 
@@ -87,7 +88,11 @@ namespace Taps5.Areas.FrontTaps.Controllers {
                     }
                 }
                 else {
-                    if (!Roles.RoleExists(o.RoleName)) {
+                    bool sameRole;
+                    using (TapsEntities db = new TapsEntities()) {
+                        sameRole = db.aspnet_Roles.Any(r => r.RoleId == o.RoleId && r.RoleName == o.RoleName);
+                    }
+                    if (!Roles.RoleExists(o.RoleName) || sameRole) {
                         sqlcmd.CommandText = "UPDATE aspnet_Roles SET Description = @Description, RoleName = @RoleName, LoweredRoleName = @LoweredRoleName WHERE RoleId = @RoleId";
                         sqlcmd.Parameters.AddWithValue("@Description", o.Description ?? string.Empty);
                         sqlcmd.Parameters.AddWithValue("@RoleName", o.RoleName);
@@ -107,7 +112,7 @@ namespace Taps5.Areas.FrontTaps.Controllers {
             }
             catch (Exception ex) {
                 tmpRoles["error"] = 2;
-                tmpRoles["message"] = ex.ToString();
+                tmpRoles["message"] = ex.Message;
             }
             return Json(tmpRoles, JsonRequestBehavior.AllowGet);
         }

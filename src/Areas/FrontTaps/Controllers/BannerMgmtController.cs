@@ -8,6 +8,7 @@ namespace Taps5.Areas.FrontTaps.Controllers {
     using Taps5.Models.Lookup;
     using System.Data;
     using System.Data.Entity;
+    [Authorize(Roles = "Admin")]
     public class BannerMgmtController : Controller {
         // GET: /FrontTaps/BannerMgmt/
         private TapsEntities db = new TapsEntities();
@@ -63,12 +64,13 @@ namespace Taps5.Areas.FrontTaps.Controllers {
             }
             catch (Exception ex) {
                 objmesg["error"] = 2;
-                objmesg["message"] = ex.ToString();
+                objmesg["message"] = ex.Message;
             }
 
             return Json(objmesg, JsonRequestBehavior.AllowGet);
         }
 
+        [HttpPost]
         public JsonResult DeleteBannerMgmt(int id) {
             Dictionary<string, object> objmesg = new Dictionary<string, object>();
             try {
@@ -91,7 +93,7 @@ namespace Taps5.Areas.FrontTaps.Controllers {
             }
             catch (Exception ex) {
                 objmesg["error"] = 2;
-                objmesg["message"] = ex.ToString();
+                objmesg["message"] = ex.Message;
             }
 
             return Json(objmesg, JsonRequestBehavior.AllowGet);
@@ -118,7 +120,7 @@ namespace Taps5.Areas.FrontTaps.Controllers {
             }
             catch (Exception ex) {
                 objmesg["error"] = 2;
-                objmesg["message"] = ex.ToString();
+                objmesg["message"] = ex.Message;
             }
 
             return Json(objmesg, JsonRequestBehavior.AllowGet);
@@ -152,11 +154,12 @@ namespace Taps5.Areas.FrontTaps.Controllers {
             }
             catch (Exception ex) {
                 objmesg["error"] = 2;
-                objmesg["message"] = ex.ToString();
+                objmesg["message"] = ex.Message;
             }
             return Json(objmesg, JsonRequestBehavior.AllowGet);
         }
 
+        [HttpPost]
         public JsonResult DeleteBannerMeta(int id) {
             Dictionary<string, object> objmesg = new Dictionary<string, object>();
 
@@ -170,7 +173,7 @@ namespace Taps5.Areas.FrontTaps.Controllers {
             }
             catch (Exception ex) {
                 objmesg["error"] = 2;
-                objmesg["message"] = ex.ToString();
+                objmesg["message"] = ex.Message;
             }
 
             return Json(objmesg, JsonRequestBehavior.AllowGet);

@@ -10,6 +10,7 @@ using Newtonsoft.Json;
 
 namespace Taps5.Areas.FrontTaps.Controllers
 {
+    [Authorize(Roles = "Admin")]
     public class FaqController : Controller
     {
         public ActionResult Faq()
@@ -80,6 +81,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
 
         }
 
+        [HttpPost]
         public JsonResult CreateFaq(tblFaqHelp objFaq)
         {
             Dictionary<string, object> _res = new Dictionary<string, object>();
@@ -107,7 +109,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             catch (Exception ex)
             {
                 _res["error"] = 2;
-                _res["message"] = ex.ToString(); ;
+                _res["message"] = ex.Message; ;
             }
 
 
@@ -115,6 +117,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
 
         }
 
+        [HttpPost]
         public JsonResult DeleteFaq(int id)
         {
 
@@ -134,7 +137,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             catch (Exception ex)
             {
                 _res["error"] = 2;
-                _res["message"] = ex.ToString(); ;
+                _res["message"] = ex.Message; ;
             }
 
             return Json(_res, JsonRequestBehavior.AllowGet);

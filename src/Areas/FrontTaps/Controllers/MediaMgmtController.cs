@@ -14,6 +14,7 @@ using System.IO;
 
 namespace Taps5.Areas.FrontTaps.Controllers
 {
+    [Authorize(Roles = "Admin")]
     public class MediaMgmtController : Controller
     {
         #region Get
@@ -34,6 +35,10 @@ namespace Taps5.Areas.FrontTaps.Controllers
                     {
                         var File = Request.Files[file];
                         var fileName = Path.GetFileName(File.FileName);
+                        if (!new[] { ".jpg", ".jpeg", ".png", ".gif" }.Contains(Path.GetExtension(fileName).ToLower()))
+                        {
+                            return Json(new { error = "Only image files can be uploaded" });
+                        }
                         string serverpath = Server.MapPath("~/MediaUploads/" + fileName);
                         if (System.IO.File.Exists(serverpath))
                         {
@@ -58,7 +63,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             catch (Exception ex)
             {
                 
-                 return Json(new { error = ex.ToString() });
+                 return Json(new { error = ex.Message });
             }
              return RedirectToAction("MediaMgmt", "MediaMgmt");
         }
@@ -203,7 +208,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             }
             catch (Exception ex)
             {
-                dataList["message"] = ex.ToString();
+                dataList["message"] = ex.Message;
             }
 
             return Json(dataList, JsonRequestBehavior.AllowGet);
@@ -219,7 +224,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
                     tblMediaMgmt objMedia = context.tblMediaMgmts.Where(x =>x.id==id).FirstOrDefault();
                     context.Entry(objMedia).State = System.Data.Entity.EntityState.Deleted;
                     context.SaveChanges();
-                    string serverpath = Server.MapPath("~/MediaUploads/" + objMedia.FileName); 
+                    string serverpath = Server.MapPath("~/MediaUploads/" + Path.GetFileName(objMedia.FileName)); 
                    if(System.IO.File.Exists(serverpath))
                     {
                         System.IO.File.Delete(serverpath);
@@ -231,7 +236,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             }
             catch (Exception ex)
             {
-                dataList["message"] = ex.ToString();
+                dataList["message"] = ex.Message;
             }
 
             return Json(dataList, JsonRequestBehavior.AllowGet);

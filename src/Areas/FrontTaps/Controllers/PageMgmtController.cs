@@ -8,6 +8,7 @@ using System.Web.Mvc;
 using System.Data.Entity;
 namespace Taps5.Areas.FrontTaps.Controllers
 {
+    [Authorize(Roles = "Admin")]
     public class PageMgmtController : Controller
     {
         TapsEntities db = new TapsEntities();
@@ -80,10 +81,11 @@ namespace Taps5.Areas.FrontTaps.Controllers
             catch (Exception ex)
             {
                 data["error"] = 2;
-                data["message"] = ex.ToString();
+                data["message"] = ex.Message;
             }
             return Json(data, JsonRequestBehavior.AllowGet);
         }
+        [HttpPost]
         public JsonResult DeletePageMgmt(int id)
         {
             Dictionary<string, object> data = new Dictionary<string, object>();
@@ -114,7 +116,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             catch (Exception ex)
             {
                 data["error"] = 2;
-                data["message"] = ex.ToString();
+                data["message"] = ex.Message;
             }
             return Json(data, JsonRequestBehavior.AllowGet);
         }
@@ -148,7 +150,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             catch (Exception ex)
             {
                 data["error"] = 2;
-                data["message"] = ex.ToString();
+                data["message"] = ex.Message;
             }
             return Json(data, JsonRequestBehavior.AllowGet);
         }
@@ -176,7 +178,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             catch (Exception ex)
             {
                 data["error"] = 2;
-                data["message"] = ex.ToString();
+                data["message"] = ex.Message;
             }
             return Json(data, JsonRequestBehavior.AllowGet);
         }
@@ -191,6 +193,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             }).ToList();
             return Json(ObjPageMetaList, JsonRequestBehavior.AllowGet);
         }
+        [HttpPost]
         public JsonResult DeletePageMeta(int id)
         {
             Dictionary<string, object> data = new Dictionary<string, object>();
@@ -208,11 +211,20 @@ namespace Taps5.Areas.FrontTaps.Controllers
             catch (Exception ex)
             {
                 data["error"] = 2;
-                data["message"] = ex.ToString();
+                data["message"] = ex.Message;
             }
             return Json(data, JsonRequestBehavior.AllowGet);
 
 
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                db.Dispose();
+            }
+            base.Dispose(disposing);
         }
     }
 }

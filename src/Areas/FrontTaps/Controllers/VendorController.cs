@@ -8,6 +8,7 @@ using Taps5.Models.Lookup;
 using System.Web.Security;
 namespace Taps5.Areas.FrontTaps.Controllers
 {
+    [Authorize(Roles = "Admin")]
     public class VendorController : Controller
     {
         // GET: /FrontTaps/Vendor/
@@ -30,7 +31,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
                     id=x.id,
                     UserName=x.aspnet_Users.UserName,
                     idUser = x.idUser,
-                   Password=x.Password,
+                   Password=null,
                     VendorCode = x.VendorCode,
                     CompanyName = x.CompanyName,
                     RegistrationNo = x.RegistrationNo,  
@@ -119,6 +120,11 @@ namespace Taps5.Areas.FrontTaps.Controllers
                         {
                             returnResult["error"] = 2;
                             returnResult["message"] = "Vendor is already Exist";
+                        }
+                        else if (!string.IsNullOrEmpty(objVendor.Password) && !db.tblVendors.Any(u => u.id == objVendor.id && u.aspnet_Users.UserName == UserName))
+                        {
+                            returnResult["error"] = 2;
+                            returnResult["message"] = "User Name is not the Vendor's";
                         }
                         else
                         {
