@@ -78,6 +78,7 @@ namespace Taps5.Tests
             Assert.True(Lists(Orders(""), id));
             Assert.True(Lists(Orders("0"), id));
             Assert.True(Lists(Orders("1"), id));
+            Assert.True(Lists(admin.Json("/FrontTaps/Order/GetAllOrder", "Status", "1"), id));
             Assert.False(Lists(Orders("5"), id));
 
             var item = admin.Json("/FrontTaps/Order/GetOrderDetailById", "id", id.ToString()).Single();
@@ -92,6 +93,14 @@ namespace Taps5.Tests
         public void OrderUpdatesRecomputeTotalsAndSetStatusesExceptOnClosedOrders()
         {
             int id = PlaceOrder(), closed = PlaceOrder();
+            var customer = new Site();
+            customer.SignInAs(null);
+            Assert.Equal(HttpStatusCode.Found, customer.Post("/FrontTaps/Order/UpdateOrderInfo", "id", id.ToString(), "OrderTax", "1", "OrderTotal", "1").StatusCode);
+            Assert.Equal(HttpStatusCode.Found, customer.Post("/FrontTaps/Order/UpdateOrderStatus", "id", "4", "updateIds", id.ToString()).StatusCode);
+            Assert.Equal(HttpStatusCode.Found, customer.Post("/FrontTaps/Order/GetAllOrder", "Status", "0").StatusCode);
+            Assert.Equal(HttpStatusCode.NotFound, admin.Get("/FrontTaps/Order/UpdateOrderStatus?id=4&updateIds=" + id).StatusCode);
+            var kept = Orders("0").First(o => (int)o["id"] == id);
+            Assert.Equal("New/135", kept["Status"] + "/" + kept["OrderTotal"]);
             Assert.Equal(1, (int)admin.Json("/FrontTaps/Order/UpdateOrderInfo", "id", id.ToString(), "OrderSubtotalInclTax", "135", "OrderShippingInclTax", "15", "OrderTax", "50", "OrderTotal", "200")["success"]);
             var order = Orders("0").First(o => (int)o["id"] == id);
             Assert.Equal(15m, (decimal)order["OrderShippingInclTax"]);
@@ -120,17 +129,20 @@ namespace Taps5.Tests
             Assert.Contains("<h2>Selected Order Invoice Report</h2>", admin.GetText("/FrontTaps/Order/SelectedOrderInvoiceReport"));
             admin.Json("/FrontTaps/Order/UpdateOrderInfo", "id", id.ToString(), "OrderSubtotalInclTax", "135", "OrderShippingInclTax", "15", "OrderTax", "50", "OrderTotal", "200");
 
-            // Viewer: shipping = 6% of 200 = 12, subtotal = 135 + 15 - 12 = 138, total = 12 + 138 + fee 0 (the tax drops out).
+            // Viewer: shipping = 6% of 200 = 12, subtotal = 135 + 15 - 12 = 138, total = 12 + 138 + fee 0 + tax 50.
             var row = Rows(admin.GetText("/FrontTaps/Order/DocumentViewerOrderInvoiceReportDocument?OrderId=" + id)).Single();
             Assert.Equal(12m, decimal.Parse(row["OrderShippingExclTax"], CultureInfo.InvariantCulture));
             Assert.Equal(138m, decimal.Parse(row["OrderSubtotalExclTax"], CultureInfo.InvariantCulture));
-            Assert.Equal(150m, decimal.Parse(row["OrderTotal"], CultureInfo.InvariantCulture));
+            Assert.Equal(200m, decimal.Parse(row["OrderTotal"], CultureInfo.InvariantCulture));
             var export = admin.Get("/FrontTaps/Order/ExportDocumentViewerOrderInvoiceReportDocument?OrderId=" + id);
             Assert.Equal("Invoice.html", export.Content.Headers.ContentDisposition.FileName);
             row = Rows(Body(export)).Single();
-            Assert.Equal(150m, decimal.Parse(row["OrderTotal"], CultureInfo.InvariantCulture));
+            Assert.Equal(200m, decimal.Parse(row["OrderTotal"], CultureInfo.InvariantCulture));
             Assert.Equal(12m, decimal.Parse(row["OrderShippingExclTax"], CultureInfo.InvariantCulture));
-            Assert.Equal(150m, (decimal)Orders("0").First(o => (int)o["id"] == id)["OrderTotal"]);
+            Assert.Equal(200m, (decimal)Orders("0").First(o => (int)o["id"] == id)["OrderTotal"]);
+            // viewing again leaves the stored amounts as they were
+            row = Rows(admin.GetText("/FrontTaps/Order/DocumentViewerOrderInvoiceReportDocument?OrderId=" + id)).Single();
+            Assert.Equal("12/138/200", string.Join("/", new[] { "OrderShippingExclTax", "OrderSubtotalExclTax", "OrderTotal" }.Select(k => decimal.Parse(row[k], CultureInfo.InvariantCulture).ToString("0"))));
             // a storefront order keeps its total: 135 sub-total, no shipping
             row = Rows(admin.GetText("/FrontTaps/Order/DocumentViewerOrderInvoiceReportDocument?OrderId=" + fresh)).Single();
             Assert.Equal(135m, decimal.Parse(row["OrderTotal"], CultureInfo.InvariantCulture));

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -62,6 +63,7 @@ namespace Taps5.Tests
             var site = Admin();
             string id = Id();
             Assert.Contains("/FrontTaps/ImportExcel", site.GetText("/FrontTaps/ImportExcel/ImportExcel"));
+            Assert.Contains("/Account/Login", new Site().Upload("/FrontTaps/ImportExcel/Index", "file", id + ".xlsx", Site.Book("Products\nComponentName|Name\nBumper|P" + id)).Headers.Location.OriginalString);
             Import(site, id);
             var product = Products(site, "P" + id)["list"].Single();
             Assert.Equal(100m, (decimal)product["RegularPrice"]);
@@ -115,6 +117,12 @@ namespace Taps5.Tests
                 var fit = site.Json("/ProductDetail/GetVahicleListByProductId", "idProduct", (string)part["id"]).Single();
                 Assert.Equal(v["EngineName"] + " " + v["TransmissionName"], fit["EngineName"] + " " + fit["TransmissionName"]);
             }
+            // a row of an unknown component fails the import and keeps none of its rows
+            data = Site.Book("Parts\nMake|Model|Trim|Engine|Transmission|Product Name|Component|Price|Selling Price\n"
+                + "Mk" + id + "|Zd" + id + "|Tr" + id + "|En" + id + "|Tm" + id + "|Z" + id + "|Door Mirror|40|55\n"
+                + "Mk" + id + "|Zd" + id + "|Tr" + id + "|En" + id + "|Tm" + id + "|Y" + id + "|No Such|40|55");
+            site.Upload(P + "ImportExcel", "file", id + ".xlsx", data, "Sheet", "Parts", "RowNumber", "1");
+            Assert.Equal(0, (int)Products(site, "Z" + id)["total"]);
         }
 
         [Fact]
@@ -129,6 +137,8 @@ namespace Taps5.Tests
             string engineId = (string)engine["id"];
             Assert.Equal(1, (int)site.Json("/FrontTaps/Engine/AddNewEngine", "id", engineId, "Name", "F" + id)["success"]);
             Assert.Equal("F" + id, (string)site.Json("/FrontTaps/Engine/GetAllEngine").Single(x => (string)x["id"] == engineId)["Name"]);
+            Assert.Equal(1, (int)site.Json("/FrontTaps/Engine/AddNewEngine", "id", engineId, "Name", "F" + id)["success"]);
+            Assert.Equal(HttpStatusCode.Found, new Site().Post("/FrontTaps/Engine/AddNewEngine", "id", engineId, "Name", "G" + id).StatusCode);
             Assert.Equal(1, (int)site.Json("/FrontTaps/Engine/DeleteEngineData", "id", engineId)["success"]);
             Assert.DoesNotContain(site.Json("/FrontTaps/Engine/GetAllEngine"), x => (string)x["id"] == engineId);
 
@@ -147,6 +157,9 @@ namespace Taps5.Tests
             int first = CreateProduct(site, id + "-00", "10");
             for (int i = 1; i < 11; i++)
                 CreateProduct(site, id + "-" + i.ToString("00"), "10");
+            var customer = new Site();
+            customer.SignInAs(null);
+            Assert.Equal(HttpStatusCode.Found, customer.Post(P + "CreateProduct", "Name", id + "-11", "idComponent", "12", "RegularPrice", "10", "idForVehicleSave", "0").StatusCode);
             var dup = site.Json(P + "CreateProduct", "Name", id + "-00", "idComponent", "12", "RegularPrice", "10", "idForVehicleSave", "0");
             Assert.Equal(-1, (int)dup["error"]);
 
@@ -282,6 +295,11 @@ namespace Taps5.Tests
             Assert.Equal(new[] { 1m, 1m }, new[] { "MovingAvgPrice", "MaxPrice" }.Select(k => (decimal)c[k]));
             Assert.False((bool)c["IsPosted"]);
             Assert.True((bool)Products(site, "A" + id)["list"].Single()["IsPosted"]);
+            // a product of no vendor above its max price is taken off too, with no mail
+            string none = CreateProduct(site, "N" + id, "1000").ToString();
+            site.Json(P + "CreateProductVehicle", new[] { "idProduct", none }.Concat(vehicle).ToArray());
+            Assert.Equal(1, (int)site.Json(P + "CalculateMovingAvgPrice", "ProductIds", none)["success"]);
+            Assert.False((bool)Products(site, "N" + id)["list"].Single()["IsPosted"]);
             string mails = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../src/App_Data/Mail");
             Assert.Contains(Directory.GetFiles(mails, "*.eml").Select(File.ReadAllText), m => m.Contains(vendorUser) && m.Contains("C" + id));
 

@@ -8,6 +8,7 @@ using Taps5.Models.Lookup;
 
 namespace Taps5.Areas.FrontTaps.Controllers
 {
+    [Authorize(Roles = "Admin")]
     public class EngineController : Controller
     {
         public ActionResult EngineMgmt()
@@ -43,7 +44,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             {
                 using (TapsEntities dc = new TapsEntities())
                 {
-                    if (dc.tblEngines.Any(u => u.Name == objEng.Name))
+                    if (dc.tblEngines.Any(u => u.Name == objEng.Name && u.id != objEng.id))
                     {
                         _res["error"] = -1;
                         _res["message"] = "Engine is already Exist";
@@ -77,7 +78,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             catch (Exception ex)
             {
                 _res["error"] = 2;
-                _res["message"] = ex.ToString(); ;
+                _res["message"] = ex.Message; ;
             }
 
             return Json(_res, JsonRequestBehavior.AllowGet);
@@ -117,7 +118,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             catch (Exception ex)
             {
                 _res["error"] = 2;
-                _res["message"] = ex.ToString(); ;
+                _res["message"] = ex.Message; ;
             }
 
             return Json(_res, JsonRequestBehavior.AllowGet);

@@ -9,6 +9,7 @@ using OfficeOpenXml;
 
 namespace Taps5.Areas.FrontTaps.Controllers
 {
+    [Authorize(Roles = "Admin")]
     public class ImportExcelController : Controller
     {
         // GET: FrontTaps/ImportExcel

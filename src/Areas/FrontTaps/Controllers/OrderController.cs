@@ -22,6 +22,7 @@ using Taps5.Areas.TapsAdmin.Models;
 
 namespace Taps5.Areas.FrontTaps.Controllers
 {
+    [Authorize(Roles = "Admin")]
     public class OrderController : Controller
     {
         public static DataTable ToDataTable<T>(List<T> items)
@@ -80,7 +81,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             objOrder.PaymentMethodAdditionalFeeInclTax = objOrder.PaymentMethodAdditionalFeeInclTax ?? Convert.ToDecimal(0);
             decimal ShippingMethodAddionalFee = objOrder.PaymentMethodAdditionalFeeInclTax ?? Convert.ToDecimal(0);
             objOrder.PaymentMethodAdditionalFeeInclTax = ShippingMethodAddionalFee;
-            objOrder.OrderTotal = objOrder.OrderShippingExclTax + objOrder.OrderSubtotalExclTax + objOrder.PaymentMethodAdditionalFeeInclTax;
+            objOrder.OrderTotal = objOrder.OrderShippingExclTax + objOrder.OrderSubtotalExclTax + objOrder.PaymentMethodAdditionalFeeInclTax + (objOrder.OrderTax ?? 0);
             db.Entry(objOrderDetails).State = System.Data.Entity.EntityState.Modified;
             db.SaveChanges();
 
@@ -227,6 +228,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             return string.Join(",", idList);
         }
 
+        [HttpPost]
         public JsonResult UpdateOrderInfo(TapsDataAccess.Model.tblOrder objOrderDetail)
         {
             Dictionary<string, object> jsonResult = new Dictionary<string, object>();
@@ -249,6 +251,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             return Json(jsonResult, JsonRequestBehavior.AllowGet);
         }
 
+        [HttpPost]
         public JsonResult UpdateOrderDetailInfo(TapsDataAccess.Model.tblOrderItem objOrderDetail)
         {
             Dictionary<string, object> jsonResult = new Dictionary<string, object>();
@@ -300,11 +303,11 @@ namespace Taps5.Areas.FrontTaps.Controllers
             DateTime sDate = new DateTime();
             DateTime eDate = new DateTime();
             CultureInfo provider = new CultureInfo("en-US");
-            if (StartDate != "")
+            if (!string.IsNullOrEmpty(StartDate))
             {
                 sDate = DateTime.ParseExact(StartDate, "MM-dd-yyyy", provider);
             }
-            if (EndDate != "")
+            if (!string.IsNullOrEmpty(EndDate))
             {
                 eDate = DateTime.ParseExact(EndDate, "MM-dd-yyyy", provider);
                 eDate = eDate.AddHours(24);
@@ -313,7 +316,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             List<TapsDataAccess.Model.tblOrder> objorderlist = new List<TapsDataAccess.Model.tblOrder>();
             using (TapsDataAccess.Model.TapsEntities db = new TapsDataAccess.Model.TapsEntities())
             {
-                if (StartDate != "" && EndDate != "")
+                if (!string.IsNullOrEmpty(StartDate) && !string.IsNullOrEmpty(EndDate))
                 {
                     objorderlist = db.tblOrders.Where(x => x.CreatedOnUtc >= sDate && x.CreatedOnUtc <= eDate).OrderByDescending(x => x.CreatedOnUtc).ToList();
                 }
@@ -384,6 +387,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             return Json(objOrderList, JsonRequestBehavior.AllowGet);
         }
 
+        [HttpPost]
         public ActionResult UpdateOrderStatus(int id, int updateIds)
         {
             try
@@ -406,6 +410,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             catch (Exception ex) { return Json(ex.Message.ToString(), JsonRequestBehavior.AllowGet); }
         }
 
+        [HttpPost]
         public ActionResult UpdateOrderStatusWithItem(int[] id, int StatusId)
         {
             try
@@ -426,6 +431,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             catch (Exception ex) { return Json(ex.Message.ToString(), JsonRequestBehavior.AllowGet); }
         }
 
+        [HttpPost]
         public void UpdateOrderItem(int id, int StatusId)
         {
             using (TapsDataAccess.Model.TapsEntities db = new TapsDataAccess.Model.TapsEntities())

@@ -14,7 +14,7 @@ using EasyEmailForMandrill;
 #endregion
 namespace Taps5.Areas.FrontTaps.Controllers
 {
-    [Authorize]
+    [Authorize(Roles = "Admin")]
     public class ProductController : Controller
     {
         private TapsEntities db = new TapsEntities();
@@ -275,7 +275,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             {
                 //error
                 _dictionary["error"] = 2;
-                _dictionary["message"] = ex.ToString();
+                _dictionary["message"] = ex.Message;
             }
             return Json(_dictionary, JsonRequestBehavior.AllowGet);
         }
@@ -323,7 +323,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             {
                 //error
                 _dictionary["error"] = 2;
-                _dictionary["message"] = ex.ToString();
+                _dictionary["message"] = ex.Message;
             }
             return Json(_dictionary, JsonRequestBehavior.AllowGet);
         }
@@ -358,7 +358,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             {
                 //error
                 _dictionary["error"] = 2;
-                _dictionary["message"] = ex.ToString();
+                _dictionary["message"] = ex.Message;
             }
             return Json(_dictionary, JsonRequestBehavior.AllowGet);
         }
@@ -562,7 +562,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             {
                 //error
                 _dictionary["error"] = 2;
-                _dictionary["message"] = ex.ToString();
+                _dictionary["message"] = ex.Message;
             }
             return Json(_dictionary, JsonRequestBehavior.AllowGet);
         }
@@ -571,8 +571,8 @@ namespace Taps5.Areas.FrontTaps.Controllers
             using (var db = new TapsEntities())
             {
                 var objVendor = db.tblVendors.Where(x => x.id == vendorId).FirstOrDefault();
-                var user = db.aspnet_Membership.Where(x => x.UserId == objVendor.idUser).FirstOrDefault();
-                if (!string.IsNullOrEmpty(user.Email))
+                var user = objVendor == null ? null : db.aspnet_Membership.Where(x => x.UserId == objVendor.idUser).FirstOrDefault();
+                if (user != null && !string.IsNullOrEmpty(user.Email))
                 {
                     List<EmailContent> ListEmailContent = new List<EmailContent>();
                     ListEmailContent.Add(new EmailContent("{UserName}", user.aspnet_Users.UserName));
@@ -634,7 +634,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             {
                 //error
                 _dictionary["error"] = 2;
-                _dictionary["message"] = ex.ToString();
+                _dictionary["message"] = ex.Message;
             }
             return Json(_dictionary, JsonRequestBehavior.AllowGet);
         }
@@ -663,7 +663,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             {
                 //error
                 _dictionary["error"] = 2;
-                _dictionary["message"] = ex.ToString();
+                _dictionary["message"] = ex.Message;
             }
             return Json(_dictionary, JsonRequestBehavior.AllowGet);
         }
@@ -685,7 +685,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             {
                 //error
                 _dictionary["error"] = 2;
-                _dictionary["message"] = ex.ToString();
+                _dictionary["message"] = ex.Message;
             }
             return Json(_dictionary, JsonRequestBehavior.AllowGet);
         }
@@ -807,7 +807,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             {
                 //error
                 _dictionary["error"] = 2;
-                _dictionary["message"] = ex.ToString();
+                _dictionary["message"] = ex.Message;
             }
             return Json(_dictionary, JsonRequestBehavior.AllowGet);
         }
@@ -831,7 +831,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             {
                 //error
                 _dictionary["error"] = 2;
-                _dictionary["message"] = ex.ToString();
+                _dictionary["message"] = ex.Message;
             }
             return Json(_dictionary, JsonRequestBehavior.AllowGet);
         }
@@ -884,7 +884,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             catch (Exception ex)
             {
                 _dictionary["error"] = 2;
-                _dictionary["message"] = ex.ToString();
+                _dictionary["message"] = ex.Message;
             }
             return Json(_dictionary, JsonRequestBehavior.AllowGet);
         }
@@ -908,7 +908,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             {
                 //error
                 _dictionary["error"] = 2;
-                _dictionary["message"] = ex.ToString();
+                _dictionary["message"] = ex.Message;
             }
             return Json(_dictionary, JsonRequestBehavior.AllowGet);
         }
@@ -988,6 +988,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
                                     }
 
                                     #region Save Data
+                                    var transaction = db.Database.BeginTransaction();
                                     int i1 = 0;
                                     do
                                     {
@@ -1150,6 +1151,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
                                         i1++;
                                     }
                                     while (dt.Rows.Count != i1 && !string.IsNullOrEmpty(dt.Rows[i1]["Make"].ToString()));
+                                    transaction.Commit();
 
                                     TempData["success"] = 2;
                                     TempData["message"] = "File Import Successfully";
@@ -1165,6 +1167,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
                     }
                     catch (Exception ex)
                     {
+                        db.Database.CurrentTransaction?.Rollback();
                         TempData["error"] = 1;
                         TempData["message"] = ex.Message.ToString();
                     }
@@ -1175,6 +1178,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
                     TempData["message"] = "Import file is not Excel File";
                 }
             }
+            db.Dispose();
             return RedirectToAction("ProductMgmt", "Product");
         }
 

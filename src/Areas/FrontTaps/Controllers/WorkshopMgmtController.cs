@@ -13,6 +13,7 @@ using Taps5.Areas.FrontTaps.Models.Lookup;
 
 namespace Taps5.Areas.FrontTaps.Controllers
 {
+    [Authorize(Roles = "Admin")]
     public class WorkshopMgmtController : Controller
     {
         TapsEntities db = new TapsEntities();
@@ -163,7 +164,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             catch (Exception ex)
             {
                 returnResult["error"] = 2;
-                returnResult["message"] = ex.ToString();
+                returnResult["message"] = ex.Message;
             }
 
             return Json(returnResult, JsonRequestBehavior.AllowGet);
@@ -200,7 +201,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
              catch (Exception ex)
              {
                  returnResult["error"] = 2;
-                 returnResult["message"] = ex.ToString();
+                 returnResult["message"] = ex.Message;
              }
              return Json(returnResult, JsonRequestBehavior.AllowGet);
          }
