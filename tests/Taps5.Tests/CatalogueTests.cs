@@ -233,7 +233,7 @@ namespace Taps5.Tests
             string tag = Guid.NewGuid().ToString("N").Substring(0, 10);
             Assert.Contains("<h2>Blacklisted Vehicles</h2>", site.GetText("/FrontBlackListVehicle/FrontBlackListVehicle"));
             foreach (var n in new[] { "1", "2" })
-                Assert.Equal(1, (int)site.Json("/FrontTaps/BlacklistedVehicle/CreateBlackListedVehicle", "EngineNo", "E" + tag + n, "RegistrationNo", "R" + tag + n,
+                Assert.Equal(1, (int)Site.Admin.Json("/FrontTaps/BlacklistedVehicle/CreateBlackListedVehicle", "EngineNo", "E" + tag + n, "RegistrationNo", "R" + tag + n,
                     "ChassisNo", "C" + tag + n, "DateofLoss", "2024-03-01", "Remarks", "stolen")["success"]);
             Assert.Equal("stolen", (string)Find(site.Json("/FrontBlackListVehicle/GetAllBlackListedVehicle"), "RegistrationNo", "R" + tag + "2")["Remarks"]);
             Func<string[], string> found = f => string.Join(",", site.Json("/FrontBlackListVehicle/FilterBlackListedVehicle", f).Select(x => (string)x["RegistrationNo"]));

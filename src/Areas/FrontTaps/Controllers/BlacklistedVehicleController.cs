@@ -8,6 +8,7 @@ namespace Taps5.Areas.FrontTaps.Controllers {
     using Taps5.Models.Lookup;
     using System.Data;
 
+    [Authorize(Roles = "Admin")]
     public class BlacklistedVehicleController : Controller {
         // GET: /FrontTaps/BlacklistedVehicle/
 
@@ -73,6 +74,7 @@ namespace Taps5.Areas.FrontTaps.Controllers {
             return Json(objmesg, JsonRequestBehavior.AllowGet);
         }
 
+        [HttpPost]
         public JsonResult DeleteBlackListedVehicle(int id) {
             Dictionary<string, object> objmesg = new Dictionary<string, object>();
             try {

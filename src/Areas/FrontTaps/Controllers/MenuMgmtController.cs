@@ -9,6 +9,7 @@ using Newtonsoft.Json;
 
 namespace Taps5.Areas.FrontTaps.Controllers
 {
+    [Authorize(Roles = "Admin")]
     public class MenuMgmtController : Controller
     {
         // GET: /FrontTaps/MenuMgmt/
