@@ -50,9 +50,9 @@ namespace Taps5.Controllers
                     if (Membership.ValidateUser(model.Email, model.Password))
                     {
                         FormsAuthentication.RedirectFromLoginPage(model.Email, model.RememberMe);
-                        if (returnUrl == null || returnUrl == "")
+                        if (!Url.IsLocalUrl(returnUrl))
                         {
-                            return Redirect(returnUrl ?? "/Parts/Parts");
+                            return Redirect("/Parts/Parts");
                         }
                         return Redirect(returnUrl ?? "/");
                     }
@@ -290,6 +290,7 @@ namespace Taps5.Controllers
             }
         }
 
+        [HttpPost]
         public JsonResult DeleteWishList(int id)
         {
             Dictionary<string, object> objResult = new Dictionary<string, object>();
@@ -298,6 +299,13 @@ namespace Taps5.Controllers
 
                 using (TapsEntities db = new TapsEntities())
                 {
+                    Guid userid = db.aspnet_Users.Where(x => x.UserName.Equals(User.Identity.Name)).Select(x => x.UserId).FirstOrDefault();
+                    if (!db.tblWishLists.Any(x => x.id == id && x.idUser == userid))
+                    {
+                        objResult["error"] = 2;
+                        objResult["message"] = "WishList not found.";
+                        return Json(objResult, JsonRequestBehavior.AllowGet);
+                    }
                     var wishoffercontent = db.tblWishListOffers.Where(x => x.idWishlist == id).ToList();
                     if (wishoffercontent.Count() > 0)
                     {
@@ -334,6 +342,14 @@ namespace Taps5.Controllers
 
             DevExpress.XtraReports.UI.XtraReport r1 = new Taps5.Reports.Invoice();
             int QuoteId = Convert.ToInt32(OrderId);
+            using (TapsEntities db = new TapsEntities())
+            {
+                Guid userid = db.aspnet_Users.Where(x => x.UserName.Equals(User.Identity.Name)).Select(x => x.UserId).FirstOrDefault();
+                if (!db.tblOrders.Any(x => x.id == QuoteId && x.CustomerId == userid))
+                {
+                    return HttpNotFound();
+                }
+            }
             System.Data.DataTable dt = new System.Data.DataTable();
 
             string sqlQuery = string.Empty;
@@ -360,6 +376,14 @@ namespace Taps5.Controllers
         {
             DevExpress.XtraReports.UI.XtraReport r1 = new Taps5.Reports.Invoice();
             int QuoteId = Convert.ToInt32(OrderId);
+            using (TapsEntities db = new TapsEntities())
+            {
+                Guid userid = db.aspnet_Users.Where(x => x.UserName.Equals(User.Identity.Name)).Select(x => x.UserId).FirstOrDefault();
+                if (!db.tblOrders.Any(x => x.id == QuoteId && x.CustomerId == userid))
+                {
+                    return HttpNotFound();
+                }
+            }
             System.Data.DataTable dt = new System.Data.DataTable();
 
             string sqlQuery = string.Empty;

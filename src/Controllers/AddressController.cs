@@ -21,6 +21,7 @@ namespace Taps5.Controllers
         {
             return View();
         }
+        [HttpPost]
         public JsonResult CreateDeliveryAddress(tblDeliveryAddress objDeliveryAddress)
         {
             Dictionary<string, object> vDic = new Dictionary<string, object>();
@@ -42,6 +43,12 @@ namespace Taps5.Controllers
                     else
                     {
                         var UserId = entity.aspnet_Users.Where(x => x.UserName == User.Identity.Name).FirstOrDefault().UserId;
+                        if (!entity.tblDeliveryAddresses.Any(x => x.id == objDeliveryAddress.id && x.idUser == UserId))
+                        {
+                            vDic.Add("error", 2);
+                            vDic.Add("message", "Address not found.");
+                            return Json(vDic, JsonRequestBehavior.AllowGet);
+                        }
                         objDeliveryAddress.idUser = UserId;
                         entity.Entry(objDeliveryAddress).State = System.Data.Entity.EntityState.Modified;
                         entity.SaveChanges();
@@ -55,7 +62,7 @@ namespace Taps5.Controllers
             catch (Exception ex)
             {
                 vDic.Add("error", 2);
-                vDic.Add("message", ex.ToString());
+                vDic.Add("message", ex.Message.ToString());
             }
             return Json(vDic, JsonRequestBehavior.AllowGet);
         }
@@ -64,8 +71,9 @@ namespace Taps5.Controllers
             DeliveryAddressList objAddress = new DeliveryAddressList();
             using (TapsEntities entity = new TapsEntities())
             {
+                var iduser = entity.aspnet_Users.Where(x => x.UserName == User.Identity.Name).FirstOrDefault().UserId;
                 objAddress = (from x in entity.tblDeliveryAddresses
-                              where x.id == idAddress
+                              where x.id == idAddress && x.idUser == iduser
                               select new DeliveryAddressList
                               {
                                   id = x.id,
@@ -194,6 +202,7 @@ namespace Taps5.Controllers
 
         #region Delete Or Confirm
 
+        [HttpPost]
         public JsonResult DeleteDeliveryAddress(int id)
         {
             Dictionary<string, object> iDic = new Dictionary<string, object>();
@@ -201,8 +210,14 @@ namespace Taps5.Controllers
             {
                 using (TapsEntities entity = new TapsEntities())
                 {
-
-                    var objDeliveryAddres = entity.tblDeliveryAddresses.Where(x => x.id == id).FirstOrDefault();
+                    var UserId = entity.aspnet_Users.Where(x => x.UserName == User.Identity.Name).FirstOrDefault().UserId;
+                    var objDeliveryAddres = entity.tblDeliveryAddresses.Where(x => x.id == id && x.idUser == UserId).FirstOrDefault();
+                    if (objDeliveryAddres == null)
+                    {
+                        iDic.Add("error", 2);
+                        iDic.Add("message", "Address not found.");
+                        return this.Json(iDic, JsonRequestBehavior.AllowGet);
+                    }
 
                     entity.Entry(objDeliveryAddres).State = System.Data.Entity.EntityState.Deleted;
                     entity.SaveChanges();
@@ -222,6 +237,8 @@ namespace Taps5.Controllers
         }
 
 
+        [HttpPost]
+        [Authorize(Roles = "Admin")]
         public JsonResult ConfirmSelectedWorkshop(int Id)
         {
             Dictionary<string, object> iDic = new Dictionary<string, object>();

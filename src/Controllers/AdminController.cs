@@ -14,6 +14,7 @@ using System.Net.Mail;
 
 namespace Taps5.Controllers
 {
+    [Authorize(Roles = "Admin")]
     public class AdminController : Controller
     {
 

@@ -71,7 +71,12 @@ namespace Taps5.Controllers
                 {
                     Guid UserId = (from x in db.aspnet_Users where x.UserName == User.Identity.Name select x).FirstOrDefault().UserId;
                     tblShoppingCart objShoppingCart = (from x in db.tblShoppingCarts where x.idProduct == id && x.idUser == UserId select x).FirstOrDefault();
-                    if (objShoppingCart == null)
+                    if (Qty < 1)
+                    {
+                        dictionary["error"] = 2;
+                        dictionary["message"] = "Quantity must be at least 1.";
+                    }
+                    else if (objShoppingCart == null)
                     {
                         objShoppingCart = new tblShoppingCart();
                         objShoppingCart.idProduct = id;
@@ -133,6 +138,7 @@ namespace Taps5.Controllers
 
                         //Delete From WishList
                         var objAccount = new AccountController();
+                        objAccount.ControllerContext = ControllerContext;
                         objAccount.DeleteWishList(idWishList);
 
                         dictionary["success"] = 1;
@@ -226,6 +232,11 @@ namespace Taps5.Controllers
                         dictionary["error"] = 2;
                         dictionary["message"] = "Cart item not found.";
                     }
+                    else if (objCart.Qauntity < 1)
+                    {
+                        dictionary["error"] = 2;
+                        dictionary["message"] = "Quantity must be at least 1.";
+                    }
                     else
                     {
                         existingCart.Qauntity = objCart.Qauntity;
@@ -272,7 +283,7 @@ namespace Taps5.Controllers
                         if (productCount != null)
                         {
                             var existingCart = (from x in db.tblShoppingCarts where x.idProduct == obj.id && x.idUser == UserId select x).FirstOrDefault();
-                            if (existingCart == null)
+                            if (existingCart == null && obj.Qauntity >= 1)
                             {
                                 tblShoppingCart objCartAdd = new tblShoppingCart();
                                 objCartAdd.idProduct = obj.id;

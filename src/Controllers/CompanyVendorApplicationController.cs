@@ -81,5 +81,14 @@ namespace Taps5.Controllers
             }
             return Json(dictionary, JsonRequestBehavior.AllowGet);
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                db.Dispose();
+            }
+            base.Dispose(disposing);
+        }
     }
 }

@@ -41,11 +41,10 @@ namespace Taps5.Controllers
                 // so "/" takes the current thread culture's separator, which is the same on both
                 // sides.
                 var clientUpdatedDate = string.Format("{0:d/M/yyyy HH:mm:ss}", updateDate);
-                // FirstOrDefault returns null when tblUpdations has no row for
-                // "tblComponentCategoryMgmt", and reading UpdatedDateTime from it then throws
-                // NullReferenceException. All four actions share this single row, so any change to
-                // the table makes every group look changed.
-                var updationDb = db.tblUpdations.Where(x => x.TableName.Equals("tblComponentCategoryMgmt")).FirstOrDefault().UpdatedDateTime;
+                // When tblUpdations has no row for "tblComponentCategoryMgmt" the time is null and
+                // formats as an empty string, so every category is returned. All four actions share
+                // this single row, so any change to the table makes every group look changed.
+                var updationDb = db.tblUpdations.Where(x => x.TableName.Equals("tblComponentCategoryMgmt")).FirstOrDefault()?.UpdatedDateTime;
                 var dbUpdatedDate = string.Format("{0:d/M/yyyy HH:mm:ss}", updationDb);
                 // A match returns the still-empty list, so the client cannot tell "nothing
                 // changed" from "no categories".
@@ -89,7 +88,7 @@ namespace Taps5.Controllers
                 }
 
                 var clientUpdatedDate = string.Format("{0:d/M/yyyy HH:mm:ss}", updateDate);
-                var updationDb = db.tblUpdations.Where(x => x.TableName.Equals("tblComponentCategoryMgmt")).FirstOrDefault().UpdatedDateTime;
+                var updationDb = db.tblUpdations.Where(x => x.TableName.Equals("tblComponentCategoryMgmt")).FirstOrDefault()?.UpdatedDateTime;
                 var dbUpdatedDate = string.Format("{0:d/M/yyyy HH:mm:ss}", updationDb);
                 if (clientUpdatedDate.Equals(dbUpdatedDate))
                 {
@@ -128,7 +127,7 @@ namespace Taps5.Controllers
                 }
 
                 var clientUpdatedDate = string.Format("{0:d/M/yyyy HH:mm:ss}", updateDate);
-                var updationDb = db.tblUpdations.Where(x => x.TableName.Equals("tblComponentCategoryMgmt")).FirstOrDefault().UpdatedDateTime;
+                var updationDb = db.tblUpdations.Where(x => x.TableName.Equals("tblComponentCategoryMgmt")).FirstOrDefault()?.UpdatedDateTime;
                 var dbUpdatedDate = string.Format("{0:d/M/yyyy HH:mm:ss}", updationDb);
                 if (clientUpdatedDate.Equals(dbUpdatedDate))
                 {
@@ -165,7 +164,7 @@ namespace Taps5.Controllers
                 }
 
                 var clientUpdatedDate = string.Format("{0:d/M/yyyy HH:mm:ss}", updateDate);
-                var updationDb = db.tblUpdations.Where(x => x.TableName.Equals("tblComponentCategoryMgmt")).FirstOrDefault().UpdatedDateTime;
+                var updationDb = db.tblUpdations.Where(x => x.TableName.Equals("tblComponentCategoryMgmt")).FirstOrDefault()?.UpdatedDateTime;
                 var dbUpdatedDate = string.Format("{0:d/M/yyyy HH:mm:ss}", updationDb);
                 if (clientUpdatedDate.Equals(dbUpdatedDate))
                 {

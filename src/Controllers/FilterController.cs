@@ -69,8 +69,7 @@ namespace Taps5.Controllers
         {
             ModelTrimEngineTransList lst = new ModelTrimEngineTransList();
 
-            // An id with no matching row leaves lst null, and the year query below then reads its
-            // fields.
+            // An id with no matching row leaves lst null, and no years are returned.
             lst = db.tblModelTrimEngineTransmissions.Where(x => x.id == id).Select(x => new ModelTrimEngineTransList
             {
                 idModel = x.idModel,
@@ -79,6 +78,10 @@ namespace Taps5.Controllers
             }).FirstOrDefault();
 
             List<ModelTrimEngineTransmissionYearList> Lst = new List<ModelTrimEngineTransmissionYearList>();
+            if (lst == null)
+            {
+                return Json(Lst, JsonRequestBehavior.AllowGet);
+            }
             // Years are matched on model, engine and transmission only, so every trim sharing that
             // drivetrain contributes its years.
             Lst = db.tblModelTrimEngineTransmissionYears.Where(x => x.idModel == lst.idModel && x.idEngine == lst.idEngine && x.idTransmission == lst.idTransmission).Select(

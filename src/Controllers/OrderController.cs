@@ -68,7 +68,7 @@ namespace Taps5.Controllers
                 if(Session["DeliveryAddress"] !=null)
                 {
                     int idDeliveryAddress = Convert.ToInt32(Session["DeliveryAddress"]);
-                    DAdd = db.tblDeliveryAddresses.Where(x => x.id == idDeliveryAddress ).FirstOrDefault();
+                    DAdd = db.tblDeliveryAddresses.Where(x => x.id == idDeliveryAddress && x.idUser == UserId).FirstOrDefault();
 
                     model.ShippingAddress = DAdd.Address;
                     model.ShippingCity = DAdd.tblStateCityMgmt.Name;
@@ -182,6 +182,10 @@ namespace Taps5.Controllers
             {
                 dictionary["error"] = 2;
                 dictionary["message"] = ex.Message.ToString();
+            }
+            finally
+            {
+                db.Dispose();
             }
             return Json(dictionary, JsonRequestBehavior.AllowGet);
 

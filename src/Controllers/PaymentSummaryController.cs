@@ -15,8 +15,13 @@ namespace Taps5.Controllers
             CustomerOrderSummary AddObj = new CustomerOrderSummary();
             using (TapsEntities dbEntities = new TapsEntities())
             {
-                tblOrder objOrderDetail = dbEntities.tblOrders.Where(x => x.id == objPaymentSummary.OrderId).FirstOrDefault();
+                Guid UserId = dbEntities.aspnet_Users.Where(x => x.UserName == User.Identity.Name).Select(x => x.UserId).FirstOrDefault();
+                tblOrder objOrderDetail = dbEntities.tblOrders.Where(x => x.id == objPaymentSummary.OrderId && x.CustomerId == UserId).FirstOrDefault();
                 List<tblOrderItem> objOrderItemDetail = dbEntities.tblOrderItems.Where(x => x.OrderId == objPaymentSummary.OrderId).ToList();
+                if (objOrderDetail == null)
+                {
+                    return HttpNotFound();
+                }
 
                 AddObj.CustomerId = objOrderDetail.CustomerId;
                 AddObj.CreatedOnUtc = objOrderDetail.CreatedOnUtc;

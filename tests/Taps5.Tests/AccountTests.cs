@@ -52,6 +52,8 @@ namespace Taps5.Tests
             Assert.Contains("Invalid Username or password", site.Post("/Account/Login", "Email", user, "Password", "").Content.ReadAsStringAsync().Result);
             Assert.Equal(2, (int)site.Json("/Cart/CheckUserLogin")["error"]);
             Assert.Equal("/Cart/Cart", site.Post("/Account/Login", "Email", user, "Password", Pw, "returnUrl", "/Cart/Cart").Headers.Location.ToString());
+            // A return address on another site is not followed.
+            Assert.Equal("/Parts/Parts", site.Post("/Account/Login", "Email", user, "Password", Pw, "returnUrl", "http://example.com/").Headers.Location.ToString());
             var login = site.Post("/Account/Login", "Email", user.ToUpper(), "Password", Pw);
             Assert.Equal("/Parts/Parts", login.Headers.Location.ToString());
             Assert.Equal(1, (int)site.Json("/Cart/CheckUserLogin")["success"]);
@@ -92,17 +94,21 @@ namespace Taps5.Tests
         [Fact]
         public void StorefrontAdminAddsAndRemovesUserInRole()
         {
-            var site = new Site();
-            string user = Register(site), role = NewName("");
+            var site = Site.Admin;
+            var guest = new Site();
+            string user = Register(guest), role = NewName("");
             Assert.Contains("<h2>Manage Role</h2>", site.GetText("/Admin/ManageRole"));
             Assert.Contains("<h2>Manage User</h2>", site.GetText("/Admin/ManageUser"));
             Site.Admin.Post("/FrontTaps/Admin/CreateRoleList", "RoleName", role, "Description", "d" + role);
             Assert.Contains(site.Json("/Admin/getAllRoles")["list1"], r => (string)r["RoleName"] == role && (string)r["Description"] == "d" + role);
-            site.Post("/Account/Login", "Email", user, "Password", Pw);
+            guest.Post("/Account/Login", "Email", user, "Password", Pw);
             // A sign-in is recorded as the user's last sign-in and activity.
             Assert.Contains(site.Json("/Admin/GetAllUsers")["list1"], u => (string)u["UserName"] == user
                 && (DateTime)u["LastLoginDate"] > (DateTime)u["CreationDate"] && (DateTime)u["LastActivityDate"] == (DateTime)u["LastLoginDate"]);
 
+            // Role management is the admin's alone: a user's call is sent to sign in and changes nothing.
+            Assert.Contains("/Account/Login", guest.Post("/Admin/AddUserInRole", "userName", user, "roleName", role).Headers.Location.ToString());
+            Assert.Contains("/Account/Login", new Site().Get("/Admin/getAllRoles").Headers.Location.ToString());
             Assert.False((bool)site.Json("/Admin/AddUserInRole", "userName", user, "roleName", role));
             Assert.True((bool)site.Json("/Admin/AddUserInRole", "userName", user, "roleName", role));
             Assert.Equal(new JArray(user), site.Json("/Admin/FetchUserByRole", "roleName", role)["list2"]);

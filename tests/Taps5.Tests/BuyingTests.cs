@@ -148,6 +148,7 @@ namespace Taps5.Tests
             site.Json("/WishList/AddtoWishList", "idComponent", "3", "idMakeModel", "1", "Condition", condition);
             var two = Get(site, "/WishList/FetchWishListById");
             vendor.Json("/WishList/DeleteWishListItem", "id", (string)two[0]["id"]);
+            Assert.Equal("WishList not found.", (string)vendor.Json("/Account/DeleteWishList", "id", (string)two[1]["id"])["message"]);
             Assert.Equal(2, Get(site, "/WishList/FetchWishListById").Count());
             Assert.Equal(1, (int)site.Json("/WishList/DeleteWishListItem", "id", (string)two[0]["id"])["success"]);
             Assert.Equal(1, (int)site.Json("/Account/DeleteWishList", "id", (string)two[1]["id"])["success"]);
@@ -169,6 +170,13 @@ namespace Taps5.Tests
             var read = site.Json("/Address/GetAddressById", "idAddress", aid);
             Assert.Equal("Abu", (string)read["Name"]);
             Assert.Equal("Johor Bahru", (string)read["CityName"]);
+            // another user can neither read, change nor delete it
+            var other = SignedIn(null);
+            Assert.Equal("", other.Post("/Address/GetAddressById", "idAddress", aid).Content.ReadAsStringAsync().Result);
+            Assert.Equal(2, (int)other.Json("/Address/CreateDeliveryAddress", "id", aid, "Name", "Eve", "ContactNo", "9", "idState", "1", "idCity", "2", "Address", "3 Jalan")["error"]);
+            Assert.Equal(2, (int)other.Json("/Address/DeleteDeliveryAddress", "id", aid)["error"]);
+            Assert.Equal(HttpStatusCode.NotFound, site.Get("/Address/DeleteDeliveryAddress?id=" + aid).StatusCode);
+            Assert.Equal("Abu", (string)site.Json("/Address/GetAllDeliveryAddress").Single()["Name"]);
             Assert.Equal(1, (int)site.Json("/Address/DeleteDeliveryAddress", "id", aid)["success"]);
             Assert.Empty(site.Json("/Address/GetAllDeliveryAddress"));
 
@@ -195,7 +203,9 @@ namespace Taps5.Tests
             var stored = Admin.Json("/FrontTaps/WorkshopMgmt/GetAllWorkshoplist").Single(x => (string)x["Name"] == asked);
             Assert.False((bool)stored["Verified"]);
             Assert.Equal(10, (int)stored["idCountry"]);
-            Assert.Equal(1, (int)site.Json("/Address/ConfirmSelectedWorkshop", "Id", (string)stored["id"])["success"]);
+            site.Post("/Address/ConfirmSelectedWorkshop", "Id", (string)stored["id"]);
+            Assert.Empty(site.Json("/AuthoriseWorkshop/GetAllWorkshopsByName", "Wname", asked));
+            Assert.Equal(1, (int)Admin.Json("/Address/ConfirmSelectedWorkshop", "Id", (string)stored["id"])["success"]);
             Assert.Single(site.Json("/AuthoriseWorkshop/GetAllWorkshopsByName", "Wname", asked));
         }
 
@@ -235,6 +245,12 @@ namespace Taps5.Tests
             Assert.Contains("Status: 1", page);
             Assert.Contains("OrderTotal: 270", page);
             Assert.Contains("<td>" + name + "</td>", page);
+            var other = SignedIn(null);
+            Assert.Equal(HttpStatusCode.NotFound, other.Get("/PaymentSummary/Index?OrderId=" + id).StatusCode);
+            Assert.Equal(HttpStatusCode.NotFound, other.Get("/Account/DocumentViewerOrderInvoiceReportDocument?ReportName=Invoice&OrderId=" + id).StatusCode);
+            Assert.Equal(HttpStatusCode.NotFound, other.Get("/Account/ExportDocumentViewerOrderInvoiceReportDocument?OrderId=" + id).StatusCode);
+            other.GetText("/OrderSummary/SetDeliveryAddres?id=" + aid);
+            Assert.Equal(2, (int)other.Json("/Order/PlaceOrder", "PaymentMethod", "COD")["error"]);
 
             Assert.Contains("Order Invoice Report", site.GetText("/Account/OrderInvoiceReport"));
             var view = site.GetText("/Account/DocumentViewerOrderInvoiceReportDocument?ReportName=Invoice&OrderId=" + id);
