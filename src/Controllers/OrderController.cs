@@ -25,7 +25,8 @@ namespace Taps5.Controllers
             List<OrderList> olist = new List<OrderList>();
             using (var db = new TapsEntities())
             {
-                olist = db.tblOrders.Include("tblOrderStatu").Select(x => new OrderList
+                Guid UserId = db.aspnet_Users.Where(x => x.UserName == User.Identity.Name).Select(x => x.UserId).FirstOrDefault();
+                olist = db.tblOrders.Include("tblOrderStatu").Where(x => x.CustomerId == UserId).Select(x => new OrderList
                 {
                     id = x.id,
                     OrderStatusId = x.OrderStatusId,

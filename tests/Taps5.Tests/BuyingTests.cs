@@ -235,6 +235,7 @@ namespace Taps5.Tests
             Assert.Equal("New", (string)mine["Status"]);
             Assert.Contains("<h2>Order</h2>", site.GetText("/Order/Order"));
             Assert.Equal("9 Jalan Baru", (string)site.Json("/Order/GetAllOrederList").Single(x => (string)x["id"] == id)["ShippingAddressName"]);
+            Assert.DoesNotContain(SignedIn(null).Json("/Order/GetAllOrederList"), x => (string)x["id"] == id);
 
             var page = Paid(site, "/OrderSummary/iPay88PaymentResponce", "MerchantCode", "M1", "PaymentId", "2", "RefNo", bill, "Amount", "270.00", "Currency", "MYR",
                 "Remark", "r", "TransId", "T88", "AuthCode", "A1", "Status", "1", "ErrDesc", "", "Signature", "sig");

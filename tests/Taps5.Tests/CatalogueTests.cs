@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using Newtonsoft.Json.Linq;
@@ -39,18 +38,6 @@ namespace Taps5.Tests
             var answer = admin.Upload("/FrontTaps/ImportExcel/Index", "file", Guid.NewGuid().ToString("N") + ".xlsx",
                 Workbook(new[] { ProductColumns }.Concat(products).ToArray(), new[] { VehicleColumns }.Concat(vehicles).ToArray()));
             Assert.Equal(HttpStatusCode.Found, answer.StatusCode);
-        }
-
-        /// <summary>Runs a statement on the site's database with sqlite3, as Site.Admin does.</summary>
-        static void Sql(string statement)
-        {
-            var psi = new ProcessStartInfo("sqlite3", Environment.GetEnvironmentVariable("TAPS_DB") ?? "src/App_Data/Taps5.db") { UseShellExecute = false, RedirectStandardInput = true };
-            using (var sqlite = Process.Start(psi))
-            {
-                sqlite.StandardInput.WriteLine(statement + ";");
-                sqlite.StandardInput.Close();
-                sqlite.WaitForExit();
-            }
         }
 
         static JToken Find(JToken list, string key, string value)
@@ -228,9 +215,9 @@ namespace Taps5.Tests
             Assert.Equal(HttpStatusCode.InternalServerError, site.Post("/ComponentCategory/FilterCategoryByEngine", "UpdatedDate", "2024-01-01").StatusCode);
 
             // With no change time recorded for the table (a fresh database without the row) every category is sent.
-            Sql("UPDATE tblUpdation SET TableName = 'x' || TableName WHERE TableName = 'tblComponentCategoryMgmt'");
+            Site.Sql("UPDATE tblUpdation SET TableName = 'x' || TableName WHERE TableName = 'tblComponentCategoryMgmt'");
             try { Assert.Equal(all.Count(), site.Json("/ComponentCategory/FilterCategoryByBodyGroup", "UpdatedDate", current).Count()); }
-            finally { Sql("UPDATE tblUpdation SET TableName = 'tblComponentCategoryMgmt' WHERE TableName = 'xtblComponentCategoryMgmt'"); }
+            finally { Site.Sql("UPDATE tblUpdation SET TableName = 'tblComponentCategoryMgmt' WHERE TableName = 'xtblComponentCategoryMgmt'"); }
         }
 
         [Fact]

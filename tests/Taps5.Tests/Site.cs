@@ -58,20 +58,25 @@ namespace Taps5.Tests
                 if (admin != null) return admin;
                 var site = new Site();
                 string user = site.SignInAs(null);
-                // The runner works in the tests' bin folder: the database is found above it.
-                var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-                while (!Directory.Exists(Path.Combine(dir.FullName, "src", "App_Data")))
-                    dir = dir.Parent;
-                var psi = new ProcessStartInfo("sqlite3", Environment.GetEnvironmentVariable("TAPS_DB") ?? Path.Combine(dir.FullName, "src", "App_Data", "Taps5.db"))
-                    { UseShellExecute = false, RedirectStandardInput = true };
-                using (var sqlite = Process.Start(psi))
-                {
-                    sqlite.StandardInput.WriteLine("INSERT INTO aspnet_UsersInRoles SELECT u.UserId, r.RoleId FROM aspnet_Users u, aspnet_Roles r"
-                        + " WHERE u.LoweredUserName = '" + user + "' AND r.LoweredRoleName = 'admin';");
-                    sqlite.StandardInput.Close();
-                    sqlite.WaitForExit();
-                }
+                Sql("INSERT INTO aspnet_UsersInRoles SELECT u.UserId, r.RoleId FROM aspnet_Users u, aspnet_Roles r"
+                    + " WHERE u.LoweredUserName = '" + user + "' AND r.LoweredRoleName = 'admin'");
                 return admin = site;
+            }
+        }
+
+        /// <summary>Runs a statement on the site's database with sqlite3 (TAPS_DB, else src/App_Data above the runner's folder).</summary>
+        public static void Sql(string statement)
+        {
+            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!Directory.Exists(Path.Combine(dir.FullName, "src", "App_Data")))
+                dir = dir.Parent;
+            var psi = new ProcessStartInfo("sqlite3", Environment.GetEnvironmentVariable("TAPS_DB") ?? Path.Combine(dir.FullName, "src", "App_Data", "Taps5.db"))
+                { UseShellExecute = false, RedirectStandardInput = true };
+            using (var sqlite = Process.Start(psi))
+            {
+                sqlite.StandardInput.WriteLine(statement + ";");
+                sqlite.StandardInput.Close();
+                sqlite.WaitForExit();
             }
         }
 
