@@ -113,6 +113,7 @@ namespace Taps5.Controllers
                 model.PaymentMethodSystemName = PaymentMethod;
                 model.StoreId = new Guid("5c9b350e-dfd0-420a-8c48-acc02e274537");
 
+                var transaction = db.Database.BeginTransaction();
                 db.tblOrders.Add(model);
                 db.SaveChanges();
                 int OrderId = model.id;
@@ -172,6 +173,7 @@ namespace Taps5.Controllers
                 UpdatePurchaseIOrder.OrderShippingInclTax = 0;
                 db.Entry(UpdatePurchaseIOrder).State = System.Data.Entity.EntityState.Modified;
                 db.SaveChanges();
+                transaction.Commit();
 
                 dictionary["OrderId"] = OrderId;
                 dictionary["BillNo"] = PurchaseOrderNumber;
@@ -181,6 +183,7 @@ namespace Taps5.Controllers
             }
             catch (Exception ex)
             {
+                db.Database.CurrentTransaction?.Rollback();
                 dictionary["error"] = 2;
                 dictionary["message"] = ex.Message.ToString();
             }
