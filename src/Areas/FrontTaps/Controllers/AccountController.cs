@@ -57,7 +57,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
                 }
             }catch(Exception e){
                 ViewData["error"] = 1;
-                ViewData["message"] = e.ToString();
+                ViewData["message"] = e.Message;
             }
             return View();
         }
@@ -84,7 +84,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
                 MembershipUser objMemberUser= Membership.CreateUser(objRegister.UserName, objRegister.Password, objRegister.Email);
                 return Json(true, JsonRequestBehavior.AllowGet);
             }catch(Exception e){
-                json["message"] = e.ToString();
+                json["message"] = e.Message;
                 return Json(json, JsonRequestBehavior.AllowGet);
             }
         }

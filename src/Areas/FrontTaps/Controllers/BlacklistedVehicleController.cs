@@ -68,7 +68,7 @@ namespace Taps5.Areas.FrontTaps.Controllers {
             }
             catch (Exception ex) {
                 objmesg["error"] = 2;
-                objmesg["message"] = ex.ToString();
+                objmesg["message"] = ex.Message;
             }
 
             return Json(objmesg, JsonRequestBehavior.AllowGet);
@@ -90,7 +90,7 @@ namespace Taps5.Areas.FrontTaps.Controllers {
             }
             catch (Exception ex) {
                 objmesg["error"] = 2;
-                objmesg["message"] = ex.ToString();
+                objmesg["message"] = ex.Message;
             }
 
             return Json(objmesg, JsonRequestBehavior.AllowGet);

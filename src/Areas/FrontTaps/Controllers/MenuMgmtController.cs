@@ -63,7 +63,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             catch (Exception e)
             {
                 mydictionary["error"] = 2;
-                mydictionary["message"] = e.ToString();
+                mydictionary["message"] = e.Message;
             }
             return Json(mydictionary, JsonRequestBehavior.AllowGet);
         }
@@ -102,7 +102,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             catch (Exception e)
             {
                 mydictionary["error"] = 2;
-                mydictionary["message"] = e.ToString();
+                mydictionary["message"] = e.Message;
             }
             return Json(mydictionary, JsonRequestBehavior.AllowGet);
         }
@@ -182,7 +182,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             catch (Exception e)
             {
                 mydictionary["error"] = 2;
-                mydictionary["message"] = e.ToString();
+                mydictionary["message"] = e.Message;
             }
             return Json(mydictionary, JsonRequestBehavior.AllowGet);
         }
@@ -204,7 +204,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             catch (Exception e)
             {
                 mydictionary["error"] = 2;
-                mydictionary["message"] = e.ToString();
+                mydictionary["message"] = e.Message;
             }
             return Json(mydictionary, JsonRequestBehavior.AllowGet);
         }
@@ -224,7 +224,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             catch (Exception e)
             {
                 mydictionary["error"] = 2;
-                mydictionary["message"] = e.ToString();
+                mydictionary["message"] = e.Message;
             }
             return Json(mydictionary, JsonRequestBehavior.AllowGet);
         }
@@ -262,7 +262,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             catch (Exception e)
             {
                 mydictionary["error"] = 2;
-                mydictionary["message"] = e.ToString();
+                mydictionary["message"] = e.Message;
             }
             return Json(mydictionary, JsonRequestBehavior.AllowGet);
         }
@@ -300,7 +300,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             catch (Exception e)
             {
                 mydictionary["error"] = 2;
-                mydictionary["message"] = e.ToString();
+                mydictionary["message"] = e.Message;
             }
             return Json(mydictionary, JsonRequestBehavior.AllowGet);
         }
@@ -319,7 +319,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             catch (Exception e)
             {
                 mydictionary["error"] = 2;
-                mydictionary["message"] = e.ToString();
+                mydictionary["message"] = e.Message;
             }
             return Json(mydictionary, JsonRequestBehavior.AllowGet);
         }
