@@ -122,6 +122,7 @@ namespace Taps5.Controllers
          /// <summary>
         /// Fogot Password Post Method
         /// </summary>
+        [HttpPost]
            public JsonResult ResetPassword(string Email)
         {
             Dictionary<string, object> objResult = new Dictionary<string, object>();

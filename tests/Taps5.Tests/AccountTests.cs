@@ -80,6 +80,8 @@ namespace Taps5.Tests
             var unknown = site.Json("/Account/ResetPassword", "Email", NewName());
             Assert.Equal(2, (int)unknown["error"]);
             Assert.Contains("Not Registered", (string)unknown["message"]);
+            // A link or an image can't reset a password: only a POST does.
+            Assert.Equal(HttpStatusCode.NotFound, site.Get("/Account/ResetPassword?Email=" + user).StatusCode);
             Assert.Equal(1, (int)site.Json("/Account/ResetPassword", "Email", user.ToUpper())["success"]);
 
             string mailed = MailedPassword(user);
@@ -189,6 +191,7 @@ namespace Taps5.Tests
             // ResetPassword looks the user up by name and mails the user's e-mail address.
             Assert.Contains("<h2>Forgot Password</h2>", site.GetText("/FrontTaps/Account/ForgotPassword"));
             Assert.Equal(2, (int)site.Json("/FrontTaps/Account/ResetPassword", "Email", email)["error"]);
+            Assert.Equal(HttpStatusCode.NotFound, site.Get("/FrontTaps/Account/ResetPassword?Email=" + name).StatusCode);
             Assert.Equal(1, (int)site.Json("/FrontTaps/Account/ResetPassword", "Email", name)["success"]);
             Assert.Equal("/FrontTaps/Home", site.Post("/FrontTaps/Account/Index", "UserName", name, "Password", MailedPassword(email)).Headers.Location.ToString());
         }

@@ -111,6 +111,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             return View();
         }
 
+        [HttpPost]
         public JsonResult ResetPassword(string Email)
         {
             var json = new Dictionary<string, object>();
