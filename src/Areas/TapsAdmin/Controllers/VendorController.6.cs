@@ -350,7 +350,8 @@ namespace Taps5.Areas.TapsAdmin.Controllers
         {
             using (TapsEntities dbcontext = new TapsEntities())
             {
-                var result = dbcontext.tblProductVehicles.Where(x => x.idProduct == idProduct && x.tblProductMgmt.tblVendor.aspnet_Users.UserName == User.Identity.Name).ToList();
+                int VendorId = GetVendorId(dbcontext);
+                var result = dbcontext.tblProductVehicles.Where(x => x.idProduct == idProduct && x.tblProductMgmt.idVendor == VendorId).ToList();
                 if (result.Count > 0)
                 {
                     foreach (tblProductVehicle obj in result)
@@ -360,7 +361,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                     dbcontext.SaveChanges();
                 }
 
-                var objMeta = dbcontext.tblProductMetaMgmts.Where(x => x.idProduct == idProduct && x.tblProductMgmt.tblVendor.aspnet_Users.UserName == User.Identity.Name).ToList();
+                var objMeta = dbcontext.tblProductMetaMgmts.Where(x => x.idProduct == idProduct && x.tblProductMgmt.idVendor == VendorId).ToList();
                 if (objMeta.Count > 0)
                 {
                     foreach (tblProductMetaMgmt obj in objMeta)
