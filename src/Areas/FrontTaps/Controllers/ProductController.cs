@@ -335,9 +335,9 @@ namespace Taps5.Areas.FrontTaps.Controllers
             {
                 using (var db = new TapsEntities())
                 {
-                    var products = db.tblProductMetaMgmts.Where(x => x.idProduct == id).ToList();
-                    var product = db.tblProductVehicles.Where(x => x.idProduct == id).ToList();
-                    if (products.Count > 0 || product.Count > 0)
+                    var productMetas = db.tblProductMetaMgmts.Where(x => x.idProduct == id).ToList();
+                    var productVehicles = db.tblProductVehicles.Where(x => x.idProduct == id).ToList();
+                    if (productMetas.Count > 0 || productVehicles.Count > 0)
                     {
                         _dictionary["error"] = -1;
                         _dictionary["message"] = "This Record Can't Deleted, It Contain References to other data";
