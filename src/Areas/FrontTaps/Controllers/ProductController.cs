@@ -857,7 +857,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
                     Boolean Save = false;
                     foreach(var item in idMedia)
                     {
-                        tblProductImage obj = new tblProductImage();
+                        tblProductImage productImage = new tblProductImage();
                         if (db.tblProductImages.Where(x => x.idProduct == idProduct && x.idMedia == item).Count() > 0)
                         {
                             //Exist
@@ -866,9 +866,9 @@ namespace Taps5.Areas.FrontTaps.Controllers
                         }
                         else
                         {
-                            obj.idProduct = idProduct;
-                            obj.idMedia = item;
-                            db.tblProductImages.Add(obj);
+                            productImage.idProduct = idProduct;
+                            productImage.idMedia = item;
+                            db.tblProductImages.Add(productImage);
                             db.SaveChanges();
                             //ok
                             Save = true;
