@@ -989,20 +989,20 @@ namespace Taps5.Areas.FrontTaps.Controllers
 
                                     #region Save Data
                                     var transaction = db.Database.BeginTransaction();
-                                    int i1 = 0;
+                                    int rowIndex = 0;
                                     do
                                     {
-                                        string Make = dt.Rows[i1]["Make"].ToString();
-                                        string Model = dt.Rows[i1]["Model"].ToString();
-                                        string Trim = dt.Rows[i1]["Trim"].ToString();
-                                        string Engine = dt.Rows[i1]["Engine"].ToString();
-                                        string Transmission = dt.Rows[i1]["Transmission"].ToString();
+                                        string Make = dt.Rows[rowIndex]["Make"].ToString();
+                                        string Model = dt.Rows[rowIndex]["Model"].ToString();
+                                        string Trim = dt.Rows[rowIndex]["Trim"].ToString();
+                                        string Engine = dt.Rows[rowIndex]["Engine"].ToString();
+                                        string Transmission = dt.Rows[rowIndex]["Transmission"].ToString();
                                         string Condition = "GQUP";
-                                        string Product = dt.Rows[i1]["Product Name"].ToString();
-                                        string Description = dt.Rows[i1]["Product Name"].ToString();
-                                        string Component = dt.Rows[i1]["Component"].ToString();
-                                        string Price = dt.Rows[i1]["Price"].ToString();
-                                        string SellingPrice = dt.Rows[i1]["Selling Price"].ToString();
+                                        string Product = dt.Rows[rowIndex]["Product Name"].ToString();
+                                        string Description = dt.Rows[rowIndex]["Product Name"].ToString();
+                                        string Component = dt.Rows[rowIndex]["Component"].ToString();
+                                        string Price = dt.Rows[rowIndex]["Price"].ToString();
+                                        string SellingPrice = dt.Rows[rowIndex]["Selling Price"].ToString();
                                         decimal intPrice = 0;
                                         decimal intSelling = 0;
                                         int ProductId = 0;
@@ -1148,9 +1148,9 @@ namespace Taps5.Areas.FrontTaps.Controllers
                                             }
                                             #endregion
                                         #endregion
-                                        i1++;
+                                        rowIndex++;
                                     }
-                                    while (dt.Rows.Count != i1 && !string.IsNullOrEmpty(dt.Rows[i1]["Make"].ToString()));
+                                    while (dt.Rows.Count != rowIndex && !string.IsNullOrEmpty(dt.Rows[rowIndex]["Make"].ToString()));
                                     transaction.Commit();
 
                                     TempData["success"] = 2;
