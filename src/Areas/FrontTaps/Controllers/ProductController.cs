@@ -164,8 +164,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
         {
             using (var db = new TapsEntities())
             {
-                var totalRecords = db.tblProductMgmts.Where(x => x.IsDeleted == false).Count();
-                return totalRecords;
+                return db.tblProductMgmts.Where(x => x.IsDeleted == false).Count();
             }
         }
         public int GetTotalProductBySearch(string SearchText)
