@@ -37,8 +37,8 @@ namespace Taps5.Areas.FrontTaps.Controllers
                     }
                     Request.Files["file"].SaveAs(fileLocation);
                     //Read the work book with EPPlus: the Jet/ACE OLE DB providers exist only on Windows
-                    ExcelPackage excelConnection1 = new ExcelPackage(new System.IO.FileInfo(fileLocation));
-                    var excelSheets = excelConnection1.Workbook.Worksheets.ToArray();
+                    ExcelPackage excelPackage = new ExcelPackage(new System.IO.FileInfo(fileLocation));
+                    var excelSheets = excelPackage.Workbook.Worksheets.ToArray();
                     ds.Tables.Add(ReadSheet(excelSheets[0]));
                     for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
                     {
@@ -186,7 +186,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
                     ds = new DataSet();
 
                     ds.Tables.Add(ReadSheet(excelSheets[1]));
-                    excelConnection1.Dispose();
+                    excelPackage.Dispose();
 
                     for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
                     {
