@@ -328,13 +328,13 @@ namespace Taps5.Areas.FrontTaps.Controllers
                             && x.idModelYear == idyear && x.idMakeModel == idModel && idMake == idMake && x.idProduct == idProduct).FirstOrDefault();
                             if (ExistProductVehicle == null)
                             {
-                                tblProductVehicle product1 = new tblProductVehicle();
-                                product1.idProduct = idProduct;
-                                product1.idMake = idMake;
-                                product1.idMakeModel = idModel;
-                                product1.idModelTrimTransmission = idModelTrimTransmission;
-                                product1.idModelYear = idyear;
-                                model.tblProductVehicles.Add(product1);
+                                tblProductVehicle productVehicle = new tblProductVehicle();
+                                productVehicle.idProduct = idProduct;
+                                productVehicle.idMake = idMake;
+                                productVehicle.idMakeModel = idModel;
+                                productVehicle.idModelTrimTransmission = idModelTrimTransmission;
+                                productVehicle.idModelYear = idyear;
+                                model.tblProductVehicles.Add(productVehicle);
                                 model.SaveChanges();
                             }
                         }
