@@ -224,21 +224,21 @@ namespace Taps5.Areas.FrontTaps.Controllers
                                 idMake = make.id;
                             }
 
-                            var models = model.tblModelMgmts.Where(x => x.Name.Equals(ModelName) && x.idMake == idMake).FirstOrDefault();
-                            if (models == null)
+                            var existingModel = model.tblModelMgmts.Where(x => x.Name.Equals(ModelName) && x.idMake == idMake).FirstOrDefault();
+                            if (existingModel == null)
                             {
-                                tblModelMgmt models1 = new tblModelMgmt();
-                                models1.idMake = idMake;
-                                models1.Name = ModelName;
-                                models1.CreatedBy = User.Identity.Name;
-                                models1.CreatedDate = DateTime.Now;
-                                model.tblModelMgmts.Add(models1);
+                                tblModelMgmt newModel = new tblModelMgmt();
+                                newModel.idMake = idMake;
+                                newModel.Name = ModelName;
+                                newModel.CreatedBy = User.Identity.Name;
+                                newModel.CreatedDate = DateTime.Now;
+                                model.tblModelMgmts.Add(newModel);
                                 model.SaveChanges();
-                                idModel = models1.id;
+                                idModel = newModel.id;
                             }
                             else
                             {
-                                idModel = models.id;
+                                idModel = existingModel.id;
                             }
 
                             var modeltrim = model.tblTrimMgmts.Where(x => x.Trim.Equals(Trim)).FirstOrDefault();
