@@ -276,13 +276,13 @@ namespace Taps5.Areas.FrontTaps.Controllers
                             var trasmission = model.tblTransmissions.Where(x => x.Name.Equals(Transmission)).FirstOrDefault();
                             if (trasmission == null)
                             {
-                                tblTransmission tblTransmission1 = new tblTransmission();
-                                tblTransmission1.Name = Transmission;
-                                tblTransmission1.CreatedBy = User.Identity.Name;
-                                tblTransmission1.CreatedDate = DateTime.Now;
-                                model.tblTransmissions.Add(tblTransmission1);
+                                tblTransmission newTransmission = new tblTransmission();
+                                newTransmission.Name = Transmission;
+                                newTransmission.CreatedBy = User.Identity.Name;
+                                newTransmission.CreatedDate = DateTime.Now;
+                                model.tblTransmissions.Add(newTransmission);
                                 model.SaveChanges();
-                                idTransmission = tblTransmission1.id;
+                                idTransmission = newTransmission.id;
                             }
                             else
                             {
