@@ -358,7 +358,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
         }
         //end import excel
 
-        // The sheet as the OLE DB adapter filled it: the header row names the columns.
+        // The sheet as a table of text: the header row names the columns, each later row is one row.
         private static DataTable ReadSheet(ExcelWorksheet sheet)
         {
             DataTable dt = new DataTable();
