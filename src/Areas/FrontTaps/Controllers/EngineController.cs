@@ -105,8 +105,8 @@ namespace Taps5.Areas.FrontTaps.Controllers
                     }
                     else
                     {
-                        var _res1 = dc.tblEngines.Where(x => x.id == id).FirstOrDefault();
-                        dc.Entry(_res1).State = System.Data.Entity.EntityState.Deleted;
+                        var engine = dc.tblEngines.Where(x => x.id == id).FirstOrDefault();
+                        dc.Entry(engine).State = System.Data.Entity.EntityState.Deleted;
                         dc.SaveChanges();
 
                         _res["success"] = 1;

@@ -127,8 +127,8 @@ namespace Taps5.Areas.FrontTaps.Controllers
 
                 using (TapsEntities dc = new TapsEntities())
                 {
-                    var _res1 = dc.tblFaqHelps.Where(x => x.id == id).FirstOrDefault();
-                    dc.Entry(_res1).State = System.Data.Entity.EntityState.Deleted;
+                    var faq = dc.tblFaqHelps.Where(x => x.id == id).FirstOrDefault();
+                    dc.Entry(faq).State = System.Data.Entity.EntityState.Deleted;
                     dc.SaveChanges();
                     _res["success"] = 1;
                     _res["message"] = "Faq Deleted successfully";
