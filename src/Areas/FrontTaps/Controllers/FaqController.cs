@@ -18,8 +18,6 @@ namespace Taps5.Areas.FrontTaps.Controllers
             // Define folder
             string[] files = GetFileNames(Server.MapPath("~/MediaUploads"));
             //Declare CkEditor object
-            Dictionary<string, string> UserData = new Dictionary<string, string>();
-            var data = new Dictionary<string, string>();
             ckEditor _objCk = new ckEditor();
 
             var _list = new List<ckEditor>();
