@@ -159,11 +159,11 @@ namespace Taps5.Areas.FrontTaps.Controllers
             {
                 using (TapsEntities db = new TapsEntities())
                 {
-                    bool lstProductMgmt = db.tblProductMgmts.Any(u => u.idVendor == id);
-                    bool lstRecommendedComponents = db.tblRecommendedComponents.Any(u => u.idVendor == id);
-                    bool lstRecommendedVehicle = db.tblRecommendedVehicles.Any(u => u.idVendor == id);
-                    bool lstWishListOffer = db.tblWishListOffers.Any(u => u.idVendor == id);
-                    if (lstProductMgmt || lstRecommendedComponents || lstRecommendedVehicle||lstWishListOffer)
+                    bool hasProducts = db.tblProductMgmts.Any(u => u.idVendor == id);
+                    bool hasRecommendedComponents = db.tblRecommendedComponents.Any(u => u.idVendor == id);
+                    bool hasRecommendedVehicles = db.tblRecommendedVehicles.Any(u => u.idVendor == id);
+                    bool hasWishListOffers = db.tblWishListOffers.Any(u => u.idVendor == id);
+                    if (hasProducts || hasRecommendedComponents || hasRecommendedVehicles||hasWishListOffers)
                     {
                         returnResult["error"] = 2;
                         returnResult["message"] = "This Record Can't Deleted, It Contain References to other data";
