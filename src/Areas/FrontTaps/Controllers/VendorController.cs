@@ -115,8 +115,8 @@ namespace Taps5.Areas.FrontTaps.Controllers
                     }
                     else
                     {
-                        bool IsPartnershipExist = db.tblVendors.Any(u => u.VendorCode == objVendor.VendorCode && u.id != objVendor.id);
-                        if (IsPartnershipExist)
+                        bool IsVendorExist = db.tblVendors.Any(u => u.VendorCode == objVendor.VendorCode && u.id != objVendor.id);
+                        if (IsVendorExist)
                         {
                             returnResult["error"] = 2;
                             returnResult["message"] = "Vendor is already Exist";
