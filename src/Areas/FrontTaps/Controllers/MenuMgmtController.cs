@@ -22,12 +22,12 @@ namespace Taps5.Areas.FrontTaps.Controllers
         [HttpGet]
         public JsonResult GetMenuList()
         {
-            var PageMgmtList = db.tblMenuMgmts.Select(x => new MenuMgmtList
+            var menuList = db.tblMenuMgmts.Select(x => new MenuMgmtList
             {
                 id = x.id,
                 MenuLabel = x.MenuLabel
             }).ToList();
-            return Json(PageMgmtList, JsonRequestBehavior.AllowGet);
+            return Json(menuList, JsonRequestBehavior.AllowGet);
         }
         [HttpPost]
         public JsonResult CreateMenu(tblMenuMgmt objMenu)
@@ -269,13 +269,13 @@ namespace Taps5.Areas.FrontTaps.Controllers
         [HttpGet]
         public JsonResult GetAllMenuMetaList(int id)
         {
-            var PageMgmtList = db.tblMenuMetaMgmts.Where(x => x.idMenu == id).Select(x => new MenuMetaMgmtList
+            var menuMetaList = db.tblMenuMetaMgmts.Where(x => x.idMenu == id).Select(x => new MenuMetaMgmtList
             {
                 id = x.id,
                 MetaKey = x.MetaKey,
                 MetaValue = x.MetaValue
             }).ToList();
-            return Json(PageMgmtList, JsonRequestBehavior.AllowGet);
+            return Json(menuMetaList, JsonRequestBehavior.AllowGet);
         }
         [HttpPost]
         public JsonResult UpdateMenuMeta(tblMenuMetaMgmt objMeta)
