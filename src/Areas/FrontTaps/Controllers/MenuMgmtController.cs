@@ -310,8 +310,8 @@ namespace Taps5.Areas.FrontTaps.Controllers
             Dictionary<string, object> mydictionary = new Dictionary<string, object>();
             try
             {
-                var MetaExits = db.tblMenuMetaMgmts.Where(x => x.id == id).FirstOrDefault();
-                db.Entry(MetaExits).State = System.Data.Entity.EntityState.Deleted;
+                var menuMeta = db.tblMenuMetaMgmts.Where(x => x.id == id).FirstOrDefault();
+                db.Entry(menuMeta).State = System.Data.Entity.EntityState.Deleted;
                 db.SaveChanges();
                 mydictionary["success"] = 1;
                 mydictionary["message"] = "Menu Meta Deleted successfully";
