@@ -93,9 +93,9 @@ namespace Taps5.Areas.FrontTaps.Controllers
             {
                 using (TapsEntities db = new TapsEntities())
                 {
-                    var ObjPageMgmt = db.tblPageMgmts.Where(x => x.Parent == id).ToList();
-                    var ObjPageMeta = db.tblPageMetaMgmts.Where(x => x.idPage == id).ToList();
-                    if (ObjPageMeta.Count > 0 || ObjPageMgmt.Count > 0)
+                    var childPages = db.tblPageMgmts.Where(x => x.Parent == id).ToList();
+                    var pageMetas = db.tblPageMetaMgmts.Where(x => x.idPage == id).ToList();
+                    if (pageMetas.Count > 0 || childPages.Count > 0)
                     {
                         data["error"] = -1;
                         data["message"] = "This Record Can't Deleted, It Contain References to other data";
