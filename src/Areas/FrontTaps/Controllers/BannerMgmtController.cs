@@ -17,10 +17,10 @@ namespace Taps5.Areas.FrontTaps.Controllers {
         }
 
         public JsonResult GetBanner() {
-            List<BannerMgmtList> objMeta = new List<BannerMgmtList>();
+            List<BannerMgmtList> banners = new List<BannerMgmtList>();
 
             using (TapsEntities entities = new TapsEntities()) {
-                objMeta = entities.tblBannerMgmts.Select(x => new BannerMgmtList
+                banners = entities.tblBannerMgmts.Select(x => new BannerMgmtList
                 {
                     BannerId = x.BannerId,
                     BannerName = x.tblBanner.Name,
@@ -32,7 +32,7 @@ namespace Taps5.Areas.FrontTaps.Controllers {
 
                 }).ToList();
             }
-            return Json(objMeta, JsonRequestBehavior.AllowGet);
+            return Json(banners, JsonRequestBehavior.AllowGet);
         }
 
         public JsonResult CreateBannerMgmt(TapsDataAccess.Model.tblBannerMgmt objBanr) {

@@ -17,10 +17,10 @@ namespace Taps5.Areas.FrontTaps.Controllers {
         }
 
         public JsonResult GetAllBlackListedVehicle() {
-            List<BlackListedVehicleList> objMeta = new List<BlackListedVehicleList>();
+            List<BlackListedVehicleList> vehicles = new List<BlackListedVehicleList>();
 
             using (TapsEntities entities = new TapsEntities()) {
-                objMeta = entities.tblBlacklistedVehicles.Select(x => new BlackListedVehicleList
+                vehicles = entities.tblBlacklistedVehicles.Select(x => new BlackListedVehicleList
                 {
                     EngineNo = x.EngineNo,
                     RegistrationNo = x.RegistrationNo,
@@ -31,7 +31,7 @@ namespace Taps5.Areas.FrontTaps.Controllers {
 
                 }).ToList();
             }
-            return Json(objMeta, JsonRequestBehavior.AllowGet);
+            return Json(vehicles, JsonRequestBehavior.AllowGet);
         }
         public JsonResult CreateBlackListedVehicle(TapsDataAccess.Model.tblBlacklistedVehicle objBlackListedVehicle) {
             Dictionary<string, object> objmesg = new Dictionary<string, object>();
