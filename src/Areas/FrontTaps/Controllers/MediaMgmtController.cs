@@ -33,8 +33,8 @@ namespace Taps5.Areas.FrontTaps.Controllers
                 {
                     foreach (string file in Request.Files)
                     {
-                        var File = Request.Files[file];
-                        var fileName = Path.GetFileName(File.FileName);
+                        var postedFile = Request.Files[file];
+                        var fileName = Path.GetFileName(postedFile.FileName);
                         if (!new[] { ".jpg", ".jpeg", ".png", ".gif" }.Contains(Path.GetExtension(fileName).ToLower()))
                         {
                             return Json(new { error = "Only image files can be uploaded" });
@@ -44,8 +44,8 @@ namespace Taps5.Areas.FrontTaps.Controllers
                         {
                             return Json(new { error = "File With Same name Already Exist" });
                         }
-                        File.SaveAs(serverpath);
-                        string nameWithoutExtension = Path.GetFileNameWithoutExtension(File.FileName);
+                        postedFile.SaveAs(serverpath);
+                        string nameWithoutExtension = Path.GetFileNameWithoutExtension(postedFile.FileName);
                         tblMediaMgmt objmedia = new tblMediaMgmt();
                         objmedia.FileName = fileName;
                         objmedia.Name = nameWithoutExtension;
