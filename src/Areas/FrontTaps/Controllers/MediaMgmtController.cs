@@ -26,7 +26,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
         [HttpPost]
         public ActionResult UploadFile()
         {
-            Dictionary<string, object> list = new Dictionary<string, object>();
+            Dictionary<string, object> result = new Dictionary<string, object>();
             try
             {
                 using (TapsEntities context = new TapsEntities())
@@ -52,9 +52,9 @@ namespace Taps5.Areas.FrontTaps.Controllers
                         objmedia.Author = User.Identity.Name;
                         context.tblMediaMgmts.Add(objmedia);
                         context.SaveChanges();
-                        list["Count"] = 1;
-                        list["Message"] = "Media Saved successfully";
-                        return Json(list, JsonRequestBehavior.AllowGet);
+                        result["Count"] = 1;
+                        result["Message"] = "Media Saved successfully";
+                        return Json(result, JsonRequestBehavior.AllowGet);
 
                     }
                 }
