@@ -91,17 +91,17 @@ namespace Taps5.Areas.FrontTaps.Controllers
                     
                      
                         //Address
-                        WebClient w = new WebClient();
-                        AddressLocations Add = new AddressLocations();
+                        WebClient webClient = new WebClient();
+                        AddressLocations geocode = new AddressLocations();
                         List<GoogleAddress> lstadd = new List<GoogleAddress>();
                         GoogleAddress ga = new GoogleAddress();
-                        Add = JsonConvert.DeserializeObject<AddressLocations>(w.DownloadString(System.Configuration.ConfigurationManager.AppSettings["GeocodeBaseUrl"] + "maps/api/geocode/json?address=" + Uri.EscapeDataString(objWorkshop.Address ?? string.Empty)));
-                        if (Add.results.Count > 0)
+                        geocode = JsonConvert.DeserializeObject<AddressLocations>(webClient.DownloadString(System.Configuration.ConfigurationManager.AppSettings["GeocodeBaseUrl"] + "maps/api/geocode/json?address=" + Uri.EscapeDataString(objWorkshop.Address ?? string.Empty)));
+                        if (geocode.results.Count > 0)
                         {
                             tblGoogleMapAddress objmap = new tblGoogleMapAddress();
-                            objmap.Latitude = Add.results[0].geometry.location.lat;
-                            objmap.Longitude = Add.results[0].geometry.location.lng;
-                            objmap.Address = Add.results[0].formatted_address;
+                            objmap.Latitude = geocode.results[0].geometry.location.lat;
+                            objmap.Longitude = geocode.results[0].geometry.location.lng;
+                            objmap.Address = geocode.results[0].formatted_address;
                             objmap.Title = objWorkshop.Name;
                             objmap.idAuthorizeWorkshop = Obj_id;
                             db.tblGoogleMapAddresses.Add(objmap);
@@ -130,8 +130,8 @@ namespace Taps5.Areas.FrontTaps.Controllers
                         //for existing map
                         //Update Address
                         //Address
-                        WebClient w = new WebClient();
-                        AddressLocations Add = new AddressLocations();
+                        WebClient webClient = new WebClient();
+                        AddressLocations geocode = new AddressLocations();
                         List<GoogleAddress> lstadd = new List<GoogleAddress>();
                         GoogleAddress ga = new GoogleAddress();
                         
@@ -139,14 +139,14 @@ namespace Taps5.Areas.FrontTaps.Controllers
                         string State = db.tblCountryStateMgmts.Where(x => x.id == objWorkshop.idState).FirstOrDefault().Name;
                         string Country = db.tblCountryMgmts.Where(x => x.id == objWorkshop.idCountry).FirstOrDefault().Country;
                         string Address = objWorkshop.Address + "," + City + "," + State+","+Country;
-                        Add = JsonConvert.DeserializeObject<AddressLocations>(w.DownloadString(System.Configuration.ConfigurationManager.AppSettings["GeocodeBaseUrl"] + "maps/api/geocode/json?address=" + Uri.EscapeDataString(Address)));
-                        if (Add.results.Count > 0)
+                        geocode = JsonConvert.DeserializeObject<AddressLocations>(webClient.DownloadString(System.Configuration.ConfigurationManager.AppSettings["GeocodeBaseUrl"] + "maps/api/geocode/json?address=" + Uri.EscapeDataString(Address)));
+                        if (geocode.results.Count > 0)
                         {
                             tblGoogleMapAddress objmap = db.tblGoogleMapAddresses.Where(x => x.idAuthorizeWorkshop == objWorkshop.id).FirstOrDefault() ?? db.tblGoogleMapAddresses.Add(new tblGoogleMapAddress { idAuthorizeWorkshop = objWorkshop.id });
                             
-                            objmap.Latitude = Add.results[0].geometry.location.lat;
-                            objmap.Longitude = Add.results[0].geometry.location.lng;
-                            objmap.Address = Add.results[0].formatted_address;
+                            objmap.Latitude = geocode.results[0].geometry.location.lat;
+                            objmap.Longitude = geocode.results[0].geometry.location.lng;
+                            objmap.Address = geocode.results[0].formatted_address;
                             objmap.Title = objWorkshop.Name;
                             db.SaveChanges();
                         }
