@@ -93,8 +93,6 @@ namespace Taps5.Areas.FrontTaps.Controllers
                         //Address
                         WebClient webClient = new WebClient();
                         AddressLocations geocode = new AddressLocations();
-                        List<GoogleAddress> lstadd = new List<GoogleAddress>();
-                        GoogleAddress ga = new GoogleAddress();
                         geocode = JsonConvert.DeserializeObject<AddressLocations>(webClient.DownloadString(System.Configuration.ConfigurationManager.AppSettings["GeocodeBaseUrl"] + "maps/api/geocode/json?address=" + Uri.EscapeDataString(objWorkshop.Address ?? string.Empty)));
                         if (geocode.results.Count > 0)
                         {
@@ -132,8 +130,6 @@ namespace Taps5.Areas.FrontTaps.Controllers
                         //Address
                         WebClient webClient = new WebClient();
                         AddressLocations geocode = new AddressLocations();
-                        List<GoogleAddress> lstadd = new List<GoogleAddress>();
-                        GoogleAddress ga = new GoogleAddress();
                         
                         string City = db.tblStateCityMgmts.Where(x => x.id == objWorkshop.idCity).FirstOrDefault().Name;
                         string State = db.tblCountryStateMgmts.Where(x => x.id == objWorkshop.idState).FirstOrDefault().Name;
