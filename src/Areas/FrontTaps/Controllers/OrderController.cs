@@ -65,8 +65,8 @@ namespace Taps5.Areas.FrontTaps.Controllers
 
 
             ///////// For Rate Changes in Selected Order//////////////
-            int ToRateChange = Convert.ToInt32(6);
-            int FromRateChange = Convert.ToInt32(100);
+            int ToRateChange = 6;
+            int FromRateChange = 100;
             List<OrderList> orderlist = new List<OrderList>();
             XtraReport report = new Taps5.Reports.Invoice();
             int idOrder = Convert.ToInt32(OrderId);
@@ -78,8 +78,8 @@ namespace Taps5.Areas.FrontTaps.Controllers
 
             objOrder.OrderShippingExclTax = (objOrderDetails.OrderTotal * ToRateChange) / FromRateChange;
             objOrder.OrderSubtotalExclTax = (objOrder.OrderSubtotalInclTax + objOrder.OrderShippingInclTax) - objOrder.OrderShippingExclTax; ;
-            objOrder.PaymentMethodAdditionalFeeInclTax = objOrder.PaymentMethodAdditionalFeeInclTax ?? Convert.ToDecimal(0);
-            decimal ShippingMethodAddionalFee = objOrder.PaymentMethodAdditionalFeeInclTax ?? Convert.ToDecimal(0);
+            objOrder.PaymentMethodAdditionalFeeInclTax = objOrder.PaymentMethodAdditionalFeeInclTax ?? 0;
+            decimal ShippingMethodAddionalFee = objOrder.PaymentMethodAdditionalFeeInclTax ?? 0;
             objOrder.PaymentMethodAdditionalFeeInclTax = ShippingMethodAddionalFee;
             objOrder.OrderTotal = objOrder.OrderShippingExclTax + objOrder.OrderSubtotalExclTax + objOrder.PaymentMethodAdditionalFeeInclTax + (objOrder.OrderTax ?? 0);
             db.Entry(objOrderDetails).State = System.Data.Entity.EntityState.Modified;
@@ -346,7 +346,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
                     PaymentMethodSystemName = x.PaymentMethodSystemName,
                     OrderSubtotalInclTax = x.OrderSubtotalInclTax,
                     OrderShippingInclTax = x.OrderShippingInclTax,
-                    PaymentMethodAdditionalFeeInclTax = x.PaymentMethodAdditionalFeeInclTax ?? Convert.ToDecimal(0),
+                    PaymentMethodAdditionalFeeInclTax = x.PaymentMethodAdditionalFeeInclTax ?? 0,
                     OrderTax = x.OrderTax,
                     OrderTotal = x.OrderTotal,
                     OrderStatusId = x.OrderStatusId,
