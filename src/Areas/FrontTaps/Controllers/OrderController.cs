@@ -67,7 +67,6 @@ namespace Taps5.Areas.FrontTaps.Controllers
             ///////// For Rate Changes in Selected Order//////////////
             int ToRateChange = 6;
             int FromRateChange = 100;
-            List<OrderList> orderlist = new List<OrderList>();
             XtraReport report = new Taps5.Reports.Invoice();
             int idOrder = Convert.ToInt32(OrderId);
             DataTable dt = new DataTable();
@@ -95,7 +94,6 @@ namespace Taps5.Areas.FrontTaps.Controllers
                         "  inner join aspnet_Users au on au.UserId = tor.CustomerId WHERE tor.id = " + idOrder + "";
 
 
-            List<string> FileIDPaths = new List<string>();
             if (sQLSTMT != string.Empty)
             {
                 GetData getdata = new GetData();
@@ -135,7 +133,6 @@ namespace Taps5.Areas.FrontTaps.Controllers
                         "ON tori.ProductId = pr.id   inner join aspnet_Users au on au.UserId = tor.CustomerId WHERE tor.id = " + idOrder + "";
 
 
-            List<string> FileIDPaths = new List<string>();
             if (sQLSTMT != string.Empty)
             {
                 GetData getdata = new GetData();
