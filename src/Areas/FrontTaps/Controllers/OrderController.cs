@@ -414,13 +414,13 @@ namespace Taps5.Areas.FrontTaps.Controllers
             {
                 using (TapsDataAccess.Model.TapsEntities db = new TapsDataAccess.Model.TapsEntities())
                 {
-                    foreach (var OrderItem in db.tblOrders.Where(x => id.Contains(x.id) && x.OrderStatusId != 20).ToList())
+                    foreach (var order in db.tblOrders.Where(x => id.Contains(x.id) && x.OrderStatusId != 20).ToList())
                     {
 
-                        OrderItem.OrderStatusId = StatusId;
-                        db.Entry(OrderItem).State = System.Data.Entity.EntityState.Modified;
+                        order.OrderStatusId = StatusId;
+                        db.Entry(order).State = System.Data.Entity.EntityState.Modified;
                         db.SaveChanges();
-                        UpdateOrderItem(OrderItem.id, StatusId);
+                        UpdateOrderItem(order.id, StatusId);
                     }
                 }
                 return Json(true, JsonRequestBehavior.AllowGet);
