@@ -256,20 +256,20 @@ namespace Taps5.Areas.FrontTaps.Controllers
             {
                 using (TapsDataAccess.Model.TapsEntities db = new TapsDataAccess.Model.TapsEntities())
                 {
-                    TapsDataAccess.Model.tblOrderItem objOrder = db.tblOrderItems.Where(x => x.id == objOrderDetail.id).FirstOrDefault();
-                    objOrder.Quantity = objOrderDetail.Quantity;
-                    objOrder.UnitPriceInclTax = objOrderDetail.UnitPriceInclTax;
-                    objOrder.PriceInclTax = objOrderDetail.PriceInclTax;
-                    db.Entry(objOrder).State = System.Data.Entity.EntityState.Modified;
+                    TapsDataAccess.Model.tblOrderItem objOrderItem = db.tblOrderItems.Where(x => x.id == objOrderDetail.id).FirstOrDefault();
+                    objOrderItem.Quantity = objOrderDetail.Quantity;
+                    objOrderItem.UnitPriceInclTax = objOrderDetail.UnitPriceInclTax;
+                    objOrderItem.PriceInclTax = objOrderDetail.PriceInclTax;
+                    db.Entry(objOrderItem).State = System.Data.Entity.EntityState.Modified;
                     db.SaveChanges();
 
                     jsonResult["success"] = 1; jsonResult["message"] = "Order Detail Info Updated successfully";
 
-                    decimal? AllSalesAmmount = db.tblOrderItems.Where(x => x.OrderId == objOrder.OrderId).Sum(u => u.PriceInclTax);
+                    decimal? AllSalesAmmount = db.tblOrderItems.Where(x => x.OrderId == objOrderItem.OrderId).Sum(u => u.PriceInclTax);
                     if (AllSalesAmmount.HasValue)
                     {
                         decimal SubTotalAmmount = Convert.ToDecimal(AllSalesAmmount);
-                        TapsDataAccess.Model.tblOrder objOrders = db.tblOrders.Where(x => x.id == objOrder.OrderId).FirstOrDefault();
+                        TapsDataAccess.Model.tblOrder objOrders = db.tblOrders.Where(x => x.id == objOrderItem.OrderId).FirstOrDefault();
                         decimal Shippmentamm = 0;
                         decimal Taxamm = 0;
                         if (objOrders.OrderShippingInclTax.HasValue)
