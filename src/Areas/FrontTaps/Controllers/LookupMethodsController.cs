@@ -18,32 +18,32 @@ namespace Taps5.Areas.FrontTaps.Controllers
 
         public JsonResult GetAllMakes()
         {
-            List<Document> models = new List<Document>();
+            List<ChoiceOption> options = new List<ChoiceOption>();
             using (TapsDataAccess.Model.TapsEntities _db = new TapsDataAccess.Model.TapsEntities())
             {
-                models = _db.tblMakeMgmts
-                            .Select(x => new Document
+                options = _db.tblMakeMgmts
+                            .Select(x => new ChoiceOption
                             {
                                 label = x.Make,
                                 value = x.id,
                                 title = x.Make,
                                 selected = false,
                             }).Distinct().ToList();
-                return Json(models, JsonRequestBehavior.AllowGet);
+                return Json(options, JsonRequestBehavior.AllowGet);
             }
         }
 
         public JsonResult GetAllTrims(string[] SelectedModel)
         {
-            List<Document> models = new List<Document>();
+            List<ChoiceOption> options = new List<ChoiceOption>();
             if (SelectedModel != null)
             {
                 int[] SelectedModelIntegers = SelectedModel.Select(s => int.Parse(s)).ToArray();
 
                 using (TapsDataAccess.Model.TapsEntities _db = new TapsDataAccess.Model.TapsEntities())
                 {
-                    models = _db.tblModelTrimEngineTransmissions.Where(x => SelectedModelIntegers.Contains(x.idModel))
-                               .Select(x => new Document
+                    options = _db.tblModelTrimEngineTransmissions.Where(x => SelectedModelIntegers.Contains(x.idModel))
+                               .Select(x => new ChoiceOption
                                {
                                    label = x.tblTrimMgmt.Trim + " " + x.tblEngine.Name + " " + x.tblTransmission.Name,
                                    value = x.id,
@@ -52,21 +52,21 @@ namespace Taps5.Areas.FrontTaps.Controllers
                                }).ToList();
                 }
             }
-            return Json(models, JsonRequestBehavior.AllowGet);
+            return Json(options, JsonRequestBehavior.AllowGet);
 
         }
 
         public JsonResult GetAllModels(string[] SelectedMake)
         {
-            List<Document> models = new List<Document>();
+            List<ChoiceOption> options = new List<ChoiceOption>();
             if (SelectedMake != null)
             {
                 int[] SelectedMakeIntegers = SelectedMake.Select(s => int.Parse(s)).ToArray();
 
                 using (TapsDataAccess.Model.TapsEntities _db = new TapsDataAccess.Model.TapsEntities())
                 {
-                    models = _db.tblModelMgmts.Where(x => SelectedMakeIntegers.Contains(x.idMake))
-                               .Select(x => new Document
+                    options = _db.tblModelMgmts.Where(x => SelectedMakeIntegers.Contains(x.idMake))
+                               .Select(x => new ChoiceOption
                                {
                                    label = x.Name,
                                    value = x.id,
@@ -75,24 +75,24 @@ namespace Taps5.Areas.FrontTaps.Controllers
                                }).ToList();
                 }
             }
-            return Json(models, JsonRequestBehavior.AllowGet);
+            return Json(options, JsonRequestBehavior.AllowGet);
 
         }
 
         public JsonResult GetAllYear()
         {
-            List<Document> models = new List<Document>();
+            List<ChoiceOption> options = new List<ChoiceOption>();
             using (TapsDataAccess.Model.TapsEntities _db = new TapsDataAccess.Model.TapsEntities())
             {
-                models = _db.tblYearMgmts
-                            .Select(x => new Document
+                options = _db.tblYearMgmts
+                            .Select(x => new ChoiceOption
                             {
                                 label = x.Year,
                                 value = x.id,
                                 title = x.Year,
                                 selected = false,
                             }).ToList();
-                return Json(models, JsonRequestBehavior.AllowGet);
+                return Json(options, JsonRequestBehavior.AllowGet);
             }
         }
 

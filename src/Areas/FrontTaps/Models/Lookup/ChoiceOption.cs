@@ -4,9 +4,9 @@ using System.Web;
 namespace Taps5.Areas.FrontTaps.Models.Lookup
 {
     /// <summary>
-    /// One selectable document entry for a choice list.
+    /// One selectable entry of a choice list.
     /// </summary>
-    public class Document
+    public class ChoiceOption
     {
         public string label { get; set; }
         public string title { get; set; }
