@@ -36,7 +36,6 @@ namespace Taps5.Areas.FrontTaps.Controllers
         [HttpPost]
         public ActionResult Index(AccountModel model, string returnUrl)
         {
-            var json = new Dictionary<string, object>();
             try{
                 if (ModelState.IsValid)
                 {
@@ -81,7 +80,7 @@ namespace Taps5.Areas.FrontTaps.Controllers
             var json = new Dictionary<string, object>();
             try{
 
-                MembershipUser objMemberUser= Membership.CreateUser(objRegister.UserName, objRegister.Password, objRegister.Email);
+                Membership.CreateUser(objRegister.UserName, objRegister.Password, objRegister.Email);
                 return Json(true, JsonRequestBehavior.AllowGet);
             }catch(Exception e){
                 json["message"] = e.Message;
