@@ -28,11 +28,11 @@ namespace Taps5.Areas.TapsAdmin.Controllers
             {
                 try
                 {
-                    var obj = dbcontext.tblVendors.Where(x => x.aspnet_Users.UserName == User.Identity.Name).FirstOrDefault();
-                    if (obj != null)
+                    var vendor = dbcontext.tblVendors.Where(x => x.aspnet_Users.UserName == User.Identity.Name).FirstOrDefault();
+                    if (vendor != null)
                     {
-                        var obj1 = dbcontext.tblProductMgmts.Where(x => x.idComponent == objVendorProduct.idComponent && x.IsDeleted == false).ToList();
-                        if (obj1.Count > 0)
+                        var componentProducts = dbcontext.tblProductMgmts.Where(x => x.idComponent == objVendorProduct.idComponent && x.IsDeleted == false).ToList();
+                        if (componentProducts.Count > 0)
                         {
                             int IdProductTransmissionTrim;
                             tblProductMgmt objProductMgmt = new tblProductMgmt();
@@ -69,28 +69,28 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                             }
                             List<decimal> myMaxPrice = new List<decimal>();
                             List<int> myProductVehicleId = new List<int>();
-                            var obj2 = (dbcontext.tblProductVehicles.AsEnumerable().Where(x =>(x.idMake == objVendorProduct.Make || objVendorProduct.Make == 0) && (x.idMakeModel == objVendorProduct.Model || objVendorProduct.Model == 0) && (x.idModelTrimTransmission == IdProductTransmissionTrim || IdProductTransmissionTrim == 0) && myyears.Contains(Convert.ToInt32(x.idModelYear))).OrderBy(x => x.tblProductMgmt.idVendor).Distinct()).ToList();
+                            var matchingVehicles = (dbcontext.tblProductVehicles.AsEnumerable().Where(x =>(x.idMake == objVendorProduct.Make || objVendorProduct.Make == 0) && (x.idMakeModel == objVendorProduct.Model || objVendorProduct.Model == 0) && (x.idModelTrimTransmission == IdProductTransmissionTrim || IdProductTransmissionTrim == 0) && myyears.Contains(Convert.ToInt32(x.idModelYear))).OrderBy(x => x.tblProductMgmt.idVendor).Distinct()).ToList();
                             
-                            if (obj2.Count() > 0)
+                            if (matchingVehicles.Count() > 0)
                             {
-                                for (int i = 0; i < obj2.Count(); i++)
+                                for (int i = 0; i < matchingVehicles.Count(); i++)
                                 {
                                     int? tempmodelForId = 0;
                                     
-                                    if ((obj2[i].idVendor) == objVendorProduct.idVendor)
+                                    if ((matchingVehicles[i].idVendor) == objVendorProduct.idVendor)
                                     {
                                
-                                        if (myyears.Contains(Convert.ToInt32(obj2[i].idModelYear)))
+                                        if (myyears.Contains(Convert.ToInt32(matchingVehicles[i].idModelYear)))
                                         {
                                             if (objVendorProduct.Model == -1)
                                             {
-                                                tempmodelForId = obj2[i].tblProductMgmt.tblComponentModel.idMakeModel;
+                                                tempmodelForId = matchingVehicles[i].tblProductMgmt.tblComponentModel.idMakeModel;
                                             }
                                             else
                                             {
                                                 tempmodelForId = objVendorProduct.Model;
                                             }
-                                            if (obj2[i].idMake == objVendorProduct.Make && obj2[i].idMakeModel == tempmodelForId && obj2[i].idModelTrimTransmission == IdProductTransmissionTrim && obj2[i].tblProductMgmt.MaxPrice < objVendorProduct.ItemPrice && objVendorProduct.idComponent == obj2[i].tblProductMgmt.idComponent)
+                                            if (matchingVehicles[i].idMake == objVendorProduct.Make && matchingVehicles[i].idMakeModel == tempmodelForId && matchingVehicles[i].idModelTrimTransmission == IdProductTransmissionTrim && matchingVehicles[i].tblProductMgmt.MaxPrice < objVendorProduct.ItemPrice && objVendorProduct.idComponent == matchingVehicles[i].tblProductMgmt.idComponent)
                                             {
                                                 return Json("Your Regular Price is Higher then Maximum Price. Please Re-Insert Regular Price Which is Less then Maximum Price.", JsonRequestBehavior.AllowGet);
                                             }
@@ -110,11 +110,11 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                             }
 
                             objProductMgmt.idComponent = objVendorProduct.idComponent;
-                            objProductMgmt.idVendor = obj.id;
+                            objProductMgmt.idVendor = vendor.id;
                             objProductMgmt.ManageStock = true;
                             objProductMgmt.Name = objVendorProduct.ProductName;
                             objProductMgmt.ImageUrl = objVendorProduct.ImageUrl;
-                            objProductMgmt.Description = obj1[0].Description;
+                            objProductMgmt.Description = componentProducts[0].Description;
                             objProductMgmt.Condition = objVendorProduct.Condition;
                             objProductMgmt.StockQty = objVendorProduct.Quantity;
                             objProductMgmt.RegularPrice = objVendorProduct.ItemPrice;
@@ -204,10 +204,10 @@ namespace Taps5.Areas.TapsAdmin.Controllers
             {
                 try
                 {
-                    var obj = dbcontext.tblProductMgmts.Where(x => x.idComponent == objVendorProduct.idComponent && x.IsDeleted == false).ToList();
-                    var obj1 = dbcontext.tblProductMgmts.Where(x => x.id == objVendorProduct.idProduct).FirstOrDefault();
+                    var componentProducts = dbcontext.tblProductMgmts.Where(x => x.idComponent == objVendorProduct.idComponent && x.IsDeleted == false).ToList();
+                    var product = dbcontext.tblProductMgmts.Where(x => x.id == objVendorProduct.idProduct).FirstOrDefault();
                     var objvendor = dbcontext.tblVendors.Where(x => x.aspnet_Users.UserName == User.Identity.Name).FirstOrDefault();
-                    if (obj.Count > 0 && obj1.idVendor == objvendor.id)
+                    if (componentProducts.Count > 0 && product.idVendor == objvendor.id)
                     {
                         var years = (from y in dbcontext.tblYearMgmts.AsEnumerable() where Convert.ToInt32(y.YearName) >= Convert.ToInt32(objVendorProduct.Year.Split('-')[0]) && Convert.ToInt32(y.YearName) <= Convert.ToInt32(objVendorProduct.Year.Split('-')[1]) select y).ToList();
                         List<int?> myyears = new List<int?>();
@@ -217,32 +217,32 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                         }
                         List<decimal> myMaxPrice = new List<decimal>();
                         List<int> myProductVehicleId = new List<int>();
-                        foreach (var item in obj)
+                        foreach (var item in componentProducts)
                         {
                             myProductVehicleId.Add(item.id);
                         }
-                        var obj2 = (dbcontext.tblProductVehicles.AsEnumerable().Where(x => (x.idMake == objVendorProduct.Make || objVendorProduct.Make == 0) && (x.idMakeModel == objVendorProduct.Model || objVendorProduct.Model == 0) && (x.idModelTrimTransmission == objVendorProduct.idModelTrimTransmission || objVendorProduct.idModelTrimTransmission == 0) && myyears.Contains(Convert.ToInt32(x.idModelYear))).OrderBy(x => x.tblProductMgmt.idVendor).Distinct()).ToList();
+                        var matchingVehicles = (dbcontext.tblProductVehicles.AsEnumerable().Where(x => (x.idMake == objVendorProduct.Make || objVendorProduct.Make == 0) && (x.idMakeModel == objVendorProduct.Model || objVendorProduct.Model == 0) && (x.idModelTrimTransmission == objVendorProduct.idModelTrimTransmission || objVendorProduct.idModelTrimTransmission == 0) && myyears.Contains(Convert.ToInt32(x.idModelYear))).OrderBy(x => x.tblProductMgmt.idVendor).Distinct()).ToList();
 
-                        if (obj2.Count() > 0)
+                        if (matchingVehicles.Count() > 0)
                         {
-                            for (int i = 0; i < obj2.Count(); i++)
+                            for (int i = 0; i < matchingVehicles.Count(); i++)
                             {
                                 int? tempmodelForId = 0;
 
-                                if ((obj2[i].idVendor) == objVendorProduct.idVendor)
+                                if ((matchingVehicles[i].idVendor) == objVendorProduct.idVendor)
                                 {
 
-                                    if (myyears.Contains(Convert.ToInt32(obj2[i].idModelYear)))
+                                    if (myyears.Contains(Convert.ToInt32(matchingVehicles[i].idModelYear)))
                                     {
                                         if (objVendorProduct.Model == 0)
                                         {
-                                            tempmodelForId = obj2[i].tblProductMgmt.tblComponentModel.idMakeModel;
+                                            tempmodelForId = matchingVehicles[i].tblProductMgmt.tblComponentModel.idMakeModel;
                                         }
                                         else
                                         {
                                             tempmodelForId = objVendorProduct.Model;
                                         }
-                                        if (obj2[i].idMake == objVendorProduct.Make && obj2[i].idMakeModel == tempmodelForId && obj2[i].idModelTrimTransmission == objVendorProduct.idModelTrimTransmission && obj2[i].tblProductMgmt.MaxPrice < objVendorProduct.ItemPrice)
+                                        if (matchingVehicles[i].idMake == objVendorProduct.Make && matchingVehicles[i].idMakeModel == tempmodelForId && matchingVehicles[i].idModelTrimTransmission == objVendorProduct.idModelTrimTransmission && matchingVehicles[i].tblProductMgmt.MaxPrice < objVendorProduct.ItemPrice)
                                         {
                                             return Json("Your Regular Price is Higher then Maximum Price. Please Re-Insert Regular Price Which is Less then Maximum Price.", JsonRequestBehavior.AllowGet);
                                         }
@@ -251,36 +251,36 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                             }
 
                             decimal CostPrice = Convert.ToDecimal(ConfigurationManager.AppSettings["CostPrice"]);
-                            obj1.MovingAvgPrice = objVendorProduct.ItemPrice * CostPrice;
-                            obj1.MaxPrice = obj1.MovingAvgPrice  * CostPrice;
-                            obj1.SalePrice = Convert.ToDecimal(obj1.MovingAvgPrice * Dollar / percentage);
+                            product.MovingAvgPrice = objVendorProduct.ItemPrice * CostPrice;
+                            product.MaxPrice = product.MovingAvgPrice  * CostPrice;
+                            product.SalePrice = Convert.ToDecimal(product.MovingAvgPrice * Dollar / percentage);
                         }
                         else
                         {
                             decimal CostPrice = Convert.ToDecimal(ConfigurationManager.AppSettings["CostPrice"]);
-                            obj1.MovingAvgPrice = objVendorProduct.ItemPrice * CostPrice;
-                            obj1.MaxPrice = obj1.MovingAvgPrice  * CostPrice;
-                            obj1.SalePrice = Convert.ToDecimal(obj1.MovingAvgPrice * Dollar / percentage);
+                            product.MovingAvgPrice = objVendorProduct.ItemPrice * CostPrice;
+                            product.MaxPrice = product.MovingAvgPrice  * CostPrice;
+                            product.SalePrice = Convert.ToDecimal(product.MovingAvgPrice * Dollar / percentage);
                         }
 
                         DeleteVendorProduct(objVendorProduct.idProduct);
-                        obj1.idComponent = objVendorProduct.idComponent;
-                        obj1.idVendor = objvendor.id;
-                        obj1.ManageStock = true;
-                        obj1.Name = obj[0].Name;
-                        obj1.ImageUrl = objVendorProduct.ImageUrl;
-                        obj1.Description = obj[0].Description;
-                        obj1.Condition = objVendorProduct.Condition;
-                        obj1.StockQty = objVendorProduct.Quantity;
-                        obj1.RegularPrice = objVendorProduct.ItemPrice;
-                        obj1.DeliveryPrice = objVendorProduct.DeliveryPrice;
-                        obj1.Warranty = objVendorProduct.Warranty;
-                        obj1.IsPosted = objVendorProduct.IsPosted;
-                        obj1.IsDeleted = false;
-                        obj1.CreatedBy = User.Identity.Name;
-                        obj1.CreatedDate = DateTime.Now;
+                        product.idComponent = objVendorProduct.idComponent;
+                        product.idVendor = objvendor.id;
+                        product.ManageStock = true;
+                        product.Name = componentProducts[0].Name;
+                        product.ImageUrl = objVendorProduct.ImageUrl;
+                        product.Description = componentProducts[0].Description;
+                        product.Condition = objVendorProduct.Condition;
+                        product.StockQty = objVendorProduct.Quantity;
+                        product.RegularPrice = objVendorProduct.ItemPrice;
+                        product.DeliveryPrice = objVendorProduct.DeliveryPrice;
+                        product.Warranty = objVendorProduct.Warranty;
+                        product.IsPosted = objVendorProduct.IsPosted;
+                        product.IsDeleted = false;
+                        product.CreatedBy = User.Identity.Name;
+                        product.CreatedDate = DateTime.Now;
 
-                        dbcontext.Entry(obj1).State = EntityState.Modified;
+                        dbcontext.Entry(product).State = EntityState.Modified;
                         dbcontext.SaveChanges();
 
                         if (objVendorProduct.ProductMetaMgmt != null)
