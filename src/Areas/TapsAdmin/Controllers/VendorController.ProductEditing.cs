@@ -155,8 +155,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                                 dbcontext.SaveChanges();
                             }
 
-                            var years1 = years;
-                            foreach (var item in years1)
+                            foreach (var item in years)
                             {
                                 tblProductVehicle objNewProductVehicle = new tblProductVehicle();
                                 objNewProductVehicle.idProduct = idProduct;
