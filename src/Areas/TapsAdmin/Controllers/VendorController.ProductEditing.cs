@@ -197,7 +197,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
         [HttpPost]
         public ActionResult UpdateVendorProduct(VendorProductList objVendorProduct)
         {
-            int Dollar = 135;
+            int salePricePercent = 135;
             int percentage = 100; 
             using (TapsEntities dbcontext = new TapsEntities())
             {
@@ -252,14 +252,14 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                             decimal CostPrice = Convert.ToDecimal(ConfigurationManager.AppSettings["CostPrice"]);
                             product.MovingAvgPrice = objVendorProduct.ItemPrice * CostPrice;
                             product.MaxPrice = product.MovingAvgPrice  * CostPrice;
-                            product.SalePrice = Convert.ToDecimal(product.MovingAvgPrice * Dollar / percentage);
+                            product.SalePrice = Convert.ToDecimal(product.MovingAvgPrice * salePricePercent / percentage);
                         }
                         else
                         {
                             decimal CostPrice = Convert.ToDecimal(ConfigurationManager.AppSettings["CostPrice"]);
                             product.MovingAvgPrice = objVendorProduct.ItemPrice * CostPrice;
                             product.MaxPrice = product.MovingAvgPrice  * CostPrice;
-                            product.SalePrice = Convert.ToDecimal(product.MovingAvgPrice * Dollar / percentage);
+                            product.SalePrice = Convert.ToDecimal(product.MovingAvgPrice * salePricePercent / percentage);
                         }
 
                         DeleteVendorProduct(objVendorProduct.idProduct);
