@@ -336,9 +336,9 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                 emailbody.Add(new EmailContent("{Product}", ProductName));
 
                 string templatePath = Server.MapPath("~/EmailTeamplate/MovingPrice.html");
-                string templatePath1 = Server.MapPath("~/EmailTeamplate/MovingPrice.txt");
+                string plainTemplatePath = Server.MapPath("~/EmailTeamplate/MovingPrice.txt");
 
-                SMTPEmail email = new SMTPEmail(objVendorMembership.Email, ConfigurationManager.AppSettings["DefaultEmailFrom"].ToString(), "Moving Price Has Change", templatePath1, templatePath, TemplatePathType.FilePath);
+                SMTPEmail email = new SMTPEmail(objVendorMembership.Email, ConfigurationManager.AppSettings["DefaultEmailFrom"].ToString(), "Moving Price Has Change", plainTemplatePath, templatePath, TemplatePathType.FilePath);
                 email.AddContent(emailbody);
                 email.Send();
             }
