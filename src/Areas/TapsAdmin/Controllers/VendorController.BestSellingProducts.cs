@@ -91,14 +91,11 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                     
                     if (DateFormat == "Week")
                     {
-                        // Despite the names, thisWeekEnd is seven days before now and
-                        // thisWeekStart is now; the filter runs from the earlier to the later
-                        // value.
-                        DateTime thisWeekStart = DateTime.Now;
-                        DateTime thisWeekEnd = thisWeekStart.AddDays(-7);
+                        DateTime weekEnd = DateTime.Now;
+                        DateTime weekStart = weekEnd.AddDays(-7);
 
                         objBestSellingList = dbTaps.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId
-                        && x.tblOrder.CreatedOnUtc >= thisWeekEnd && x.tblOrder.CreatedOnUtc <= thisWeekStart).GroupBy(x => x.ProductId)
+                        && x.tblOrder.CreatedOnUtc >= weekStart && x.tblOrder.CreatedOnUtc <= weekEnd).GroupBy(x => x.ProductId)
                        .Select(z => new
                        {
                            idProduct = z.Key,

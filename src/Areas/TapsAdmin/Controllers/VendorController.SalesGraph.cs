@@ -135,13 +135,11 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                     }
                     else if (DateFormat == "Week")
                     {
-                        // Despite the names, thisWeekStart is now and thisWeekEnd is seven days
-                        // earlier; the query uses the earlier value as the lower bound.
-                        var thisWeekStart = DateTime.Now;
-                        var thisWeekEnd = thisWeekStart.AddDays(-7);
+                        var weekEnd = DateTime.Now;
+                        var weekStart = weekEnd.AddDays(-7);
                         var grpData = from item in tapsEntities.tblOrderItems
-                                      where item.tblOrder.CreatedOnUtc >= thisWeekEnd
-                                            && item.tblOrder.CreatedOnUtc <= thisWeekStart
+                                      where item.tblOrder.CreatedOnUtc >= weekStart
+                                            && item.tblOrder.CreatedOnUtc <= weekEnd
                                             && item.tblProductMgmt.idVendor == VendorId
                                       group item by (item.tblOrder.CreatedOnUtc.Day + " " + item.tblOrder.CreatedOnUtc.Month) into grp
                                       select new

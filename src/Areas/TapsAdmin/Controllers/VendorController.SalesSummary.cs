@@ -134,15 +134,13 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                     //Last Week
                     if (DateFormat == "Week")
                     {
-                        // Despite the names, the start is now and the end is 7 days earlier. The
-                        // filters use the range end to start.
-                        DateTime thisWeekStart = DateTime.Now;
-                        DateTime thisWeekEnd = thisWeekStart.AddDays(-7);
-                        var salesThisWeek = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.tblOrder.CreatedOnUtc >= thisWeekEnd && x.tblOrder.CreatedOnUtc <= thisWeekStart).Sum(x => x.PriceInclTax);
+                        DateTime weekEnd = DateTime.Now;
+                        DateTime weekStart = weekEnd.AddDays(-7);
+                        var salesThisWeek = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.tblOrder.CreatedOnUtc >= weekStart && x.tblOrder.CreatedOnUtc <= weekEnd).Sum(x => x.PriceInclTax);
                         SalesGraphData["TotalSales"] = salesThisWeek;
-                        var totalOrdersthisWeek = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.idOrderStatus == 5 && x.tblOrder.CreatedOnUtc >= thisWeekEnd && x.tblOrder.CreatedOnUtc <= thisWeekStart).Count();
+                        var totalOrdersthisWeek = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.idOrderStatus == 5 && x.tblOrder.CreatedOnUtc >= weekStart && x.tblOrder.CreatedOnUtc <= weekEnd).Count();
                         SalesGraphData["TotalOrders"] = totalOrdersthisWeek;
-                        var ItemthisWeek = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.tblOrder.CreatedOnUtc >= thisWeekEnd && x.tblOrder.CreatedOnUtc <= thisWeekStart).Count();
+                        var ItemthisWeek = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.tblOrder.CreatedOnUtc >= weekStart && x.tblOrder.CreatedOnUtc <= weekEnd).Count();
                         SalesGraphData["ItemsPurchased"] = ItemthisWeek;
                         // Divides by a fixed 7 days, giving a nullable decimal like the 30-day
                         // case.
