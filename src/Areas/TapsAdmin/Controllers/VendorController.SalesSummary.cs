@@ -158,14 +158,14 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                         // For example, 01/01/2024 to 01/08/2024 gives 8 days, and a single day gives
                         // 1.
                         ts = endDate - startDate;
-                        double moreSaleSpanInDays = ts.TotalDays;
-                        var salesThisWeek = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.tblOrder.CreatedOnUtc >= startDate && x.tblOrder.CreatedOnUtc < endDate).Sum(x => x.PriceInclTax);
-                        SalesGraphData["TotalSales"] = salesThisWeek;
-                        var totalOrdersthisWeek = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.idOrderStatus == 5 && x.tblOrder.CreatedOnUtc >= startDate && x.tblOrder.CreatedOnUtc < endDate).Count();
-                        SalesGraphData["TotalOrders"] = totalOrdersthisWeek;
-                        var ItemthisWeek = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.tblOrder.CreatedOnUtc >= startDate && x.tblOrder.CreatedOnUtc < endDate).Count();
-                        SalesGraphData["ItemsPurchased"] = ItemthisWeek;
-                        SalesGraphData["AverageDailySales"] = Convert.ToDouble(salesThisWeek) / moreSaleSpanInDays;
+                        double rangeSaleSpanInDays = ts.TotalDays;
+                        var salesInRange = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.tblOrder.CreatedOnUtc >= startDate && x.tblOrder.CreatedOnUtc < endDate).Sum(x => x.PriceInclTax);
+                        SalesGraphData["TotalSales"] = salesInRange;
+                        var ordersInRange = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.idOrderStatus == 5 && x.tblOrder.CreatedOnUtc >= startDate && x.tblOrder.CreatedOnUtc < endDate).Count();
+                        SalesGraphData["TotalOrders"] = ordersInRange;
+                        var itemsInRange = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.tblOrder.CreatedOnUtc >= startDate && x.tblOrder.CreatedOnUtc < endDate).Count();
+                        SalesGraphData["ItemsPurchased"] = itemsInRange;
+                        SalesGraphData["AverageDailySales"] = Convert.ToDouble(salesInRange) / rangeSaleSpanInDays;
                     }
 
                     // If DateFormat is none of the known values and no date range is given, this
