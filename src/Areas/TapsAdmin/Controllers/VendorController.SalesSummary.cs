@@ -118,13 +118,13 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                     if (DateFormat == "Last30Month")
                     {
                         // The window is the 30 days up to the current local time.
-                        DateTime CurrentDate1 = DateTime.Now;
-                        DateTime Last30Date = CurrentDate1.AddDays(-30);
-                        var TotalSalesLast30 = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.tblOrder.CreatedOnUtc >= Last30Date && x.tblOrder.CreatedOnUtc <= CurrentDate1).Sum(x => x.PriceInclTax);
+                        DateTime CurrentTime = DateTime.Now;
+                        DateTime Last30Date = CurrentTime.AddDays(-30);
+                        var TotalSalesLast30 = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.tblOrder.CreatedOnUtc >= Last30Date && x.tblOrder.CreatedOnUtc <= CurrentTime).Sum(x => x.PriceInclTax);
                         SalesGraphData["TotalSales"] = TotalSalesLast30;
-                        var TotalOrdersCurrentMonth = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.idOrderStatus == 5 && x.tblOrder.CreatedOnUtc >= Last30Date && x.tblOrder.CreatedOnUtc <= CurrentDate1).Count();
-                        SalesGraphData["TotalOrders"] = TotalOrdersCurrentMonth;
-                        var Last30DaysItems = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.tblOrder.CreatedOnUtc >= Last30Date && x.tblOrder.CreatedOnUtc <= CurrentDate1).Count();
+                        var TotalOrdersLast30 = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.idOrderStatus == 5 && x.tblOrder.CreatedOnUtc >= Last30Date && x.tblOrder.CreatedOnUtc <= CurrentTime).Count();
+                        SalesGraphData["TotalOrders"] = TotalOrdersLast30;
+                        var Last30DaysItems = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.tblOrder.CreatedOnUtc >= Last30Date && x.tblOrder.CreatedOnUtc <= CurrentTime).Count();
                         SalesGraphData["ItemsPurchased"] = Last30DaysItems;
                         // A nullable decimal divided by an int stays a nullable decimal, and this
                         // divides by a fixed 30 days rather than a measured span.
