@@ -89,8 +89,8 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                         SalesGraphData["TotalSales"] = SalesYear;
                         var TotalOrdersInYear = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.idOrderStatus == 5 && x.tblOrder.CreatedOnUtc >= FirstYearDay && x.tblOrder.CreatedOnUtc < LastYearDay).Count();
                         SalesGraphData["TotalOrders"] = TotalOrdersInYear;
-                        var yearlyOrders = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.tblOrder.CreatedOnUtc >= FirstYearDay && x.tblOrder.CreatedOnUtc < LastYearDay).Count();
-                        SalesGraphData["ItemsPurchased"] = yearlyOrders;
+                        var ItemsInYear = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.tblOrder.CreatedOnUtc >= FirstYearDay && x.tblOrder.CreatedOnUtc < LastYearDay).Count();
+                        SalesGraphData["ItemsPurchased"] = ItemsInYear;
                         SalesGraphData["AverageDailySales"] = Convert.ToDouble(SalesYear) / yearSaleSpanInDays;
 
 
@@ -110,8 +110,8 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                         SalesGraphData["TotalSales"] = SalesCurrentMonth;
                         var TotalOrdersCurrentMonth = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.idOrderStatus == 5 && x.tblOrder.CreatedOnUtc >= thisMonthStart && x.tblOrder.CreatedOnUtc <= thisMonthEnd).Count(); ;
                         SalesGraphData["TotalOrders"] = TotalOrdersCurrentMonth;
-                        var CurrentMonthOrders = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.tblOrder.CreatedOnUtc >= thisMonthStart && x.tblOrder.CreatedOnUtc <= thisMonthEnd).Count();
-                        SalesGraphData["ItemsPurchased"] = CurrentMonthOrders;
+                        var ItemsCurrentMonth = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.tblOrder.CreatedOnUtc >= thisMonthStart && x.tblOrder.CreatedOnUtc <= thisMonthEnd).Count();
+                        SalesGraphData["ItemsPurchased"] = ItemsCurrentMonth;
                         SalesGraphData["AverageDailySales"] = Convert.ToDouble(SalesCurrentMonth) / monthSaleSpanInDays;
                     }
 
