@@ -23,7 +23,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
         [HttpGet]
         public ActionResult SalesGraphData(string DateFormat, string StartDate, string EndDate)
         {
-            // These are the fixed divisors for the 30-day and 7-day averages.
+            // The lengths of the 30-day and 7-day windows, and the fixed divisors of their averages.
             int lastMonthDays = 30;
             int lastweekDays = 7;
             Dictionary<string, object> SalesGraphData = new Dictionary<string, object>();
@@ -119,7 +119,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                     {
                         // The window is the 30 days up to the current local time.
                         DateTime CurrentTime = DateTime.Now;
-                        DateTime Last30Date = CurrentTime.AddDays(-30);
+                        DateTime Last30Date = CurrentTime.AddDays(-lastMonthDays);
                         var TotalSalesLast30 = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.tblOrder.CreatedOnUtc >= Last30Date && x.tblOrder.CreatedOnUtc <= CurrentTime).Sum(x => x.PriceInclTax);
                         SalesGraphData["TotalSales"] = TotalSalesLast30;
                         var TotalOrdersLast30 = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.idOrderStatus == 5 && x.tblOrder.CreatedOnUtc >= Last30Date && x.tblOrder.CreatedOnUtc <= CurrentTime).Count();
@@ -135,7 +135,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                     if (DateFormat == "Week")
                     {
                         DateTime weekEnd = DateTime.Now;
-                        DateTime weekStart = weekEnd.AddDays(-7);
+                        DateTime weekStart = weekEnd.AddDays(-lastweekDays);
                         var salesThisWeek = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.tblOrder.CreatedOnUtc >= weekStart && x.tblOrder.CreatedOnUtc <= weekEnd).Sum(x => x.PriceInclTax);
                         SalesGraphData["TotalSales"] = salesThisWeek;
                         var totalOrdersthisWeek = TapsDB.tblOrderItems.AsEnumerable().Where(x => x.tblProductMgmt.idVendor == VendorId && x.idOrderStatus == 5 && x.tblOrder.CreatedOnUtc >= weekStart && x.tblOrder.CreatedOnUtc <= weekEnd).Count();
