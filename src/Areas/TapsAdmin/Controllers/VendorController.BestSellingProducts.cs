@@ -23,12 +23,12 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                 // FirstOrDefault then .UserId throws if no aspnet_Users row matches the signed-in
                 // name.
                 var userId = dbTaps.aspnet_Users.Where(x => x.UserName == User.Identity.Name).FirstOrDefault().UserId;
-                var VenodrId = dbTaps.tblVendors.Where(x => x.idUser == userId).FirstOrDefault();
+                var vendor = dbTaps.tblVendors.Where(x => x.idUser == userId).FirstOrDefault();
                 // A user with no vendor record gets an empty JSON array.
-                if (VenodrId != null)
+                if (vendor != null)
                 {
                    
-                    int VendorId = VenodrId.id;
+                    int VendorId = vendor.id;
                     DateTime dateNow = DateTime.Today;
                   
                     // Default ranking over all orders, used when DateFormat matches none of the
