@@ -69,10 +69,10 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                 {
                     dt = DateTime.ParseExact(UpdatedDate, "MM dd yyyy HH:mm:ss", provider);
                 }
-                var V1 = String.Format("{0:d/M/yyyy HH:mm:ss}", dt);
-                var V2 = String.Format("{0:d/M/yyyy HH:mm:ss}", db.tblUpdations.Where(x => x.TableName.Equals("tblComponentCategoryMgmt")).FirstOrDefault().UpdatedDateTime);
+                var clientUpdate = String.Format("{0:d/M/yyyy HH:mm:ss}", dt);
+                var lastUpdate = String.Format("{0:d/M/yyyy HH:mm:ss}", db.tblUpdations.Where(x => x.TableName.Equals("tblComponentCategoryMgmt")).FirstOrDefault().UpdatedDateTime);
 
-                if (V1.Equals(V2))
+                if (clientUpdate.Equals(lastUpdate))
                 {
                     return Json(Filterlist, JsonRequestBehavior.AllowGet);
                 }
@@ -107,10 +107,10 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                 {
                     dt = DateTime.ParseExact(UpdatedDate, "MM dd yyyy HH:mm:ss", provider);
                 }
-                var V1 = String.Format("{0:d/M/yyyy HH:mm:ss}", dt);
-                var V2 = String.Format("{0:d/M/yyyy HH:mm:ss}", db.tblUpdations.Where(x => x.TableName.Equals("tblComponentCategoryMgmt")).FirstOrDefault().UpdatedDateTime);
+                var clientUpdate = String.Format("{0:d/M/yyyy HH:mm:ss}", dt);
+                var lastUpdate = String.Format("{0:d/M/yyyy HH:mm:ss}", db.tblUpdations.Where(x => x.TableName.Equals("tblComponentCategoryMgmt")).FirstOrDefault().UpdatedDateTime);
 
-                if (V1.Equals(V2))
+                if (clientUpdate.Equals(lastUpdate))
                 {
                     return Json(Filterlist, JsonRequestBehavior.AllowGet);
                 }
@@ -145,10 +145,10 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                 {
                     dt = DateTime.ParseExact(UpdatedDate, "MM dd yyyy HH:mm:ss", provider);
                 }
-                var V1 = String.Format("{0:d/M/yyyy HH:mm:ss}", dt);
-                var V2 = String.Format("{0:d/M/yyyy HH:mm:ss}", db.tblUpdations.Where(x => x.TableName.Equals("tblComponentCategoryMgmt")).FirstOrDefault().UpdatedDateTime);
+                var clientUpdate = String.Format("{0:d/M/yyyy HH:mm:ss}", dt);
+                var lastUpdate = String.Format("{0:d/M/yyyy HH:mm:ss}", db.tblUpdations.Where(x => x.TableName.Equals("tblComponentCategoryMgmt")).FirstOrDefault().UpdatedDateTime);
 
-                if (V1.Equals(V2))
+                if (clientUpdate.Equals(lastUpdate))
                 {
                     return Json(Filterlist, JsonRequestBehavior.AllowGet);
                 }
@@ -185,10 +185,10 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                 {
                     dt = DateTime.ParseExact(UpdatedDate, "MM dd yyyy HH:mm:ss", provider);
                 }
-                var V1 = String.Format("{0:d/M/yyyy HH:mm:ss}", dt);
-                var V2 = String.Format("{0:d/M/yyyy HH:mm:ss}", db.tblUpdations.Where(x => x.TableName.Equals("tblComponentCategoryMgmt")).FirstOrDefault().UpdatedDateTime);
+                var clientUpdate = String.Format("{0:d/M/yyyy HH:mm:ss}", dt);
+                var lastUpdate = String.Format("{0:d/M/yyyy HH:mm:ss}", db.tblUpdations.Where(x => x.TableName.Equals("tblComponentCategoryMgmt")).FirstOrDefault().UpdatedDateTime);
 
-                if (V1.Equals(V2))
+                if (clientUpdate.Equals(lastUpdate))
                 {
                     return Json(Filterlist, JsonRequestBehavior.AllowGet);
                 }
