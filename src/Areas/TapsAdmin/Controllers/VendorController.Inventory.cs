@@ -327,22 +327,22 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                 Ep.Workbook.Worksheets.Add("sheet1");
                 // Worksheet indexes start at 1 here, so index 1 is the sheet added just above.
                 ExcelWorksheet Sheet = Ep.Workbook.Worksheets[1];
-                int[] productIds = new int[0];
+                int[] orderItemIds = new int[0];
                 if (updateIds != null)
                 {
-                    string[] productId = updateIds.Split(',');
+                    string[] idTexts = updateIds.Split(',');
 
                      // Each comma-separated part must parse as an int; a blank part or a trailing
                      // comma throws FormatException, and no try/catch is shown here. For example
                      // "12,15" gives [12, 15].
-                     productIds = productId.Select(int.Parse).ToArray();
+                     orderItemIds = idTexts.Select(int.Parse).ToArray();
                 }
                 
                 int VendorId = GetVendorId(db);
                 var items = new List<OrderList>();
-                // productIds stays empty when updateIds is null, so no order item matches. The
+                // orderItemIds stays empty when updateIds is null, so no order item matches. The
                 // vendor filter limits the export to order items of this vendor's own products.
-                items = db.tblOrderItems.Where(x=>productIds.Contains(x.id) && x.tblProductMgmt.idVendor == VendorId).Select(x => new OrderList()
+                items = db.tblOrderItems.Where(x=>orderItemIds.Contains(x.id) && x.tblProductMgmt.idVendor == VendorId).Select(x => new OrderList()
                 {
                     id=x.id,
                     idProduct=x.ProductId,
