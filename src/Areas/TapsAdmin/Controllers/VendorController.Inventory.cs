@@ -38,11 +38,11 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                 {
                     int VendorId = objVendor.id;
                     //get total count of products
-                    LookUpController bc = new LookUpController();
+                    LookUpController lookUp = new LookUpController();
                     // The total comes from a separate lookup rather than from the query below; if
                     // its rules differ from the IsDeleted filter, the pager count and the rows
                     // shown can disagree.
-                    var total = bc.GetTotalInventory(VendorId);
+                    var total = lookUp.GetTotalInventory(VendorId);
                     int pageSize = 10;
                     //get pager object    
                     var pager = new Pager(total, page ?? 1, pageSize);
