@@ -143,12 +143,12 @@ namespace Taps5.Areas.TapsAdmin.Controllers
         {
             using (TapsEntities db = new TapsEntities())
             {
-                var objEng = db.tblModelTrimEngineTransmissionYears.Where(x => x.idModel == idModel && x.idTrim == idTrim && x.idYear == idYear).FirstOrDefault();
-                if (objEng != null)
+                var objTransmission = db.tblModelTrimEngineTransmissionYears.Where(x => x.idModel == idModel && x.idTrim == idTrim && x.idYear == idYear).FirstOrDefault();
+                if (objTransmission != null)
                 {
                     // Assumes the matched row always has a transmission; a null tblTransmission
                     // throws here.
-                    return objEng.tblTransmission.Name;
+                    return objTransmission.tblTransmission.Name;
                 }
                 return string.Empty;
 
