@@ -132,32 +132,32 @@ namespace Taps5.Areas.TapsAdmin.Controllers
 
 
 
-                    foreach (VendorProductList oEmp in lstUpdate)
+                    foreach (VendorProductList product in lstUpdate)
                     {
                         int colIndex = 1;
 
-                        Excel.Cells[recordIndex, colIndex++].Value = oEmp.Status;
+                        Excel.Cells[recordIndex, colIndex++].Value = product.Status;
 
 
 
                         Excel.Cells[recordIndex, colIndex].Style.Numberformat.Format = "dd/mm/yyyy hh:mm AM/PM";
-                        Excel.Cells[recordIndex, colIndex++].Value = oEmp.CreatedDate;
+                        Excel.Cells[recordIndex, colIndex++].Value = product.CreatedDate;
 
-                        Excel.Cells[recordIndex, colIndex++].Value = oEmp.ComponentName;
+                        Excel.Cells[recordIndex, colIndex++].Value = product.ComponentName;
 
                         // Make & model information
                         Excel.Cells[recordIndex, colIndex].Value = "";
-                        for (var x = 0; x < oEmp.ProductVehicle.Count; x++)
+                        for (var x = 0; x < product.ProductVehicle.Count; x++)
                         {
-                            Excel.Cells[recordIndex, colIndex].Value = Excel.Cells[recordIndex, colIndex].Value + " " + oEmp.ProductVehicle[x].MakeName + " " + oEmp.ProductVehicle[x].ModelName + " " + oEmp.ProductVehicle[x].TrimName + " " + oEmp.ProductVehicle[x].EngineName + " " + oEmp.ProductVehicle[x].Year;
+                            Excel.Cells[recordIndex, colIndex].Value = Excel.Cells[recordIndex, colIndex].Value + " " + product.ProductVehicle[x].MakeName + " " + product.ProductVehicle[x].ModelName + " " + product.ProductVehicle[x].TrimName + " " + product.ProductVehicle[x].EngineName + " " + product.ProductVehicle[x].Year;
                         }
                         Excel.Column(colIndex).Width = 28;
                         Excel.Cells[recordIndex, colIndex++].Style.WrapText = true;
 
-                        Excel.Cells[recordIndex, colIndex++].Value = oEmp.Condition + " - " + oEmp.Warranty + " month(s)";
+                        Excel.Cells[recordIndex, colIndex++].Value = product.Condition + " - " + product.Warranty + " month(s)";
 
-                        Excel.Cells[recordIndex, colIndex++].Value = "RM " + oEmp.ItemPrice;
-                        Excel.Cells[recordIndex, colIndex++].Value = "Quantity - " + oEmp.Quantity + ", Product No - " + oEmp.ProductNo + ", Item Age - " + oEmp.ItemAge;
+                        Excel.Cells[recordIndex, colIndex++].Value = "RM " + product.ItemPrice;
+                        Excel.Cells[recordIndex, colIndex++].Value = "Quantity - " + product.Quantity + ", Product No - " + product.ProductNo + ", Item Age - " + product.ItemAge;
 
                         recordIndex++;
                     }
