@@ -52,7 +52,6 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                 }
 
                 List<VendorProductList> lstUpdate = new List<VendorProductList>();
-                lstUpdate = new List<VendorProductList>();
 
                 lstUpdate = db.tblProductMgmts.AsEnumerable().Where(x => productIds.Contains(x.id)).Select((x, index) => new VendorProductList
                 {
