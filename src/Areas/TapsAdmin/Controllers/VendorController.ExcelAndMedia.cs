@@ -276,36 +276,36 @@ namespace Taps5.Areas.TapsAdmin.Controllers
 
                                 if (workBook.Worksheets.Count > 0)
                                 {
-                                    ExcelWorksheet globalempsheet = workBook.Worksheets[sheetName];
-                                    if (globalempsheet != null)
+                                    ExcelWorksheet sheet = workBook.Worksheets[sheetName];
+                                    if (sheet != null)
                                     {
                                         int colIndex = 1;
                                         DataTable tbl = new DataTable();
                                         List<ColumnNameList> lstcolumn = new List<ColumnNameList>();
 
-                                        if (globalempsheet.Cells[rowIndex, colIndex].Value != "" && globalempsheet.Cells[rowIndex, colIndex].Value != null)
+                                        if (sheet.Cells[rowIndex, colIndex].Value != "" && sheet.Cells[rowIndex, colIndex].Value != null)
                                         {
                                             do
                                             {
-                                                tbl.Columns.Add(globalempsheet.Cells[rowIndex, colIndex].Value.ToString());
+                                                tbl.Columns.Add(sheet.Cells[rowIndex, colIndex].Value.ToString());
 
                                                 if (colIndex > 14)
                                                 {
                                                     ColumnNameList objcolumn = new ColumnNameList();
-                                                    objcolumn.ColumnName = globalempsheet.Cells[rowIndex, colIndex].Value.ToString();
+                                                    objcolumn.ColumnName = sheet.Cells[rowIndex, colIndex].Value.ToString();
                                                     lstcolumn.Add(objcolumn);
                                                 }
 
                                                 colIndex++;
                                             }
 
-                                            while (globalempsheet.Cells[rowIndex, colIndex].Value != "" && globalempsheet.Cells[rowIndex, colIndex].Value != null);
+                                            while (sheet.Cells[rowIndex, colIndex].Value != "" && sheet.Cells[rowIndex, colIndex].Value != null);
 
 
                                             rowIndex++;
 
                                             colIndex = 1;
-                                            if (globalempsheet.Cells[rowIndex, colIndex].Value != "" && globalempsheet.Cells[rowIndex, colIndex].Value != null || globalempsheet.Cells[rowIndex, colIndex + 12].Value != "" && globalempsheet.Cells[rowIndex, colIndex + 12].Value != null || globalempsheet.Cells[rowIndex, colIndex + 1].Value != "" && globalempsheet.Cells[rowIndex, colIndex + 1].Value != null)
+                                            if (sheet.Cells[rowIndex, colIndex].Value != "" && sheet.Cells[rowIndex, colIndex].Value != null || sheet.Cells[rowIndex, colIndex + 12].Value != "" && sheet.Cells[rowIndex, colIndex + 12].Value != null || sheet.Cells[rowIndex, colIndex + 1].Value != "" && sheet.Cells[rowIndex, colIndex + 1].Value != null)
                                             {
 
 
@@ -314,13 +314,13 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                                                     DataRow dr = tbl.NewRow();
                                                     for (int k = 0; k < tbl.Columns.Count; k++)
                                                     {
-                                                        if (globalempsheet.Cells[rowIndex, k + 1].Value == null)
+                                                        if (sheet.Cells[rowIndex, k + 1].Value == null)
                                                         {
                                                             dr[k] = "";
                                                         }
                                                         else
                                                         {
-                                                            dr[k] = globalempsheet.Cells[rowIndex, k + 1].Value.ToString();
+                                                            dr[k] = sheet.Cells[rowIndex, k + 1].Value.ToString();
                                                         }
                                                     }
 
@@ -329,7 +329,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                                                     rowIndex++;
 
                                                 }
-                                                while (globalempsheet.Cells[rowIndex, colIndex].Value != "" && globalempsheet.Cells[rowIndex, colIndex].Value != null || globalempsheet.Cells[rowIndex, colIndex + 12].Value != "" && globalempsheet.Cells[rowIndex, colIndex + 12].Value != null || globalempsheet.Cells[rowIndex, colIndex + 1].Value != "" && globalempsheet.Cells[rowIndex, colIndex + 1].Value != null);
+                                                while (sheet.Cells[rowIndex, colIndex].Value != "" && sheet.Cells[rowIndex, colIndex].Value != null || sheet.Cells[rowIndex, colIndex + 12].Value != "" && sheet.Cells[rowIndex, colIndex + 12].Value != null || sheet.Cells[rowIndex, colIndex + 1].Value != "" && sheet.Cells[rowIndex, colIndex + 1].Value != null);
                                             }
                                         }
 
