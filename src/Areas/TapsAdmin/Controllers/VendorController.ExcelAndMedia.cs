@@ -347,13 +347,13 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                                             string Product = tbl.Rows[rowIndex]["Product Name"].ToString();
                                             string Description = tbl.Rows[rowIndex]["Product Name"].ToString();
                                             string Component = tbl.Rows[rowIndex]["Component"].ToString();
-                                            string PartNo = tbl.Rows[rowIndex]["Price"].ToString();
+                                            string PriceText = tbl.Rows[rowIndex]["Price"].ToString();
 
                                             decimal RegularPrice = new decimal();
 
-                                            if (PartNo != "" && PartNo != null)
+                                            if (PriceText != "" && PriceText != null)
                                             {
-                                                RegularPrice = Convert.ToDecimal(PartNo);
+                                                RegularPrice = Convert.ToDecimal(PriceText);
                                             }
 
                                             decimal SalePrice = Convert.ToDecimal(RegularPrice * Convert.ToDecimal(System.Configuration.ConfigurationManager.AppSettings["CostPrice"]) * 135 / 100);
