@@ -356,7 +356,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                                                 RegularPrice = Convert.ToDecimal(PriceText);
                                             }
 
-                                            decimal SalePrice = Convert.ToDecimal(RegularPrice * Convert.ToDecimal(System.Configuration.ConfigurationManager.AppSettings["CostPrice"]) * 135 / 100);
+                                            decimal SalePrice = RegularPrice * Convert.ToDecimal(System.Configuration.ConfigurationManager.AppSettings["CostPrice"]) * 135 / 100;
 
 
 
