@@ -112,7 +112,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
             catch (Exception ex)
             {
                 dic["error"] = 2;
-                dic["message"] = ex.Message.ToString();
+                dic["message"] = ex.Message;
             }
             return Json(dic,JsonRequestBehavior.AllowGet);
         }

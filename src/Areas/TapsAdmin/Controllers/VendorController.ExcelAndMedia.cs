@@ -532,7 +532,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                     catch (Exception ex)
                     {
                         TempData["error"] = 1;
-                        TempData["message"] = ex.Message.ToString();
+                        TempData["message"] = ex.Message;
                     }
                 }
                 else

@@ -220,7 +220,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
             }
             catch (Exception ErrorLog)
             {
-                return Json(ErrorLog.Message.ToString(), JsonRequestBehavior.AllowGet);
+                return Json(ErrorLog.Message, JsonRequestBehavior.AllowGet);
 
             }
         }
@@ -259,7 +259,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
             }
             catch (Exception ErrorLog)
             {
-                return Json(ErrorLog.Message.ToString(), JsonRequestBehavior.AllowGet);
+                return Json(ErrorLog.Message, JsonRequestBehavior.AllowGet);
 
             }
         }

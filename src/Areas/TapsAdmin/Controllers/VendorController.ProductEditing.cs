@@ -189,7 +189,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                 }
                 catch (Exception ex)
                 {
-                    return Json(ex.Message.ToString(), JsonRequestBehavior.AllowGet);
+                    return Json(ex.Message, JsonRequestBehavior.AllowGet);
                 }
             }
         }
