@@ -218,9 +218,9 @@ namespace Taps5.Areas.TapsAdmin.Controllers
 
                 return Json(true, JsonRequestBehavior.AllowGet);
             }
-            catch (Exception ErrorLog)
+            catch (Exception ex)
             {
-                return Json(ErrorLog.Message, JsonRequestBehavior.AllowGet);
+                return Json(ex.Message, JsonRequestBehavior.AllowGet);
 
             }
         }
@@ -257,9 +257,9 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                 }
                 return Json(true, JsonRequestBehavior.AllowGet);
             }
-            catch (Exception ErrorLog)
+            catch (Exception ex)
             {
-                return Json(ErrorLog.Message, JsonRequestBehavior.AllowGet);
+                return Json(ex.Message, JsonRequestBehavior.AllowGet);
 
             }
         }
