@@ -129,12 +129,12 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                             lst[i].idModelTrimTransmission  = Convert.ToInt32(lstTblProductVehicle[0].idModelTrimTransmission);
                          
                             // tblYear is not passed in tblProductVehicles so get the yearfrom & yearto from _db.tblYearMgmts
-                            List<tblYearMgmt> lstVehicle = new List<tblYearMgmt>();
+                            List<tblYearMgmt> fitmentYears = new List<tblYearMgmt>();
                             // Joins the year table in memory against this product's fitment rows,
                             // so the whole year table is loaded once per product; YearFrom/YearTo
                             // are the smallest and largest matched years, e.g. years 2004, 2006
                             // and 2009 give 2004 to 2009.
-                            lstVehicle = (from tblY in _db.tblYearMgmts.AsEnumerable()
+                            fitmentYears = (from tblY in _db.tblYearMgmts.AsEnumerable()
                                           join veh in lstTblProductVehicle
                                               on tblY.YearId equals veh.YearId
                                           select tblY).ToList();
@@ -142,8 +142,8 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                             // Throws if no fitment row matches a year record, because Min on an
                             // empty list fails; this action has no try/catch, so the request
                             // errors.
-                            lst[i].YearFrom = Convert.ToInt32(lstVehicle.Min(x => x.Year));
-                            lst[i].YearTo = Convert.ToInt32(lstVehicle.Max(x => x.Year));
+                            lst[i].YearFrom = Convert.ToInt32(fitmentYears.Min(x => x.Year));
+                            lst[i].YearTo = Convert.ToInt32(fitmentYears.Max(x => x.Year));
 
                             // Only the first fitment row supplies make, model, trim and engine;
                             // later rows add only their years. A missing engine record yields an
