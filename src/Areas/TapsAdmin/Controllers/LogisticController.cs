@@ -23,7 +23,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
             List<OrderList> orderitems = new List<OrderList>();
             using (TapsEntities entities = new TapsEntities())
             {
-                var vendorid = entities.aspnet_Users.Where(x => x.UserName == this.User.Identity.Name).FirstOrDefault().UserId;
+                var userId = entities.aspnet_Users.Where(x => x.UserName == this.User.Identity.Name).FirstOrDefault().UserId;
                 orderitems = entities.tblOrderItems.Select(x => new OrderList
                 {
                     id = x.id,
