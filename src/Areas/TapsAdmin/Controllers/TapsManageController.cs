@@ -80,8 +80,8 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                         var pass = System.Web.Security.Membership.GeneratePassword(7, 1);
                         // Mono's GeneratePassword may hold "<" or "&#", which request validation refuses at sign-in: draw again.
                         while (pass.Contains("<") || pass.Contains("&#")) pass = System.Web.Security.Membership.GeneratePassword(7, 1);
-                        MembershipUser u = Membership.GetUser(objuser.UserName);
-                        u.ChangePassword(u.ResetPassword(), pass);
+                        MembershipUser membershipUser = Membership.GetUser(objuser.UserName);
+                        membershipUser.ChangePassword(membershipUser.ResetPassword(), pass);
 
                         var lst = new List<EasyEmailForMandrill.EmailContent>();
                         lst.Add(new EmailContent("{UserName}", objuser.UserName));
@@ -89,10 +89,10 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                         lst.Add(new EmailContent("{Password}", pass));
 
 
-                        var MailRelativePath = Server.MapPath("~/EmailTeamplate/ForgotPassword.html");
+                        var htmlPath = Server.MapPath("~/EmailTeamplate/ForgotPassword.html");
                         var plainPath = Server.MapPath("~/EmailTeamplate/ForgotPassword.txt");
 
-                        SMTPEmail email = new SMTPEmail(Email, ConfigurationManager.AppSettings["DefaultEmailFrom"].ToString(), "Forgot Password", plainPath, MailRelativePath, Constants.TemplatePathType.Server);
+                        SMTPEmail email = new SMTPEmail(Email, ConfigurationManager.AppSettings["DefaultEmailFrom"].ToString(), "Forgot Password", plainPath, htmlPath, Constants.TemplatePathType.Server);
                         email.AddContent(lst);
 
                         email.Send();
