@@ -33,7 +33,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                 }
                 // Stays null when DateFormat is set but matches no branch and StartDate or EndDate
                 // is missing, so the response body is JSON null.
-                dynamic viewData = null;
+                dynamic graphData = null;
                 DateTime date = DateTime.Today;
                 // Only checks whether any order item exists for this vendor; when none does, the
                 // else branch returns Json(null).
@@ -63,7 +63,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                                           RevenueProfit = (grp.Sum(x => x.PriceInclTax).Value - grp.Sum(x => x.UnitPriceInclTax).Value),
                                           Quantity = grp.Sum(x => x.Quantity).Value
                                       };
-                        viewData = grpData.ToList();
+                        graphData = grpData.ToList();
                     }
                     else if (DateFormat == "Year")
                     {
@@ -89,7 +89,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                                           Quantity = grp.Sum(x => x.Quantity).Value
                                       };
 
-                        viewData = grpData.ToList();
+                        graphData = grpData.ToList();
                     }
                     else if (DateFormat == "CurrentMonth")
                     { 
@@ -111,7 +111,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                                           RevenueProfit = (grp.Sum(x => x.PriceInclTax).Value - grp.Sum(x => x.UnitPriceInclTax).Value),
                                           Quantity = grp.Sum(x => x.Quantity).Value
                                       };
-                        viewData = grpData.ToList();
+                        graphData = grpData.ToList();
                     }
                     else if (DateFormat == "Last30Month")
                     { 
@@ -131,7 +131,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                                           RevenueProfit = (grp.Sum(x => x.PriceInclTax).Value - grp.Sum(x => x.UnitPriceInclTax).Value),
                                           Quantity = grp.Sum(x => x.Quantity).Value
                                       };
-                        viewData = grpData.ToList();
+                        graphData = grpData.ToList();
                     }
                     else if (DateFormat == "Week")
                     {
@@ -150,7 +150,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                                           Quantity = grp.Sum(x => x.Quantity).Value
                                       };
 
-                        viewData = grpData.ToList();
+                        graphData = grpData.ToList();
                     }
                     else if (StartDate != null && EndDate != null)
                     {
@@ -175,17 +175,17 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                                           RevenueProfit = (grp.Sum(x => x.PriceInclTax).Value - grp.Sum(x => x.UnitPriceInclTax).Value),
                                           Quantity = grp.Sum(x => x.Quantity).Value
                                       };
-                        viewData = grpData.ToList();
+                        graphData = grpData.ToList();
 
                     }
 
                     // AllowGet is needed because MVC refuses to return JSON on a GET request
                     // without it.
-                    return Json(viewData, JsonRequestBehavior.AllowGet);
+                    return Json(graphData, JsonRequestBehavior.AllowGet);
                 }
                 else
                 {
-                    return Json(viewData, JsonRequestBehavior.AllowGet);
+                    return Json(graphData, JsonRequestBehavior.AllowGet);
                 }
 
             }
