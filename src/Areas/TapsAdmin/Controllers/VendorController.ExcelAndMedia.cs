@@ -367,10 +367,10 @@ namespace Taps5.Areas.TapsAdmin.Controllers
 
                                             int VendorId = db.tblVendors.Where(x => x.idUser == UserId).FirstOrDefault().id;
 
-                                            var Productlist = db.tblProductMgmts.Where(x => x.Name == Product && x.idVendor == VendorId).FirstOrDefault();
+                                            var ExistingProduct = db.tblProductMgmts.Where(x => x.Name == Product && x.idVendor == VendorId).FirstOrDefault();
                                             int idComponent = db.tblComponentCategoryMgmts.Where(x => x.Name.ToLower() == Component.ToLower()).FirstOrDefault().id;
                                             int ProductId = 0;
-                                            if (Productlist == null)
+                                            if (ExistingProduct == null)
                                             {
                                                 tblProductMgmt obj = new tblProductMgmt();
                                                 obj.Name = Product;
@@ -389,20 +389,20 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                                             }
                                             else
                                             {
-                                                Productlist.Name = Product;
-                                                Productlist.Description = Description;
-                                                Productlist.Condition = Condition;
-                                                Productlist.Name = Product;
-                                                Productlist.idComponent = idComponent;
-                                                Productlist.RegularPrice = RegularPrice;
-                                                Productlist.SalePrice = SalePrice;
-                                                Productlist.IsDeleted = false;
-                                                Productlist.idVendor = VendorId;
-                                                Productlist.ModifiedBy = User.Identity.Name;
-                                                Productlist.ModifiedDate = DateTime.Now;
-                                                db.Entry(Productlist).State = System.Data.Entity.EntityState.Modified;
+                                                ExistingProduct.Name = Product;
+                                                ExistingProduct.Description = Description;
+                                                ExistingProduct.Condition = Condition;
+                                                ExistingProduct.Name = Product;
+                                                ExistingProduct.idComponent = idComponent;
+                                                ExistingProduct.RegularPrice = RegularPrice;
+                                                ExistingProduct.SalePrice = SalePrice;
+                                                ExistingProduct.IsDeleted = false;
+                                                ExistingProduct.idVendor = VendorId;
+                                                ExistingProduct.ModifiedBy = User.Identity.Name;
+                                                ExistingProduct.ModifiedDate = DateTime.Now;
+                                                db.Entry(ExistingProduct).State = System.Data.Entity.EntityState.Modified;
                                                 db.SaveChanges();
-                                                ProductId = Productlist.id;
+                                                ProductId = ExistingProduct.id;
 
                                             }
 
