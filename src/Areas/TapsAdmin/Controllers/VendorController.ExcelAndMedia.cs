@@ -190,11 +190,11 @@ namespace Taps5.Areas.TapsAdmin.Controllers
 
                         if (!new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp" }.Contains(Path.GetExtension(fileFirstName).ToLower()))
                         {
-                            return Json(new f<string>("Only image files can be uploaded"));
+                            return Json(new ErrorAnswer<string>("Only image files can be uploaded"));
                         }
                         if (System.IO.File.Exists(path))
                         {
-                            return Json(new f<string>("File With Same name Already Exist"));
+                            return Json(new ErrorAnswer<string>("File With Same name Already Exist"));
                         }
                         else
                         {
@@ -210,7 +210,7 @@ namespace Taps5.Areas.TapsAdmin.Controllers
             }
             catch (Exception ex)
             {
-                return Json(new f<string>(ex.Message));
+                return Json(new ErrorAnswer<string>(ex.Message));
 
             }
             return RedirectToAction("MediaMgmt", "MediaMgmt");
@@ -229,17 +229,17 @@ namespace Taps5.Areas.TapsAdmin.Controllers
                     int VendorId = GetVendorId(db);
                     if (db.tblProductMgmts.Any(x => (x.ImageUrl == fileName || x.ImageUrl.EndsWith("/" + fileName)) && x.idVendor != VendorId))
                     {
-                        return Json(new f<string>("Error in Deleting file"));
+                        return Json(new ErrorAnswer<string>("Error in Deleting file"));
                     }
                     System.IO.File.Delete(Server.MapPath("~/Areas/TapsAdmin/VendorMediaUploads/" + System.IO.Path.GetFileName(name)));
-                    return Json(new f<string>("File Deleted"));
+                    return Json(new ErrorAnswer<string>("File Deleted"));
 
 
                 }
             }
             catch (Exception)
             {
-                return Json(new f<string>("Error in Deleting file"));
+                return Json(new ErrorAnswer<string>("Error in Deleting file"));
             }
         }
         #endregion

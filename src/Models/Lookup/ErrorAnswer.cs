@@ -1,9 +1,9 @@
 namespace Taps5.Models.Lookup
 {
     /// <summary>A one-value answer: its value is sent as "error", as the back office's media answers are.</summary>
-    public class f<T>
+    public class ErrorAnswer<T>
     {
-        public f(T error)
+        public ErrorAnswer(T error)
         {
             this.error = error;
         }
