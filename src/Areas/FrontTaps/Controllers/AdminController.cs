@@ -189,9 +189,9 @@ namespace Taps5.Areas.FrontTaps.Controllers {
 
         public JsonResult FetchUserByRole(string roleName) {
             Dictionary<string, object> MbrList = new Dictionary<string, object>();
-            var lst = Membership.GetAllUsers().Cast<MembershipUser>().Select(u => new c<MembershipUser, string[]>(u, Roles.GetRolesForUser(u.UserName)));
+            var lst = Membership.GetAllUsers().Cast<MembershipUser>().Select(u => new UserWithRoles<MembershipUser, string[]>(u, Roles.GetRolesForUser(u.UserName)));
 
-            /* c<MembershipUser, string[]>:
+            /* UserWithRoles<MembershipUser, string[]>:
              * MembershipUser holds info about a single user and 
              * GetRolesForUser(u.UserName) returns all the roles for that user */
             MbrList["list2"] = lst;
