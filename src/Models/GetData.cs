@@ -12,7 +12,6 @@ namespace Taps5.Models
        public DataTable getDatatable(string str)
         {
             DataTable dt = new DataTable();
-            var db = new TapsEntities();
 
             try
             {
