@@ -9,7 +9,7 @@ namespace Taps5.Models
 {
     public class GetData
     {
-       public DataTable getDatatable(string str)
+       public DataTable getDatatable(string query)
         {
             DataTable dt = new DataTable();
 
@@ -19,7 +19,7 @@ namespace Taps5.Models
                 SQLiteCommand cmd = new SQLiteCommand();
                 cmd.Connection = conn;
                 cmd.CommandTimeout = 9099999;
-                cmd.CommandText = str;
+                cmd.CommandText = query;
 
                 SQLiteDataAdapter adapter = new SQLiteDataAdapter();
                 adapter.SelectCommand = cmd;
