@@ -37,19 +37,19 @@ namespace Taps5.Helpers {
             }
         }
 
-        public static T GetValue<T>(string p, T k = default(T)) where T: struct
+        public static T GetValue<T>(string text, T defaultValue = default(T)) where T: struct
         {
-            T value = k;
+            T value = defaultValue;
 
-            if (string.IsNullOrEmpty(p))
+            if (string.IsNullOrEmpty(text))
             {
                 return value;
             }
 
-            // Any conversion failure quietly leaves the default k in place.
+            // Any conversion failure quietly leaves the default in place.
             try
             {
-                value = (T)Convert.ChangeType(p, typeof(T));
+                value = (T)Convert.ChangeType(text, typeof(T));
             }
             catch (Exception)
             {
@@ -58,14 +58,14 @@ namespace Taps5.Helpers {
             return value;
         }
 
-        public static string GetValue(string p, string k = "")
+        public static string GetValue(string text, string defaultValue = "")
         {
-            if (string.IsNullOrEmpty(p))
+            if (string.IsNullOrEmpty(text))
             {
-                return k;
+                return defaultValue;
             }
 
-            return p;
+            return text;
         }
 
         public static string GetUserID(WindowsIdentity id)
