@@ -341,12 +341,12 @@ namespace Taps5.Controllers
           public ActionResult DocumentViewerOrderInvoiceReportDocument(String OrderId, String ReportName)
         {
 
-            DevExpress.XtraReports.UI.XtraReport r1 = new Taps5.Reports.Invoice();
-            int QuoteId = Convert.ToInt32(OrderId);
+            DevExpress.XtraReports.UI.XtraReport report = new Taps5.Reports.Invoice();
+            int idOrder = Convert.ToInt32(OrderId);
             using (TapsEntities db = new TapsEntities())
             {
                 Guid userid = db.aspnet_Users.Where(x => x.UserName.Equals(User.Identity.Name)).Select(x => x.UserId).FirstOrDefault();
-                if (!db.tblOrders.Any(x => x.id == QuoteId && x.CustomerId == userid))
+                if (!db.tblOrders.Any(x => x.id == idOrder && x.CustomerId == userid))
                 {
                     return HttpNotFound();
                 }
@@ -355,7 +355,7 @@ namespace Taps5.Controllers
 
             string sqlQuery = string.Empty;
 
-            sqlQuery = "SELECT tor.*,tori.*,pr.* FROM tblOrder tor Left Join tblOrderItem tori on tor.id = tori.OrderId Left Join tblProductMgmt pr ON tori.ProductId = pr.id WHERE tor.id = " + QuoteId;
+            sqlQuery = "SELECT tor.*,tori.*,pr.* FROM tblOrder tor Left Join tblOrderItem tori on tor.id = tori.OrderId Left Join tblProductMgmt pr ON tori.ProductId = pr.id WHERE tor.id = " + idOrder;
             List<string> lstPropertyNames = new List<string>();
             if (sqlQuery != string.Empty)
             {
@@ -366,21 +366,21 @@ namespace Taps5.Controllers
             {
                 ViewBag.Massage = "No Data returned";
             }
-            r1.DataAdapter = dt;
-            r1.DataSource = dt;
-            ViewData["Report"] = r1;
+            report.DataAdapter = dt;
+            report.DataSource = dt;
+            ViewData["Report"] = report;
             ViewBag.Title = "Invoice";
 
             return PartialView("_DocumentViewer");
         }
         public ActionResult ExportDocumentViewerOrderInvoiceReportDocument(String OrderId)
         {
-            DevExpress.XtraReports.UI.XtraReport r1 = new Taps5.Reports.Invoice();
-            int QuoteId = Convert.ToInt32(OrderId);
+            DevExpress.XtraReports.UI.XtraReport report = new Taps5.Reports.Invoice();
+            int idOrder = Convert.ToInt32(OrderId);
             using (TapsEntities db = new TapsEntities())
             {
                 Guid userid = db.aspnet_Users.Where(x => x.UserName.Equals(User.Identity.Name)).Select(x => x.UserId).FirstOrDefault();
-                if (!db.tblOrders.Any(x => x.id == QuoteId && x.CustomerId == userid))
+                if (!db.tblOrders.Any(x => x.id == idOrder && x.CustomerId == userid))
                 {
                     return HttpNotFound();
                 }
@@ -389,7 +389,7 @@ namespace Taps5.Controllers
 
             string sqlQuery = string.Empty;
 
-            sqlQuery = "SELECT tor.*,tori.*,pr.* FROM tblOrder tor Left Join tblOrderItem tori on tor.id = tori.OrderId Left Join tblProductMgmt pr ON tori.ProductId = pr.id WHERE tor.id = " + QuoteId;
+            sqlQuery = "SELECT tor.*,tori.*,pr.* FROM tblOrder tor Left Join tblOrderItem tori on tor.id = tori.OrderId Left Join tblProductMgmt pr ON tori.ProductId = pr.id WHERE tor.id = " + idOrder;
             List<string> lstPropertyNames = new List<string>();
             if (sqlQuery != string.Empty)
             {
@@ -400,12 +400,12 @@ namespace Taps5.Controllers
             {
                 ViewBag.Massage = "No Data returned";
             }
-             r1.DataAdapter = dt;
-            r1.DataSource = dt;
-            ViewData["Report"] = r1;
+             report.DataAdapter = dt;
+            report.DataSource = dt;
+            ViewData["Report"] = report;
             ViewBag.Title = "Invoice";
 
-            return DevExpress.Web.Mvc.DocumentViewerExtension.ExportTo(r1);
+            return DevExpress.Web.Mvc.DocumentViewerExtension.ExportTo(report);
         }
         #endregion
     }
