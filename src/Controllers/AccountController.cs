@@ -252,8 +252,7 @@ namespace Taps5.Controllers
         {
             using (TapsEntities db = new TapsEntities())
             {
-                var countoderitems = db.tblOrderItems.Where(x => x.OrderId == id).Count();
-                return countoderitems;
+                return db.tblOrderItems.Where(x => x.OrderId == id).Count();
             }
 
         }
@@ -286,8 +285,7 @@ namespace Taps5.Controllers
             using (TapsEntities db = new TapsEntities())
             {
 
-                var wishofferlist = db.tblWishListOffers.Where(x => x.tblWishList.Condition == Condition && x.tblWishList.idComponent == ComponentId && x.tblWishList.idUser == UserId && x.idWishlist == id).Select(d => new WishlistOfferList { Price = d.Price, idProduct = d.idProduct, Warranty = d.Warranty, DeliveryPrice = d.DeliveryPrice, VendorName = d.tblVendor.aspnet_Users.UserName }).Distinct().OrderBy(x => x.Price).ToList();
-                return wishofferlist;
+                return db.tblWishListOffers.Where(x => x.tblWishList.Condition == Condition && x.tblWishList.idComponent == ComponentId && x.tblWishList.idUser == UserId && x.idWishlist == id).Select(d => new WishlistOfferList { Price = d.Price, idProduct = d.idProduct, Warranty = d.Warranty, DeliveryPrice = d.DeliveryPrice, VendorName = d.tblVendor.aspnet_Users.UserName }).Distinct().OrderBy(x => x.Price).ToList();
             }
         }
 
