@@ -281,7 +281,6 @@ namespace Taps5.Controllers
         }
         public List<WishlistOfferList> GetMoreOfferList(int ComponentId, string Condition, Guid UserId, int id)
         {
-            List<WishlistOfferList> objList = new List<WishlistOfferList>();
             using (TapsEntities db = new TapsEntities())
             {
 
@@ -354,7 +353,6 @@ namespace Taps5.Controllers
             string sqlQuery = string.Empty;
 
             sqlQuery = "SELECT tor.*,tori.*,pr.* FROM tblOrder tor Left Join tblOrderItem tori on tor.id = tori.OrderId Left Join tblProductMgmt pr ON tori.ProductId = pr.id WHERE tor.id = " + idOrder;
-            List<string> lstPropertyNames = new List<string>();
             if (sqlQuery != string.Empty)
             {
                 dt = new Taps5.Models.GetData().getDatatable(sqlQuery);
@@ -388,7 +386,6 @@ namespace Taps5.Controllers
             string sqlQuery = string.Empty;
 
             sqlQuery = "SELECT tor.*,tori.*,pr.* FROM tblOrder tor Left Join tblOrderItem tori on tor.id = tori.OrderId Left Join tblProductMgmt pr ON tori.ProductId = pr.id WHERE tor.id = " + idOrder;
-            List<string> lstPropertyNames = new List<string>();
             if (sqlQuery != string.Empty)
             {
                 dt = new Taps5.Models.GetData().getDatatable(sqlQuery);
