@@ -221,14 +221,14 @@ namespace Taps5.Controllers
 
         public JsonResult GetAllOrderList()
         {
-            List<OrderList> absList = new List<OrderList>();
+            List<OrderList> orders = new List<OrderList>();
             Dictionary<string, object> objResult = new Dictionary<string, object>();
             try
             {
                 using (TapsEntities db = new TapsEntities())
                 {
                     Guid userid = db.aspnet_Users.Where(x => x.UserName.Equals(User.Identity.Name)).FirstOrDefault().UserId;
-                    absList = db.tblOrders.AsEnumerable().Where(x => x.CustomerId == userid).Select(x => new OrderList
+                    orders = db.tblOrders.AsEnumerable().Where(x => x.CustomerId == userid).Select(x => new OrderList
                     {
                         id = x.id,
                         OrderStatusId = x.OrderStatusId,
@@ -239,7 +239,7 @@ namespace Taps5.Controllers
                         Status = x.tblOrderStatu.OrderStatus,
                     }).ToList();
                 }
-                return Json(absList, JsonRequestBehavior.AllowGet);
+                return Json(orders, JsonRequestBehavior.AllowGet);
             }
             catch (Exception ex)
             {
@@ -259,11 +259,11 @@ namespace Taps5.Controllers
 
         public JsonResult GetWishlistOfferById()
         {
-            List<WishList> absList = new List<WishList>();
+            List<WishList> wishLists = new List<WishList>();
             using (TapsEntities db = new TapsEntities())
             {
                 Guid userid = db.aspnet_Users.Where(x => x.UserName.Equals(User.Identity.Name)).FirstOrDefault().UserId;
-                absList = db.tblWishLists.AsEnumerable().Where(x => x.idUser == userid).Select(d => new WishList
+                wishLists = db.tblWishLists.AsEnumerable().Where(x => x.idUser == userid).Select(d => new WishList
                 {
                     id = d.id,
                     idProduct = db.tblWishListOffers.Where(x => x.idWishlist == d.id).FirstOrDefault() != null ? db.tblWishListOffers.Where(x => x.idWishlist == d.id).FirstOrDefault().idProduct : 0,
@@ -275,7 +275,7 @@ namespace Taps5.Controllers
                     MakeModel = d.tblModelMgmt.Name,
                     MakeName = d.tblModelMgmt.tblMakeMgmt.Make
                 }).Distinct().ToList();
-                return Json(absList, JsonRequestBehavior.AllowGet);
+                return Json(wishLists, JsonRequestBehavior.AllowGet);
             }
 
         }
