@@ -279,8 +279,8 @@ namespace Taps5.Controllers
                     Guid UserId = (from x in db.aspnet_Users where x.UserName == User.Identity.Name select x).FirstOrDefault().UserId;
                     foreach (var obj in objCart)
                     {
-                        var productCount = (from x in db.tblProductMgmts where x.id == obj.id select x).FirstOrDefault();
-                        if (productCount != null)
+                        var product = (from x in db.tblProductMgmts where x.id == obj.id select x).FirstOrDefault();
+                        if (product != null)
                         {
                             var existingCart = (from x in db.tblShoppingCarts where x.idProduct == obj.id && x.idUser == UserId select x).FirstOrDefault();
                             if (existingCart == null && obj.Qauntity >= 1)
@@ -288,7 +288,7 @@ namespace Taps5.Controllers
                                 tblShoppingCart objCartAdd = new tblShoppingCart();
                                 objCartAdd.idProduct = obj.id;
                                 objCartAdd.idUser = UserId;
-                                objCartAdd.UnitPrice = productCount.SalePrice;
+                                objCartAdd.UnitPrice = product.SalePrice;
                                 if (Roles.IsUserInRole(User.Identity.Name, "Workshop"))
                                 {
                                     objCartAdd.UnitPrice = objCartAdd.UnitPrice - ((objCartAdd.UnitPrice * 20) / 100);
