@@ -195,9 +195,9 @@ namespace Taps5.Controllers
                 using (TapsEntities db = new TapsEntities())
                 {
                     Guid UserId = (from x in db.aspnet_Users where x.UserName == User.Identity.Name select x).FirstOrDefault().UserId;
-                    foreach (var obj in objCart)
+                    foreach (var cartItem in objCart)
                     {
-                        int cartId = obj.id;
+                        int cartId = cartItem.id;
                         var existingCart = (from x in db.tblShoppingCarts where x.id == cartId && x.idUser == UserId select x).FirstOrDefault();
                         if (existingCart != null)
                         {
@@ -277,23 +277,23 @@ namespace Taps5.Controllers
                 using (TapsEntities db = new TapsEntities())
                 {
                     Guid UserId = (from x in db.aspnet_Users where x.UserName == User.Identity.Name select x).FirstOrDefault().UserId;
-                    foreach (var obj in objCart)
+                    foreach (var cartItem in objCart)
                     {
-                        var product = (from x in db.tblProductMgmts where x.id == obj.id select x).FirstOrDefault();
+                        var product = (from x in db.tblProductMgmts where x.id == cartItem.id select x).FirstOrDefault();
                         if (product != null)
                         {
-                            var existingCart = (from x in db.tblShoppingCarts where x.idProduct == obj.id && x.idUser == UserId select x).FirstOrDefault();
-                            if (existingCart == null && obj.Qauntity >= 1)
+                            var existingCart = (from x in db.tblShoppingCarts where x.idProduct == cartItem.id && x.idUser == UserId select x).FirstOrDefault();
+                            if (existingCart == null && cartItem.Qauntity >= 1)
                             {
                                 tblShoppingCart objCartAdd = new tblShoppingCart();
-                                objCartAdd.idProduct = obj.id;
+                                objCartAdd.idProduct = cartItem.id;
                                 objCartAdd.idUser = UserId;
                                 objCartAdd.UnitPrice = product.SalePrice;
                                 if (Roles.IsUserInRole(User.Identity.Name, "Workshop"))
                                 {
                                     objCartAdd.UnitPrice = objCartAdd.UnitPrice - ((objCartAdd.UnitPrice * 20) / 100);
                                 }
-                                objCartAdd.Qauntity = obj.Qauntity;
+                                objCartAdd.Qauntity = cartItem.Qauntity;
                                 db.tblShoppingCarts.Add(objCartAdd);
                                 db.SaveChanges();
                             }
