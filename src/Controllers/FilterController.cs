@@ -67,10 +67,10 @@ namespace Taps5.Controllers
         /// </summary>
         public JsonResult FetchTransmissionYearLst(int id)
         {
-            ModelTrimEngineTransList lst = new ModelTrimEngineTransList();
+            ModelTrimEngineTransList vehicle = new ModelTrimEngineTransList();
 
-            // An id with no matching row leaves lst null, and no years are returned.
-            lst = db.tblModelTrimEngineTransmissions.Where(x => x.id == id).Select(x => new ModelTrimEngineTransList
+            // An id with no matching row leaves vehicle null, and no years are returned.
+            vehicle = db.tblModelTrimEngineTransmissions.Where(x => x.id == id).Select(x => new ModelTrimEngineTransList
             {
                 idModel = x.idModel,
                 idEngine = x.idEngine,
@@ -78,13 +78,13 @@ namespace Taps5.Controllers
             }).FirstOrDefault();
 
             List<ModelTrimEngineTransmissionYearList> Lst = new List<ModelTrimEngineTransmissionYearList>();
-            if (lst == null)
+            if (vehicle == null)
             {
                 return Json(Lst, JsonRequestBehavior.AllowGet);
             }
             // Years are matched on model, engine and transmission only, so every trim sharing that
             // drivetrain contributes its years.
-            Lst = db.tblModelTrimEngineTransmissionYears.Where(x => x.idModel == lst.idModel && x.idEngine == lst.idEngine && x.idTransmission == lst.idTransmission).Select(
+            Lst = db.tblModelTrimEngineTransmissionYears.Where(x => x.idModel == vehicle.idModel && x.idEngine == vehicle.idEngine && x.idTransmission == vehicle.idTransmission).Select(
                 d => new ModelTrimEngineTransmissionYearList
                 {
                     idYear = d.tblYearMgmt.id,
