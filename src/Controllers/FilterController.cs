@@ -298,8 +298,7 @@ string[] ids, int? idMake, int? idModel, int? idYear, int? idTrim, string Search
         {
             using (var tdb = new TapsEntities())
             {
-                int total = tdb.tblProductMgmts.Where(x => x.IsDeleted == false).Count();
-                return total;
+                return tdb.tblProductMgmts.Where(x => x.IsDeleted == false).Count();
             }
         }
     }
