@@ -58,10 +58,10 @@ namespace Taps5.Controllers
 
         public JsonResult GetVahicleListByProductId(int idProduct)
         {
-            List<ProductVehicleList> objProduct = new List<ProductVehicleList>();
+            List<ProductVehicleList> vehicles = new List<ProductVehicleList>();
             using (TapsEntities dbEntities = new TapsEntities())
             {
-                objProduct = dbEntities.tblProductVehicles.Where(x => x.idProduct == idProduct).AsEnumerable().Select(x => new ProductVehicleList()
+                vehicles = dbEntities.tblProductVehicles.Where(x => x.idProduct == idProduct).AsEnumerable().Select(x => new ProductVehicleList()
                 {
                     id = x.id,
                     ProductName = x.tblProductMgmt.Name,
@@ -73,7 +73,7 @@ namespace Taps5.Controllers
                     TransmissionName = x.tblModelTrimEngineTransmission.tblTransmission.Name,
                 }).ToList();
             }
-            return Json(objProduct, JsonRequestBehavior.AllowGet);
+            return Json(vehicles, JsonRequestBehavior.AllowGet);
         }
 
         public JsonResult SaveProductReview(tblUserReview objReview)
