@@ -20,10 +20,10 @@ namespace Taps5.Controllers
         }
         public JsonResult FetchAllWishList()
         {
-            List<WishList> objVendorModel = new List<WishList>();
+            List<WishList> wishLists = new List<WishList>();
             using (var db = new TapsEntities())
             {
-                objVendorModel = db.tblWishLists.AsEnumerable().Select(x =>
+                wishLists = db.tblWishLists.AsEnumerable().Select(x =>
                        new WishList()
                        {
                            id = x.id,
@@ -40,7 +40,7 @@ namespace Taps5.Controllers
                            idWishlistOffer= (db.tblWishListOffers.Where(y => y.idWishlist == x.id).FirstOrDefault()) != null ? db.tblWishListOffers.Where(y => y.idWishlist == x.id).FirstOrDefault().id : 0,
                        }
                 ).ToList();
-                return Json(objVendorModel, JsonRequestBehavior.AllowGet);
+                return Json(wishLists, JsonRequestBehavior.AllowGet);
             }
         }
         public JsonResult AddtoWishList(tblWishList objWishList)
@@ -68,11 +68,11 @@ namespace Taps5.Controllers
         [HttpGet]
         public JsonResult FetchWishListById()
         {
-            List<WishList> objVendorModel = new List<WishList>();
+            List<WishList> wishLists = new List<WishList>();
             using (var db = new TapsEntities())
             {
                 Guid UserId = db.aspnet_Users.Where(x => x.UserName == User.Identity.Name).FirstOrDefault().UserId;
-                objVendorModel = db.tblWishLists.Where(x => x.idUser == UserId).Select(x =>
+                wishLists = db.tblWishLists.Where(x => x.idUser == UserId).Select(x =>
                       new WishList()
                       {
                           id = x.id,
@@ -83,7 +83,7 @@ namespace Taps5.Controllers
                           MakeModel = x.tblModelMgmt.Name,
                       }
                 ).ToList();
-                return Json(objVendorModel, JsonRequestBehavior.AllowGet);
+                return Json(wishLists, JsonRequestBehavior.AllowGet);
             }
         }
         public JsonResult DeleteWishListItem(int id)
