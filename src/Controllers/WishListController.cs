@@ -135,20 +135,20 @@ namespace Taps5.Controllers
         }
         public List<ProductMgmtList> FilterProduct(string Condition,int idModel,int idComponent)
         {
-            List<ProductMgmtList> objModel = new List<ProductMgmtList>();
-            List<ProductMgmtList> objModel1 = new List<ProductMgmtList>();
+            List<ProductMgmtList> products = new List<ProductMgmtList>();
+            List<ProductMgmtList> fittingProducts = new List<ProductMgmtList>();
             using (var db = new TapsEntities())
             {
               
-                    objModel = db.tblProductMgmts.AsQueryable().Where(x => x.Condition == Condition && x.idComponent == idComponent).Select(x => new ProductMgmtList()
+                    products = db.tblProductMgmts.AsQueryable().Where(x => x.Condition == Condition && x.idComponent == idComponent).Select(x => new ProductMgmtList()
                     {
                         id = x.id,
                         Name = x.Name,
                     }).ToList();
 
-                    if (objModel.Count > 0)
+                    if (products.Count > 0)
                     {
-                        objModel1 = db.tblProductVehicles.AsEnumerable().Where(x => x.idMakeModel == idModel).Join(objModel, x => x.idProduct, y => y.id, (x, y) => new ProductMgmtList()
+                        fittingProducts = db.tblProductVehicles.AsEnumerable().Where(x => x.idMakeModel == idModel).Join(products, x => x.idProduct, y => y.id, (x, y) => new ProductMgmtList()
                         {
 
                             id = y.id,
@@ -157,7 +157,7 @@ namespace Taps5.Controllers
                     }
                 
             }
-            return objModel1;
+            return fittingProducts;
         }
 
     }
