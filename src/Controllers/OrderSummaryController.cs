@@ -27,7 +27,7 @@ namespace Taps5.Controllers
     public class OrderSummaryController : Controller
     {
 
-        public class UserDetail12
+        public class UserDetailModel
         {
             public string UserName { get; set; }
             public string UserEmail { get; set; }
@@ -45,7 +45,7 @@ namespace Taps5.Controllers
             {
 
                 aspnet_Users User = db.aspnet_Users.Where(x => x.UserName == this.User.Identity.Name).FirstOrDefault();
-                UserDetail12 UserDetail = new UserDetail12();
+                UserDetailModel UserDetail = new UserDetailModel();
                 UserDetail.UserName = this.User.Identity.Name;
                 UserDetail.UserEmail = User.aspnet_Membership.Email;
                 UserDetail.Contact = "123456";
