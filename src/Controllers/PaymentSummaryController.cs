@@ -63,17 +63,17 @@ namespace Taps5.Controllers
                 AddObj.ItemList = new List<OrderItemListSummary>();
                 foreach (var item in objOrderItemDetail)
                 {
-                    OrderItemListSummary obj = new OrderItemListSummary();
+                    OrderItemListSummary itemSummary = new OrderItemListSummary();
 
-                    obj.id = item.id;
-                    obj.Name = item.tblProductMgmt.Name;
-                    obj.RegularPrice = item.tblProductMgmt.RegularPrice;
-                    obj.SalePrice = item.tblProductMgmt.SalePrice;
-                    obj.MovingAvgPrice = item.tblProductMgmt.MovingAvgPrice;
-                    obj.idVendor = item.tblProductMgmt.idVendor;
-                    obj.Description = item.tblProductMgmt.Description;
-                    obj.Quantity = item.Quantity;
-                    AddObj.ItemList.Add(obj);
+                    itemSummary.id = item.id;
+                    itemSummary.Name = item.tblProductMgmt.Name;
+                    itemSummary.RegularPrice = item.tblProductMgmt.RegularPrice;
+                    itemSummary.SalePrice = item.tblProductMgmt.SalePrice;
+                    itemSummary.MovingAvgPrice = item.tblProductMgmt.MovingAvgPrice;
+                    itemSummary.idVendor = item.tblProductMgmt.idVendor;
+                    itemSummary.Description = item.tblProductMgmt.Description;
+                    itemSummary.Quantity = item.Quantity;
+                    AddObj.ItemList.Add(itemSummary);
                 }
             }
             return View(AddObj);
