@@ -246,9 +246,9 @@ namespace Taps5.Controllers
             {
                 using (TapsEntities entity = new TapsEntities())
                 {
-                    var obj = entity.tblWorkshopMgmts.Where(x => x.id == Id).FirstOrDefault();
-                    obj.Verified = true;
-                    entity.Entry(obj).State = System.Data.Entity.EntityState.Modified;
+                    var workshop = entity.tblWorkshopMgmts.Where(x => x.id == Id).FirstOrDefault();
+                    workshop.Verified = true;
+                    entity.Entry(workshop).State = System.Data.Entity.EntityState.Modified;
                     entity.SaveChanges();
                     iDic.Add("success", 1);
                     iDic.Add("message", "Wrokshop Confirmed successfully");
