@@ -115,10 +115,10 @@ namespace Taps5.Controllers
         #region FetchWorkshopeById
         public JsonResult FetchWorkshopById(int id)
         {
-            List<WorkshopeMgmtList> FetchWorkshop = new List<WorkshopeMgmtList>();
+            List<WorkshopeMgmtList> workshops = new List<WorkshopeMgmtList>();
             using (TapsEntities entity = new TapsEntities())
             {
-                FetchWorkshop = (from d in entity.tblWorkshopMgmts
+                workshops = (from d in entity.tblWorkshopMgmts
                                  where d.id == id && d.Verified == true
                                  select new WorkshopeMgmtList
                                  {
@@ -130,16 +130,16 @@ namespace Taps5.Controllers
                                  }).ToList();
             }
 
-            return Json(FetchWorkshop, JsonRequestBehavior.AllowGet);
+            return Json(workshops, JsonRequestBehavior.AllowGet);
         }
 
 
         public JsonResult FetchWorkshopByIdShop(int id)
         {
-            WorkshopeMgmtList FetchWorkshop = new WorkshopeMgmtList();
+            WorkshopeMgmtList workshop = new WorkshopeMgmtList();
             using (TapsEntities entity = new TapsEntities())
             {
-                FetchWorkshop = (from d in entity.tblWorkshopMgmts
+                workshop = (from d in entity.tblWorkshopMgmts
                                  where d.id == id && d.Verified == true
                                  select new WorkshopeMgmtList
                                  {
@@ -151,7 +151,7 @@ namespace Taps5.Controllers
                                  }).FirstOrDefault();
             }
 
-            return Json(FetchWorkshop, JsonRequestBehavior.AllowGet);
+            return Json(workshop, JsonRequestBehavior.AllowGet);
         }
 
 

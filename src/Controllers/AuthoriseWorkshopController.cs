@@ -34,10 +34,10 @@ namespace Taps5.Controllers
 
         public JsonResult GetAllWorkshopsByName(String Wname)
         {
-            List<WorkshopeMgmtList> GetworkList = new List<WorkshopeMgmtList>();
+            List<WorkshopeMgmtList> workshops = new List<WorkshopeMgmtList>();
             using (TapsEntities entity = new TapsEntities())
             {
-                GetworkList = (from d in entity.tblWorkshopMgmts
+                workshops = (from d in entity.tblWorkshopMgmts
                                where d.Name.ToLower().Contains(Wname.ToLower()) && d.Verified == true
                                select new WorkshopeMgmtList
                                {
@@ -55,7 +55,7 @@ namespace Taps5.Controllers
 
             }
 
-            return Json(GetworkList, JsonRequestBehavior.AllowGet);
+            return Json(workshops, JsonRequestBehavior.AllowGet);
 
         }
         /// <summary>
@@ -63,10 +63,10 @@ namespace Taps5.Controllers
         /// </summary>
         public JsonResult GetAllWorkshops()
         {
-            List<WorkshopeMgmtList> GetWorkshope = new List<WorkshopeMgmtList>();
+            List<WorkshopeMgmtList> workshops = new List<WorkshopeMgmtList>();
             using (TapsEntities entity = new TapsEntities())
             {
-                GetWorkshope = (from d in entity.tblWorkshopMgmts
+                workshops = (from d in entity.tblWorkshopMgmts
                                 where d.Verified == true
                                 select new WorkshopeMgmtList
                                 {
@@ -80,7 +80,7 @@ namespace Taps5.Controllers
 
             }
 
-            return Json(GetWorkshope, JsonRequestBehavior.AllowGet);
+            return Json(workshops, JsonRequestBehavior.AllowGet);
 
         }
         #endregion
@@ -89,10 +89,10 @@ namespace Taps5.Controllers
 
         public JsonResult GetAllWorkshopsByState(int id)
         {
-            List<WorkshopeMgmtList> GetWorkshope = new List<WorkshopeMgmtList>();
+            List<WorkshopeMgmtList> workshops = new List<WorkshopeMgmtList>();
             using (TapsEntities entity = new TapsEntities())
             {
-                GetWorkshope = (from d in entity.tblWorkshopMgmts
+                workshops = (from d in entity.tblWorkshopMgmts
                                 where d.Verified == true && d.idState == id
                                 select new WorkshopeMgmtList
                                 {
@@ -106,16 +106,16 @@ namespace Taps5.Controllers
 
             }
 
-            return Json(GetWorkshope, JsonRequestBehavior.AllowGet);
+            return Json(workshops, JsonRequestBehavior.AllowGet);
 
         }
 
         public ActionResult GetWorkshopById(int id)
         {
-            WorkshopeMgmtList GetWorkshope = new WorkshopeMgmtList();
+            WorkshopeMgmtList workshop = new WorkshopeMgmtList();
             using (TapsEntities entity = new TapsEntities())
             {
-                GetWorkshope = (from d in entity.tblWorkshopMgmts
+                workshop = (from d in entity.tblWorkshopMgmts
                                 where d.Verified == true && d.id == id
                                 select new WorkshopeMgmtList
                                 {
@@ -132,7 +132,7 @@ namespace Taps5.Controllers
 
             }
 
-            return Json(GetWorkshope, JsonRequestBehavior.AllowGet);
+            return Json(workshop, JsonRequestBehavior.AllowGet);
 
         }
 
@@ -160,10 +160,10 @@ namespace Taps5.Controllers
         #region Filter
         public JsonResult FilterWorkshopeList(int stateId, int cityId)
         {
-            List<WorkshopeMgmtList> FWorkshopeList = new List<WorkshopeMgmtList>();
+            List<WorkshopeMgmtList> workshops = new List<WorkshopeMgmtList>();
             using (TapsEntities entity = new TapsEntities())
             {
-                FWorkshopeList = (from x in entity.tblWorkshopMgmts
+                workshops = (from x in entity.tblWorkshopMgmts
                                   where x.idCountry == 10 && x.idState == stateId && x.idCity == cityId && x.Verified == true
                                   select new WorkshopeMgmtList
                                   {
@@ -176,7 +176,7 @@ namespace Taps5.Controllers
                                   }).ToList();
             }
 
-            return Json(FWorkshopeList, JsonRequestBehavior.AllowGet);
+            return Json(workshops, JsonRequestBehavior.AllowGet);
         }
 
 
