@@ -54,8 +54,8 @@ namespace Taps5.Controllers
             List<OrderSummaryList> ordersummarylist = new List<OrderSummaryList>();
             PaymentSummaryList paymentsumarylist = new PaymentSummaryList();
 
-            tblDeliveryAddress DAdd = new tblDeliveryAddress();
-            tblWorkshopMgmt WAdd = new tblWorkshopMgmt();
+            tblDeliveryAddress deliveryAddress = new tblDeliveryAddress();
+            tblWorkshopMgmt workshop = new tblWorkshopMgmt();
 
             TapsEntities db = new TapsEntities();
             try
@@ -69,15 +69,15 @@ namespace Taps5.Controllers
                 if(Session["DeliveryAddress"] !=null)
                 {
                     int idDeliveryAddress = Convert.ToInt32(Session["DeliveryAddress"]);
-                    DAdd = db.tblDeliveryAddresses.Where(x => x.id == idDeliveryAddress && x.idUser == UserId).FirstOrDefault();
+                    deliveryAddress = db.tblDeliveryAddresses.Where(x => x.id == idDeliveryAddress && x.idUser == UserId).FirstOrDefault();
 
-                    model.ShippingAddress = DAdd.Address;
-                    model.ShippingCity = DAdd.tblStateCityMgmt.Name;
-                    model.ShippingState = DAdd.tblCountryStateMgmt.Name;
-                    model.ShippingCountry = DAdd.tblCountryStateMgmt.tblCountryMgmt.Country;
+                    model.ShippingAddress = deliveryAddress.Address;
+                    model.ShippingCity = deliveryAddress.tblStateCityMgmt.Name;
+                    model.ShippingState = deliveryAddress.tblCountryStateMgmt.Name;
+                    model.ShippingCountry = deliveryAddress.tblCountryStateMgmt.tblCountryMgmt.Country;
 
-                    model.ShippingCustomerName = DAdd.Name;
-                    model.ShippingContactNo = DAdd.ContactNo;
+                    model.ShippingCustomerName = deliveryAddress.Name;
+                    model.ShippingContactNo = deliveryAddress.ContactNo;
 
                     Session["DeliveryAddress"] = null;
 
@@ -87,15 +87,15 @@ namespace Taps5.Controllers
                 if (Session["AuthorizeWorkshop"] != null)
                 {
                     int idWorkshop = Convert.ToInt16(Session["AuthorizeWorkshop"]);
-                    WAdd = db.tblWorkshopMgmts.Where(x => x.id == idWorkshop ).FirstOrDefault();
+                    workshop = db.tblWorkshopMgmts.Where(x => x.id == idWorkshop ).FirstOrDefault();
 
-                    model.ShippingAddress = WAdd.Address;
-                    model.ShippingCity = WAdd.tblStateCityMgmt.Name;
-                    model.ShippingState = WAdd.tblCountryStateMgmt.Name;
-                    model.ShippingCountry = WAdd.tblCountryStateMgmt.tblCountryMgmt.Country;
+                    model.ShippingAddress = workshop.Address;
+                    model.ShippingCity = workshop.tblStateCityMgmt.Name;
+                    model.ShippingState = workshop.tblCountryStateMgmt.Name;
+                    model.ShippingCountry = workshop.tblCountryStateMgmt.tblCountryMgmt.Country;
 
-                    model.ShippingCustomerName = WAdd.Name;
-                    model.ShippingContactNo = WAdd.ContactNumber;
+                    model.ShippingCustomerName = workshop.Name;
+                    model.ShippingContactNo = workshop.ContactNumber;
                     model.AuthorizeWorkId = idWorkshop;
                     
                 }
